@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Text;
+
+internal class CTNetPostCustomFriend
+{
+    public delegate void PostCustomFriendCallback(int status, object value);
+
+    public static System.Collections.IEnumerator send(CTNetTypes.CustomFriendRequest customFriendRequest, PostCustomFriendCallback callback)
+    {
+        if( CTNet.AuthenticationToken == null )
+        {
+            callback(CTNetSystem.FailNoLoginToken, null);
+            yield break;
+        }
+
+        var sb = new System.Text.StringBuilder();
+        sb.Append(CTNet.BaseURL);
+        sb.Append("PostCustomFriend.hl");
+
+        HLNetObjectMap customFriendRequestObject = customFriendRequest.toObject();
+        if (customFriendRequestObject == null)
+        {
+            callback(CTNetSystem.NetworkError | CTNetSystem.FailedToSerializeRequest, null);
+            yield break;
+        }
+        string jsonString = HLNetJSONSerializer.Encode(customFriendRequestObject);
+        if (jsonString == null)
+        {
+            callback(CTNetSystem.NetworkError | CTNetSystem.FailedToSerializeRequest, null);
+            yield break;
+        }
+        CTNet.LogJSON("CTNetPostCustomFriend : request", jsonString);
+        CTNet.RecordJSON("PostCustomFriend", jsonString);
+        var request = CTNet.CreatePostRequest(sb.ToString(), jsonString, true);
+        yield return request.Wait();
+
+        // Ensure response is what we expect
+        if (request.exception != null)
+        {
+            CTNet.LogJSON("CTNetPostCustomFriend : Exception", request.exception.Message);
+            callback(CTNetSystem.NetworkError | CTNetSystem.CommsError, null);
+            yield break;
+        }
+        if (request.response == null)
+        {
+            callback(CTNetSystem.NetworkError | CTNetSystem.ServerNotResponding, null);
+            yield break;
+        }
+        if (request.response.status != 200)
+        {
+            callback(CTNetSystem.ServerResponseError + request.response.status, null);
+            yield break;
+        }
+
+        string responseText = HLNetCrypto.Decode(request.response);
+        CTNet.LogJSON("CTNetPostCustomFriend : response", responseText);
+        HLNetObjectMap serializedObject = HLNetJSONSerializer.Decode<HLNetObjectMap>(responseText);
+
+        if (serializedObject == null)
+        {
+            callback(CTNetSystem.NetworkError | CTNetSystem.FailedToParseResponseJson, null);
+            yield break;
+        }
+
+        int status;
+        if(!serializedObject.deserialize("status", out status))
+        {
+            callback(CTNetSystem.NetworkError | CTNetSystem.FailedToDeserializeStatus, null);
+            yield break;
+        }
+
+        if (status == (int)CTNetTypes.CTNetErrors.success)
+        {
+            CTNetTypes.CustomFriendResponse postResponse = CTNetTypes.CustomFriendResponse.fromObject(serializedObject);
+            if (postResponse == null)
+            {
+                status = CTNetSystem.FailedResponseParsingResult;
+            }
+            callback(status, postResponse);
+        }
+        else
+        {
+            callback(status, null);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using SonicDash.Player;
+
+public class CharacterSwitchEvents : MonoBehaviour
+{
+    public void StartLoadingNextZone()
+    {
+        Team.Instance.FreezeGame ();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+		
+public class HiResMaterialLoader : MonoBehaviour{
+	void Awake(){
+
+	}
+
+	void Update () {
+
+	}
+}

@@ -1,0 +1,10 @@
+using System.Runtime.CompilerServices;
+
+namespace Ionic.Zlib
+{
+    public enum CompressionMode
+    {
+        Compress,
+        Decompress
+    }
+}

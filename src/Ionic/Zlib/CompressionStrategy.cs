@@ -1,0 +1,11 @@
+using System.Runtime.CompilerServices;
+
+namespace Ionic.Zlib
+{
+    public enum CompressionStrategy
+    {        
+        Default   = 0,
+        Filtered  = 1,
+        HuffmanOnly = 2,
+    }
+}

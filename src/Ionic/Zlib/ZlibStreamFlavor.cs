@@ -1,0 +1,11 @@
+using System.Runtime.CompilerServices;
+
+namespace Ionic.Zlib
+{
+    internal enum ZlibStreamFlavor
+    {
+        ZLIB = 1950,
+        DEFLATE = 1951,
+        GZIP = 1952
+    }
+}

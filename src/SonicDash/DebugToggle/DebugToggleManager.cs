@@ -1,0 +1,10 @@
+using UnityEngine;
+using Totem;
+
+namespace SonicDash.DebugToggle
+{
+	public class DebugToggleManager : MonoSingleton<DebugToggleManager>
+	{
+
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace SonicDash.FTUE
+{
+	[System.Serializable]
+	public struct FTUETelemetryEvent
+	{
+		public string name;
+		public int priority;
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+using SonicDash.Player;
+
+namespace SonicDash.Inventory
+{
+	public class Currency : MonoSingleton<Currency> 
+	{
+	}
+}

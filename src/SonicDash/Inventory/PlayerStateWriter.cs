@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace SonicDash.Inventory
+{
+    public delegate void PurchaseDelegate(PlayerStateWriter writer);
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace SonicDash.Player.Components
+{
+	public class AnimationControllerParametersOverride : MonoBehaviour
+	{
+		[SerializeField] public AnimationControllerParameters m_animationParameters;
+	}	
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace SonicDash
+{
+	public class ShowIfDev : MonoBehaviour
+	{
+		void Awake()
+		{
+			gameObject.SetActive(false);
+		}
+
+	}
+}

@@ -1,0 +1,6 @@
+namespace SonicDash.SpriteBehaviour
+{
+    public class SmashChanceBehaviour : SpriteBehaviour
+    {
+    }
+}

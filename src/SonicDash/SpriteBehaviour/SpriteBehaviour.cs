@@ -1,0 +1,8 @@
+namespace SonicDash.SpriteBehaviour
+{
+    using UnityEngine;
+
+    public class SpriteBehaviour : MonoBehaviour
+    {
+    }
+}

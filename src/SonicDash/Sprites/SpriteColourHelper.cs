@@ -1,0 +1,8 @@
+namespace SonicDash.Sprites
+{
+    using UnityEngine;
+
+    public class SpriteColourHelper : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using SonicDash.Inventory;
+
+namespace SonicDash.Sprites
+{
+	public delegate void SpriteInstanceChangedFunc(PlayerStateWriter writer);
+}

@@ -1,0 +1,12 @@
+namespace SonicDash.UI
+{
+	using UnityEngine;
+	using UnityEngine.Events;
+
+	[System.Serializable]
+	public class NamedUnityEvent
+	{
+		public	string		m_eventName;
+		public	UnityEvent	m_event;
+	}
+}

@@ -1,0 +1,9 @@
+namespace SonicDash.UI
+{
+    public enum PageType
+    {
+        Menu,
+        Dialog,
+        Overlay,
+    }
+}

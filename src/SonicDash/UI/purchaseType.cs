@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace SonicDash.UI
+{
+    public enum purchaseType
+    {
+        Rings,
+        RedRings,
+        Money,
+        IgnorePayment
+    };
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace SonicDash.Utils
+{
+    public interface Visitable
+    {
+        void Accept(Visitor vistior);
+    }
+}

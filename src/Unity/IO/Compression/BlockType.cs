@@ -1,0 +1,11 @@
+using System.Runtime.CompilerServices;
+
+namespace Unity.IO.Compression
+{
+    internal enum BlockType
+    {
+        Uncompressed,
+        Static,
+        Dynamic
+    }
+}
