@@ -97,6 +97,32 @@ public struct LightweightTransform
             Orientation = Quaternion.RotateTowards( Orientation, target.Orientation, maxRotation );
     }
     
+    /// <summary>
+    /// The stored values read as a transform's local ones; a LightweightTransform carries no scale.
+    /// </summary>
+    public Vector3 localPosition
+    {
+        get
+        { return Location; }
+    }
+
+    public Quaternion localRotation
+    {
+        get
+        { return Orientation; }
+    }
+
+    public Vector3 localScale
+    {
+        get
+        { return Vector3.one; }
+    }
+
+    public static bool IsValidFloat( float f )
+    {
+        return !float.IsNaN( f ) && !float.IsInfinity( f );
+    }
+
     public void ApplyTo( Transform t )
     {
         t.position = Location;

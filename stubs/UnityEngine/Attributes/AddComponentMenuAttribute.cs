@@ -1,0 +1,12 @@
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class AddComponentMenuAttribute : Attribute
+    {
+        public AddComponentMenuAttribute(string menuName)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ExecuteInEditModeAttribute : Attribute
+    {
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace UnityEngine
+{
+    public enum LogType
+    {
+        Error,
+        Assert,
+        Warning,
+        Log,
+        Exception
+    }
+}

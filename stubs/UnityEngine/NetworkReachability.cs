@@ -1,0 +1,9 @@
+namespace UnityEngine
+{
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
+    }
+}

@@ -1,0 +1,9 @@
+/*
+ * Engine stand-in: missing art, a blank placeholder material.
+ */
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+    }
+}

@@ -1,0 +1,25 @@
+/*
+ * Engine stand-in: game time, moved on by EngineLoop with a fixed step so that runs repeat exactly.
+ */
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float timeScale { get; set; } = 1.0f;
+        public static float fixedDeltaTime { get; set; } = EngineLoop.FrameStep;
+
+        internal static void Advance(float step)
+        {
+            frameCount++;
+            unscaledDeltaTime = step;
+            realtimeSinceStartup += step;
+            deltaTime = step * timeScale;
+            time += deltaTime;
+        }
+    }
+}
