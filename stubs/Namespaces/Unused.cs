@@ -1,0 +1,16 @@
+// Stand-in for outside libraries that files import but don't use: their namespaces alone.
+namespace Prime31
+{
+}
+
+namespace Sirenix.OdinInspector
+{
+}
+
+namespace Boomlagoon.JSON
+{
+}
+
+namespace Vectrosity
+{
+}
