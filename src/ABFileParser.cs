@@ -16,10 +16,10 @@ public static partial class ABFileParser
 		string ret = null;
 		using (AesManaged aesalg = new AesManaged()) 
 		{
+			aesalg.BlockSize = 128;
 			aesalg.Key = Key;
 			aesalg.IV = InitialisationVector;
 			aesalg.Mode = CipherMode.CBC;
-			aesalg.BlockSize = 128;
 			aesalg.Padding = PaddingMode.Zeros;
 			
 			ICryptoTransform decryptor = aesalg.CreateDecryptor();
@@ -35,10 +35,10 @@ public static partial class ABFileParser
 		byte[] ret = null;
 		using (AesManaged aesalg = new AesManaged()) 
 		{
+			aesalg.BlockSize = 128;
 			aesalg.Key = Key;
 			aesalg.IV = InitialisationVector;
 			aesalg.Mode = CipherMode.CBC;
-			aesalg.BlockSize = 128;
 			aesalg.Padding = PaddingMode.Zeros;
 			
 			ICryptoTransform encryptor = aesalg.CreateEncryptor();

@@ -172,7 +172,7 @@ public class HLNetObjectMap : Hashtable, HLNetObjectMapInterface {
   /// reads as 2 and 3.5 as 4, and it throws OverflowException when a long or double lies outside
   /// the int range.
   /// </summary>
-  public bool deserialize(string name, out int value, bool optional) {
+  public bool deserialize(string name, out int value, bool optional = false) {
     if (!ContainsKey(name)) {
       value = 0;
       return optional;
@@ -301,6 +301,29 @@ public class HLNetObjectMap : Hashtable, HLNetObjectMapInterface {
       value = default(T);
       return optional;
     }
+  }
+
+  /// <summary>
+  /// Reads a list of child maps back into objects, each filled by its own deserialize; a missing
+  /// entry gives null and optional, and an element that is not a map or fails gives false.
+  /// </summary>
+  public bool deserialize<T>(string name, out T[] value, bool optional)
+                             where T : HLNetSerializableObject, new() {
+    value = null;
+    ArrayList arr = this[name] as ArrayList;
+    if (arr == null) {
+      return optional && this[name] == null;
+    }
+    var items = new T[arr.Count];
+    for (int i = 0; i < arr.Count; ++i) {
+      HLNetObjectMap map = arr[i] as HLNetObjectMap;
+      items[i] = new T();
+      if (map == null || !items[i].deserialize(map)) {
+        return false;
+      }
+    }
+    value = items;
+    return true;
   }
 
   /// <summary>

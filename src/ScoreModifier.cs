@@ -1,6 +1,6 @@
 using System;
 using SonicDash.Utils;
-using SonicDash.Gameplay.Scoring;
+using static SonicDash.Gameplay.Scoring;
 using UnityEngine;
 
 public class ScoreModifier : MonoBehaviour

@@ -3,6 +3,7 @@ using NativePlugins;
 using System.Collections.Generic;
 using System;
 using Lorsalio.Localisation;
+using SonicDash;
 using SonicDash.UI;
 using System.Collections;
 

@@ -297,7 +297,7 @@ public class ServerDispatchFriends
 		bool match = false;
 		m_activeFriends = activeFriends;
 		m_inactiveFriends = new List<SLSocialUser>();
-		for(i = 0; i < m_socialFriends.Length; i++)
+		for(i = 0; m_socialFriends != null && i < m_socialFriends.Length; i++)
 		{
 			match = false;
 			for (j = 0; j < m_activeFriends.Length; j++)

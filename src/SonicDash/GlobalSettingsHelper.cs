@@ -23,7 +23,7 @@ namespace SonicDash
 		{
 			if(MonoSingleton<GlobalSettings>.Instance != null)
 			{
-				MonoSingleton<GlobalSettings>.Instance.ApplySettings();
+				MonoSingleton<GlobalSettings>.Instance.StartCoroutine(MonoSingleton<GlobalSettings>.Instance.ApplySettings());
 			}
 		}
 

@@ -14,3 +14,15 @@ namespace Boomlagoon.JSON
 namespace Vectrosity
 {
 }
+
+namespace UnityEngine.Assertions
+{
+}
+
+namespace Totem
+{
+}
+
+namespace Common.Utils
+{
+}

@@ -11,6 +11,7 @@ namespace UnityEngine
 
         public static string persistentDataPath { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-data");
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static int targetFrameRate { get; set; } = -1;
 
         public static bool isPlaying
         {

@@ -96,12 +96,12 @@ namespace SonicDash.Cameras
 
 		public void Start()
 		{
-			m_statemachine.SetState((int)CameraStates.Off);
+			m_statemachine.SetState(CameraStates.Off);
 		}
 
 		void Event_EndRunning(PlayerStateWriter writer, string reason)
 		{
-			m_statemachine.SetState((int)CameraStates.Off);
+			m_statemachine.SetState(CameraStates.Off);
 		}
 
 		public void Update()
@@ -112,12 +112,12 @@ namespace SonicDash.Cameras
 
 		public void SetState(CameraStates state)
 		{
-			m_statemachine.SetState((int)state);
+			m_statemachine.SetState(state);
 		}
         
 		public bool IsInState(CameraStates state)
 		{
-			if (m_statemachine.getState() == (int)state)
+			if (m_statemachine.getState() == state)
 			{
 				return true;
 			}
@@ -141,7 +141,7 @@ namespace SonicDash.Cameras
 		public void SetIntroCutsceneState(CameraProxy proxy)
 		{
 			m_externalProxy = proxy;
-			m_statemachine.SetState((int)CameraStates.IntroCutscene);
+			m_statemachine.SetState(CameraStates.IntroCutscene);
 		}
 
 		void Enter_IntroCutscene()
@@ -276,7 +276,7 @@ namespace SonicDash.Cameras
 			}
 
 			// Rails tracks switch to the high-rails state, and Update_FollowingOnHighRails
-			// switches back on floor tracks.
+			// switches back on any other track.
 			if (character.TrackRunner.TrackType == Track.Track.Type.Rails)
 			{
 				SetState(CameraStates.FollowingOnHighRails);
@@ -307,7 +307,7 @@ namespace SonicDash.Cameras
 		{
 			Player.Character character = Player.Team.Instance.CurrentCharacter;
 
-			if (character.TrackRunner.TrackType == Track.Track.Type.Floor)
+			if (character.TrackRunner.TrackType != Track.Track.Type.Rails)
 			{
 				SetState(CameraStates.Following);
 			}

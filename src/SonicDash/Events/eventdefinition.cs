@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Lorsalio;
-using CTNetTypes = CloudTileNetwork.NetTypes;
 using SonicDash.Constants;
 using SonicDash.Missions;
 using UnityEngine;
@@ -678,7 +677,7 @@ namespace SonicDash.Events
 										string message = null;
 
 										LanguageStringIdentifier textId = notificationControl.AboutToEndNotificationTextId;
-                                        if(textId == LanguageStringIdentifier.INVALID) {
+                                        if(textId == LanguageStringIdentifier.None) {
                                             textId = LanguageStringIdentifier.NOTIFICATION_EVENT_FINISHING;
                                         }
                                         string baseString = HLLanguage.Strings.GetString(textId);
@@ -725,7 +724,7 @@ namespace SonicDash.Events
 									string message = null;
 
 									LanguageStringIdentifier textId = notificationControl.FinishedNotificationTextId;
-                                    if(textId == LanguageStringIdentifier.INVALID) {
+                                    if(textId == LanguageStringIdentifier.None) {
                                         textId = LanguageStringIdentifier.NOTIFICATION_EVENT_COMPLETED;
                                     }
                                     string baseString = HLLanguage.Strings.GetString(textId);

@@ -1,7 +1,7 @@
 using System;
 using Lorsalio.Localisation;
 using SonicDash.Constants;
-using SonicDash.Gameplay.Scoring;
+using static SonicDash.Gameplay.Scoring;
 using UnityEngine;
 
 namespace SonicDash.Gameplay

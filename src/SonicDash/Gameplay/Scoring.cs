@@ -393,14 +393,14 @@ namespace SonicDash.Gameplay {
         }
 
         /// <summary>
-        /// Held rings are multiplied by the number of stages run this run, capped at
-        /// m_maxRingsBankingMultiplier. Example: 12 rings after 3 stages with a cap of 5 gives 36.
-        /// The animation is told at most 30, and the full 36 is then banked. With zero stages run,
-        /// the product is 0.
+        /// Held rings are multiplied by the number of stages run this run, counting the one this
+        /// tunnel ends, capped at m_maxRingsBankingMultiplier. Example: 12 rings at the end of the
+        /// third stage with a cap of 5 gives 36. The animation is told at most 30, and the full 36
+        /// is then banked.
         /// </summary>
         private void Event_StartBankRings() {
             if (CurrentHeldRings != 0) {
-                CurrentHeldRings *= Math.Min(m_maxRingsBankingMultiplier, (int)PlayerStats.Instance.GetStat(PlayerStats.Stat.Stages_Run));
+                CurrentHeldRings *= Math.Min(m_maxRingsBankingMultiplier, (int)PlayerStats.Instance.GetStat(PlayerStats.Stat.Stages_Run) + 1);
                 Team.Instance.CurrentCharacter.AnimationController.BankRings(CurrentHeldRings > 30 ? 30 : CurrentHeldRings);
                 OverlaySystem.Instance.ShowPage(OverlayPageIdentifier.ingame_ringsbanked);
             }
@@ -471,6 +471,7 @@ namespace SonicDash.Gameplay {
                 // Example: a global multiplier of 1, a sprite bonus of 0.5 and turbo 0 give 1.5,
                 // or 3 while in score-doubler mode.
                 doubler *= PlayerState.Instance.GlobalMultiplier + currentSpriteMultiplier + Gameplay.Scoring.Instance.TurboBoostScoreForThisRunOnly;
+                doubler *= StageScoreMultiplier.Instance.GetCurrentMultiplier(criteria);
 
                 float upgradableMultiplier = 1f;
                 if (CharacterAbilityLevels.Instance != null) {
@@ -506,6 +507,7 @@ namespace SonicDash.Gameplay {
                     currentSpriteMultiplier = globalMult.GetExtraMultiplier(instance);
                 }
                 doubler *= PlayerState.Instance.GlobalMultiplier + currentSpriteMultiplier + Gameplay.Scoring.Instance.TurboBoostScoreForThisRunOnly;
+                doubler *= StageScoreMultiplier.Instance.GetCurrentMultiplier(criteria);
 
                 float upgradableMultiplier = 1f;
                 if (CharacterAbilityLevels.Instance != null) {

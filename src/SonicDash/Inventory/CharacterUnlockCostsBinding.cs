@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using SonicDash.Constants;
 using SonicDash.Player;
 using Lorsalio.Localisation;
-using Lorsalio.Localisation.HLLanguage;
+using static Lorsalio.Localisation.HLLanguage;
 
 namespace SonicDash.Inventory
 {

@@ -44,29 +44,272 @@ namespace SonicDash.Loaders
             OpenFirstPage();
         }
 
-        // Native plug-ins, the server session and platform services.
+        // Native plug-ins, the server session and platform services. The plug-ins' callbacks are
+        // sent to the object named AlleLorController. CTNet.BaseURL, the server's address, is a
+        // setting the host makes.
         private void CreatePlatformAndNetwork()
         {
+            new GameObject("AlleLorController", typeof(AlleLorController));
+            new GameObject("ServerDispatch", typeof(ServerDispatch));
+            new GameObject("ServerDispatchEvents", typeof(ServerDispatchEvents));
+            new GameObject("ServerDispatchMessages", typeof(ServerDispatchMessages));
+            new GameObject("AssetBundleManager", typeof(AssetBundleManager));
         }
 
         // The saved player, its managers, currencies, inventory and settings.
         private void CreatePlayerState()
         {
+            new GameObject("PlayerStateManager", typeof(PlayerStateManager));
+            new GameObject("PlayerStats", typeof(PlayerStats));
+            new GameObject("Vendor", typeof(Vendor));
+            new GameObject("PrizeManager", typeof(Inventory.PrizeManager));
+            new GameObject("InboxManager", typeof(Inventory.InboxManager));
+            new GameObject("Currency", typeof(Inventory.Currency));
+            new GameObject("CharacterUnLocks", typeof(Inventory.CharacterUnLocks));
+            new GameObject("CharacterAbilityLevels", typeof(Inventory.CharacterAbilityLevels));
+            new GameObject("CharacterLoader", typeof(CharacterLoader));
+            new GameObject("SpriteInventory", typeof(Inventory.SpriteInventory));
+            new GameObject("SpriteLoader", typeof(Sprites.SpriteLoader));
+            new GameObject("TicketManager", typeof(TicketManager));
+            new GameObject("VipManager", typeof(Vip.VipManager));
+            new GameObject("DailyVipUpsellManager", typeof(Vip.DailyVipUpsellManager));
+            new GameObject("FriendRequestManager", typeof(FriendRequestManager));
+            new GameObject("AgeLimitManager", typeof(AgeLimit.AgeLimitManager));
+            new GameObject("NotificationManager", typeof(NotificationManager));
+            new GameObject("NotificationScheduler", typeof(NotificationScheduler));
+            new GameObject("MusicManager", typeof(Audio.MusicManager));
+            new GameObject("ProgressLadderManager", typeof(Progress.ProgressLadderMasterColours), typeof(Progress.ProgressLadderManager));
+            Wire(new GameObject("GlobalSettings").AddComponent<GlobalSettings>(), "m_masterMixer", new UnityEngine.Audio.AudioMixer());
+
+            GameObject missions = AreaCBuild("Missions");
+            Wire(missions.GetComponent<Missions.MissionManager>(), "m_criteria", AreaCMissionCriteria());
+            missions.SetActive(true);
+            GameObject sprites = AreaCBuild("Sprites");
+            foreach (Sprites.Sprite sprite in sprites.GetComponentsInChildren<Sprites.Sprite>(true))
+            {
+                Wire(sprite, "m_effectPrefab", AreaCSpriteEffect(sprite.transform));
+            }
+            sprites.SetActive(true);
+            GameObject prizes = AreaCBuild("DistancePrizes");
+            Wire(prizes.GetComponent<Inventory.DistancePrizeManager>(), "m_distancePrizes", prizes.GetComponentsInChildren<Inventory.Reward>(true));
+            prizes.SetActive(true);
+            AreaCBuild("Achievements").SetActive(true);
+            AreaCBuild("FakeFriends").SetActive(true);
         }
 
         // The run flow, lighting, cutscenes, input and UI helpers.
         private void CreateRunFlow()
         {
+            GameObject language = new GameObject("Language");
+            language.AddComponent<Lorsalio.Localisation.HLLanguageState>();
+            language.AddComponent<Lorsalio.Localisation.HLLanguageUtilities>();
+            language.AddComponent<Lorsalio.Localisation.HLLanguageStrings>();
+            language.AddComponent<Lorsalio.Localisation.HLLanguageFontManager>();
+
+            // Prefabs: active objects under a switched-off holder, so only their clones run.
+            GameObject prefabs = new GameObject("RunFlowPrefabs");
+            prefabs.SetActive(false);
+
+            new GameObject("GameFlow", typeof(GameFlow));
+            IntroCutscene introCutscene = new GameObject("IntroCutscene").AddComponent<IntroCutscene>();
+            Wire(introCutscene, "m_cutscenePrefab", AreaBCutscenePrefab(prefabs.transform));
+            new GameObject("GlobalBendShader", typeof(GlobalBendShader));
+            LightingManager lighting = new GameObject("LightingManager").AddComponent<LightingManager>();
+            Wire(lighting, "m_tunnelLight", AreaBZoneLightingPrefab(prefabs.transform, "TunnelLighting", new Color(0.4f, 0.4f, 0.45f)));
+            lighting.LoadZoneLighting(AreaBZoneLightingPrefab(prefabs.transform, "ZoneLighting", Color.white));
+            new GameObject("InputController", typeof(InputController));
+
+            GameObject back = new GameObject("AndroidBackButtonManager", typeof(AndroidBackButtonManager));
+            back.AddComponent<AndroidBackButtonTrigger>().OnBack.AddListener(AreaBBackKey);
+
+            FeatureUnlockManager features = new GameObject("FeatureUnlockManager").AddComponent<FeatureUnlockManager>();
+            Wire(features, "m_FeatureList", new System.Collections.Generic.List<UnlockableFeature>
+            {
+                AreaBFeature("Sprites", 2, SonicDash.FTUE.FTUEManager.Phase.FTUE_Sprite_Get_First_Drop, Lorsalio.Localisation.LanguageStringIdentifier.FEATURE_UNLOCK_SPRITES, SonicDash.UI.MenuPageIdentifier.sprite_drop),
+                AreaBFeature("Events", 4, SonicDash.FTUE.FTUEManager.Phase.FTUE_Events, Lorsalio.Localisation.LanguageStringIdentifier.FEATURE_UNLOCK_EVENTS, SonicDash.UI.MenuPageIdentifier.events),
+            });
+
+            EventThemeController themes = new GameObject("EventThemeController").AddComponent<EventThemeController>();
+            EventThemeContainer infoTheme = new EventThemeContainer();
+            infoTheme.m_name = EventThemeController.m_eventInfoMenuStateId;
+            EventTheme defaultTheme = new EventTheme();
+            defaultTheme.m_themeSettings = new System.Collections.Generic.List<EventThemeContainer> { infoTheme };
+            Wire(themes, "m_eventThemes", new System.Collections.Generic.List<EventTheme> { defaultTheme });
+
+            // An event whose content id names an interstitial dialog gets that dialog.
+            GameObject interstitials = new GameObject("InterstitialTriggerManager", typeof(InterstitialTriggerManager));
+            foreach (SonicDash.UI.DialogPageIdentifier dialog in new[] { SonicDash.UI.DialogPageIdentifier.event_advert, SonicDash.UI.DialogPageIdentifier.event_teaser })
+            {
+                GameObject triggerObject = new GameObject(dialog.ToString());
+                triggerObject.transform.SetParent(interstitials.transform, false);
+                InterstitialTriggerController trigger = triggerObject.AddComponent<InterstitialTriggerController>();
+                trigger.m_dialogId = dialog.ToString();
+                Wire(trigger, "m_dialog", dialog);
+            }
+
+            new GameObject("BonusReviveController", typeof(BonusReviveController));
+            new GameObject("RateUs", typeof(SonicDash.RateUs));
+            StartCoroutine(AreaBHookSwipeOverlay());
         }
 
         // The track and its resources, splines, rings and the boss.
         private void CreateTrack()
         {
+            // Prefabs: active objects under a switched-off holder, so only their clones run.
+            GameObject prefabs = new GameObject("TrackPrefabs");
+            prefabs.SetActive(false);
+            Transform holder = prefabs.transform;
+
+            GameObject resourcesObject = new GameObject("TrackResourcesManager");
+            Track.TrackResourcesManager resources = resourcesObject.AddComponent<Track.TrackResourcesManager>();
+            Wire(resources, "m_speedDescriptor", AreaDSpeed(resourcesObject, 10, 15.0f, 2.5f, 20.0f));
+            nwPrefabPool trackPools = AreaDPool(resourcesObject.transform, "TrackPools", AreaDPrefab<Track.TrackSegment>(holder, "TrackSegment").gameObject, AreaDPrefab<Track.TrackSection>(holder, "TrackSection").gameObject);
+            Wire(resources, "m_trackPools", trackPools);
+            Wire(resources, "m_objectPools", AreaDPool(resourcesObject.transform, "ObjectPools", AreaDObjectPrefabs(holder)));
+            Track.TrackResourcesTrackData trackData = ScriptableObject.CreateInstance<Track.TrackResourcesTrackData>();
+            Wire(trackData, "m_zonePieces", new[] { AreaDPiece(holder, Track.TrackPiece.Type.Straight), AreaDPiece(holder, Track.TrackPiece.Type.Gap), AreaDPiece(holder, Track.TrackPiece.Type.Tunnel) });
+            Wire(resources, "m_trackData", trackData);
+            Track.TrackResourcesScenicData scenicData = ScriptableObject.CreateInstance<Track.TrackResourcesScenicData>();
+            Wire(scenicData, "m_zoneScenics", System.Array.ConvertAll((Track.ScenicSegment.Type[])System.Enum.GetValues(typeof(Track.ScenicSegment.Type)), type => AreaDScenic(holder, type)));
+            Wire(resources, "m_scenicData", scenicData);
+            Track.TrackObstacle[] obstacles = { AreaDObstacle(holder, "Block", Track.TrackObstacle.Type.Block), AreaDObstacle(holder, "Low", Track.TrackObstacle.Type.Low), AreaDObstacle(holder, "High", Track.TrackObstacle.Type.High), AreaDObstacle(holder, "Mine", Track.TrackObstacle.Type.Mine) };
+            Color[] zoneLight = { Color.white, new Color(1.0f, 0.85f, 0.7f), new Color(0.7f, 0.8f, 1.0f) };
+            Track.TrackResourcesZoneData[] zones = new Track.TrackResourcesZoneData[Track.TrackResourcesManager.s_normalZones.Length];
+            for (int i = 0; i < zones.Length; ++i)
+            {
+                zones[i] = ScriptableObject.CreateInstance<Track.TrackResourcesZoneData>();
+                zones[i].name = Track.TrackResourcesManager.s_normalZones[i];
+                Wire(zones[i], "m_zoneObstacles", obstacles);
+                Wire(zones[i], "m_skyboxController", AreaDSkybox(holder, zones[i].name));
+                Wire(zones[i], "m_zoneLighting", AreaBZoneLightingPrefab(holder, zones[i].name + "Lighting", zoneLight[i % zoneLight.Length]));
+            }
+            Wire(resources, "m_zoneData", zones);
+
+            GameObject tracksObject = new GameObject("TracksManager");
+            Track.TracksManager tracks = tracksObject.AddComponent<Track.TracksManager>();
+            int trackCount = System.Enum.GetNames(typeof(Track.Track.Type)).Length;
+            Track.Track[] trackList = new Track.Track[trackCount];
+            Track.TrackGenerator[] generators = new Track.TrackGenerator[trackCount];
+            Templates.TemplateGroups.Group[] groups = { Templates.TemplateGroups.Group.Standard, Templates.TemplateGroups.Group.Rails, Templates.TemplateGroups.Group.Enerbeam, Templates.TemplateGroups.Group.NONE, Templates.TemplateGroups.Group.NONE };
+            for (int i = 0; i < trackCount; ++i)
+            {
+                GameObject trackObject = new GameObject(((Track.Track.Type)i).ToString() + "Track");
+                trackObject.transform.SetParent(tracksObject.transform, false);
+                trackList[i] = trackObject.AddComponent<Track.Track>();
+                Wire(trackList[i], "m_trackType", (Track.Track.Type)i);
+                generators[i] = trackObject.AddComponent<Track.TrackGenerator>();
+                Wire(generators[i], "m_track", trackList[i]);
+                Wire(generators[i], "m_group", groups[i]);
+            }
+            Wire(tracks, "m_tracks", trackList);
+            Wire(tracks, "m_trackGenerators", generators);
+            Wire(tracks, "m_numSegmentsVisible", new[] { 10, 6, 6, 0, 0 });
+            Wire(tracks, "m_segmentRatioToDespawnPrevious", 0.5f);
+            Wire(tracks, "m_minTimeBeforeJuntcions", 20.0f);
+            Wire(tracks, "m_maxTimeBeforeJuntcions", 40.0f);
+            Wire(tracks, "m_maxJunctionsBeforeForceChangeZone", 2);
+            Wire(tracks, "m_minTimeBeforeGroundRails", 30.0f);
+            Wire(tracks, "m_maxTimeBeforeGroundRails", 60.0f);
+            Wire(tracks, "m_tunnelSection", Templates.TemplateSection.Load("Tunnel"));
+            Wire(tracks, "m_startSection", Templates.TemplateSection.Load("Start"));
+            Wire(tracks, "m_FTUESection", Templates.TemplateSection.Load("FTUE"));
+            Wire(tracks, "m_junctionFTUESection", Templates.TemplateSection.Load("JunctionFTUE"));
+            Wire(tracks, "m_KnucklesTutorial", Templates.TemplateSection.Load("KnucklesTutorial"));
+            Wire(tracks, "m_shadowTutorial", Templates.TemplateSection.Load("ShadowTutorial"));
+            Wire(tracks, "m_bossTutorial", Templates.TemplateSection.Load("BossTutorial"));
+            GameObject scenicObject = new GameObject("ScenicGenerator");
+            Track.ScenicGenerator scenic = scenicObject.AddComponent<Track.ScenicGenerator>();
+            Wire(scenic, "m_pool", AreaDPool(scenicObject.transform, "ScenicPool"));
+            Wire(tracks, "m_scenicGenerator", scenic);
+
+            GameObject ringsAudio = new GameObject("RingsAudio");
+            GameObject audioSource = new GameObject("AudioSource", typeof(AudioSource));
+            audioSource.transform.SetParent(holder, false);
+            nwPrefabPool audioPool = ringsAudio.AddComponent<nwPrefabPool>();
+            Wire(audioPool, "m_prefabs", new System.Collections.Generic.List<GameObject> { audioSource });
+            Rings.Audio rings = ringsAudio.AddComponent<Rings.Audio>();
+            Wire(rings, "m_ringClip", new AudioClip());
+            Wire(rings, "m_orbClip", new AudioClip());
+
+            new GameObject("PowerUpManager", typeof(PowerUpManager));
+            Boss.BossLoader bossLoader = new GameObject("BossLoader").AddComponent<Boss.BossLoader>();
+            Wire(bossLoader, "m_bossPrefab", AreaDBoss(holder));
         }
 
         // The team, gameplay managers, cameras and audio.
         private void CreateGameplay()
         {
+            // Prefabs: active objects under a switched-off holder, so only their clones run.
+            GameObject prefabs = new GameObject("GameplayPrefabs");
+            prefabs.SetActive(false);
+            Transform holder = prefabs.transform;
+
+            AreaEDefaultParameters(holder);
+
+            // One object per playable character; the Team lines them up for each run.
+            GameObject teamObject = new GameObject("Team");
+            teamObject.SetActive(false);
+            Player.Team team = teamObject.AddComponent<Player.Team>();
+            System.Collections.Generic.List<Player.Character> characters = new System.Collections.Generic.List<Player.Character>();
+            for (Constants.CharacterDefines.Type type = Constants.CharacterDefines.Type.Sonic; type <= Constants.CharacterDefines.Type.Shadow; ++type)
+            {
+                characters.Add(AreaECharacter(teamObject.transform, type));
+            }
+            Wire(team, "m_characters", characters.ToArray());
+            teamObject.SetActive(true);
+
+            Gameplay.Scoring scoring = new GameObject("Scoring").AddComponent<Gameplay.Scoring>();
+            Wire(scoring, "m_baseScoreValues", new float[] { 1, 10, 10, 50, 50, 20, 20, 25, 1, 50, 100, 50, 50, 100 });
+            Gameplay.Combo combo = new GameObject("Combo").AddComponent<Gameplay.Combo>();
+            Wire(combo, "m_isComboCriteria", new bool[] { false, false, false, true, true, true, true, true, false, true, true, true, true, true });
+            Gameplay.Dashing dashing = new GameObject("Dashing").AddComponent<Gameplay.Dashing>();
+            dashing.m_gracePeriodTime = 0.5f;
+            dashing.m_lowChargeRemainingWarningThreshold = 20.0f;
+
+            Gameplay.DashAttackController dashAttack = new GameObject("DashAttackController").AddComponent<Gameplay.DashAttackController>();
+            Gameplay.DashAttackController.DashAttackCharacterSetup dashAttackSetup = new Gameplay.DashAttackController.DashAttackCharacterSetup();
+            dashAttackSetup.m_character = Constants.CharacterDefines.Type.Sonic;
+            dashAttackSetup.m_abilityNameStringID = "SIGNATURE_ABILITY_SONIC_SHORT";
+            Wire(dashAttack, "m_characterSetups", new[] { dashAttackSetup });
+            Gameplay.Magnetizer magnetizer = new GameObject("Magnetizer").AddComponent<Gameplay.Magnetizer>();
+            Gameplay.Magnetizer.MagnetizerCharacterSetup magnetSetup = new Gameplay.Magnetizer.MagnetizerCharacterSetup();
+            magnetSetup.m_character = Constants.CharacterDefines.Type.Tails;
+            magnetSetup.m_abilityNameStringID = "SIGNATURE_ABILITY_TAILS_SHORT";
+            Wire(magnetizer, "m_characterSetups", new[] { magnetSetup });
+            Gameplay.UnbreakableComboController unbreakable = new GameObject("UnbreakableComboController").AddComponent<Gameplay.UnbreakableComboController>();
+            Gameplay.UnbreakableComboController.UnbreakableComboCharacterSetup unbreakableSetup = new Gameplay.UnbreakableComboController.UnbreakableComboCharacterSetup();
+            unbreakableSetup.m_character = Constants.CharacterDefines.Type.Amy;
+            unbreakableSetup.m_abilityNameStringID = "SIGNATURE_ABILITY_AMY_SHORT";
+            Wire(unbreakable, "m_characterSetups", new[] { unbreakableSetup });
+
+            Gameplay.StageScoreMultiplier stageMultiplier = new GameObject("StageScoreMultiplier").AddComponent<Gameplay.StageScoreMultiplier>();
+            Wire(stageMultiplier, "m_possibleCriteriasDescriptions", new[]
+            {
+                Lorsalio.Localisation.LanguageStringIdentifier.EVENT_PROGRESS_RINGS,
+                Lorsalio.Localisation.LanguageStringIdentifier.SCORE_MULTIPLIER_SHORT_ENEMIES,
+                Lorsalio.Localisation.LanguageStringIdentifier.SCORE_MULTIPLIER_SHORT_DISTANCE,
+                Lorsalio.Localisation.LanguageStringIdentifier.SCORE_MULTIPLIER_SHORT_COMBO,
+            });
+            Gameplay.TurboCharger turbo = new GameObject("TurboCharger").AddComponent<Gameplay.TurboCharger>();
+            Wire(turbo, "m_multiplierPrizes", AreaETurboPrizes(new float[] { 1.0f, 2.0f, 3.0f }, new int[] { 3, 2, 1 }));
+            Wire(turbo, "m_prizeWinningSequence", new int[] { 1, 0 });
+
+            GameObject sweepObject = new GameObject("ShadowMineSweepController");
+            AreaEPool(sweepObject, holder, "ShadowMineSweepAttack", "WaveMineExplosion_PFX", "smash_enemy").GetPrefab("ShadowMineSweepAttack").AddComponent<Gameplay.ShadowAttack>();
+            sweepObject.AddComponent<Gameplay.ShadowMineSweepController>();
+            GameObject smashObject = new GameObject("KnucklesSmashController");
+            AreaEPool(smashObject, holder, "smash_enemy");
+            smashObject.AddComponent<Gameplay.KnucklesSmashController>();
+
+            new GameObject("PauseSystem", typeof(PauseSystem));
+            new GameObject("FloatingScoreManager", typeof(UI.Content.FloatingScoreManager));
+
+            GameObject audioObject = new GameObject("CommonAudio");
+            AreaEPool(audioObject, holder, "AudioSource").GetPrefab("AudioSource").AddComponent<AudioSource>();
+            Audio.CommonAudio commonAudio = audioObject.AddComponent<Audio.CommonAudio>();
+            Wire(commonAudio, "m_audio", new[] { new AudioClip(), new AudioClip() });
+
+            AreaECameras();
         }
 
         // Timed events and the tutorials.
@@ -77,21 +320,867 @@ namespace SonicDash.Loaders
         // The page system, page cameras and dialogs.
         private void CreatePages()
         {
+            // The parents the page registry puts menu, dialog and overlay pages under.
+            foreach (string rootTag in new[] { "Menu Root", "Dialog Root", "Overlay Root" })
+            {
+                new GameObject(rootTag).tag = rootTag;
+            }
+            // The UI cameras the pages draw with, found by their tags.
+            foreach (string cameraTag in new[] { "Background Camera", "Menu Camera", "Dialog Camera" })
+            {
+                GameObject uiCamera = new GameObject(cameraTag);
+                uiCamera.tag = cameraTag;
+                uiCamera.AddComponent<SonicDash.UI.GuiPageCamera>();
+            }
+
+            SonicDash.UI.GuiBackgroundManager backgrounds = new GameObject("GuiBackgroundManager").AddComponent<SonicDash.UI.GuiBackgroundManager>();
+            GameObject defaultBackground = new GameObject("DefaultBackground");
+            defaultBackground.transform.SetParent(backgrounds.transform, false);
+            GameObject darkBackground = new GameObject("DarkBackground");
+            darkBackground.transform.SetParent(backgrounds.transform, false);
+            darkBackground.SetActive(false);
+            Wire(backgrounds, "m_defaultBackground", defaultBackground);
+            Wire(backgrounds, "m_darkbackground", darkBackground);
+
+            new GameObject("MenuBloomTransition", typeof(SonicDash.UI.MenuBloomTransition));
+            new GameObject("FrameTime", typeof(FrameTime));
+            new GameObject("DebugToggleManager", typeof(SonicDash.DebugToggle.DebugToggleManager));
+            if (MonoSingleton<PauseSystem>.Instance == null)
+            {
+                new GameObject("PauseSystem", typeof(PauseSystem));
+            }
+
+            // While any menu page is up, the menu HUD overlay (currencies, tickets, back button) is up too.
+            GameObject menuHud = new GameObject("MenuHudSwitch");
+            SonicDash.UI.OpenOverlayPage openHud = menuHud.AddComponent<SonicDash.UI.OpenOverlayPage>();
+            SonicDash.UI.CloseOverlayPage closeHud = menuHud.AddComponent<SonicDash.UI.CloseOverlayPage>();
+            Wire(openHud, "m_pageToOpen", SonicDash.UI.OverlayPageIdentifier.event_nav);
+            Wire(closeHud, "m_pageToClose", SonicDash.UI.OverlayPageIdentifier.event_nav);
+            UnityEngine.Events.UnityEvent menusOpened = new UnityEngine.Events.UnityEvent();
+            menusOpened.AddListener(openHud.OpenPage);
+            UnityEngine.Events.UnityEvent menusClosed = new UnityEngine.Events.UnityEvent();
+            menusClosed.AddListener(closeHud.ClosePage);
+            SonicDash.UI.MenuSystemListener menuListener = menuHud.AddComponent<SonicDash.UI.MenuSystemListener>();
+            Wire(menuListener, "m_onMenuSystemOpened", menusOpened);
+            Wire(menuListener, "m_onMenuSystemClosed", menusClosed);
         }
 
-        // The managers behind the menu and in-run screens.
+        // The managers behind the menu and in-run screens, and what their page scenes would hold:
+        // labels, lists, slots and the references between them.
         private void CreatePageContent()
         {
+            // Prefabs: active objects under a switched-off holder, so only their clones run.
+            Transform prefabs = new GameObject("PageContentPrefabs").transform;
+            prefabs.gameObject.SetActive(false);
+
+            // One information object per playable character, for the registry to find by character.
+            GameObject characters = new GameObject("CharacterInformationController");
+            characters.SetActive(false);
+            for (Constants.CharacterDefines.Type type = Constants.CharacterDefines.Type.Sonic; type <= Constants.CharacterDefines.Type.Shadow; ++type)
+            {
+                Player.Components.TeamSwapCharacterInformation information = AreaHChild(characters.transform, type.ToString(), typeof(Player.Components.TeamSwapCharacterInformation)).GetComponent<Player.Components.TeamSwapCharacterInformation>();
+                information.m_character = type;
+                information.UpdateLocalisedStrings(type);
+            }
+            characters.AddComponent<Player.CharacterInformationController>();
+            characters.SetActive(true);
+
+            GameObject selectedInfo = new GameObject("CharacterSelectedInfo");
+            selectedInfo.SetActive(false);
+            selectedInfo.AddComponent<UI.Content.CharacterSelectedInfo>();
+            Wire(selectedInfo.AddComponent<Player.Components.TeamSwapCharacterInformation>(), "m_usedInGame", false);
+            selectedInfo.SetActive(true);
+
+            GameObject infoBar = new GameObject("InfoBar");
+            infoBar.SetActive(false);
+            Wire(infoBar.AddComponent<UI.Content.InfoBar>(), "m_missionNameText", AreaHChild(infoBar.transform, "MissionName", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            infoBar.SetActive(true);
+
+            new GameObject("LeaderboardController", typeof(UI.Content.LeaderboardController));
+            new GameObject("XPProgressManager", typeof(UI.Content.XPProgressManager));
+            new GameObject("InterstitialAdsManager", typeof(InterstitialAdsManager));
+
+            // The progress ladder: a panel per level, stacked upwards, and the friends' markers on it.
+            UI.Content.ProgressLadder ladder = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.ProgressLadder>((int)UI.MenuPageIdentifier.progressLadder);
+            ProgressLadderDisplayItem[] levels = new ProgressLadderDisplayItem[Progress.ProgressLadderManager.Instance.GetMaxXpLevel()];
+            for (int level = 0; level < levels.Length; ++level)
+            {
+                levels[level] = AreaHChild(ladder.transform, "Level" + (level + 1), typeof(ProgressLadderDisplayItem)).GetComponent<ProgressLadderDisplayItem>();
+                levels[level].m_rectTranform = (RectTransform)levels[level].transform;
+                levels[level].transform.localPosition = new Vector3(0.0f, level * levels[level].m_rectTranform.rect.height, 0.0f);
+                Wire(levels[level], "m_level", level);
+                Wire(levels[level], "m_friendsContainer", AreaHChild(levels[level].transform, "Friends"));
+            }
+            Wire(ladder, "m_displayItems", levels);
+            AreaHXPProgress(ladder.GetComponentInChildren<UI.Content.XPProgress>(true));
+            UI.Content.ProgressLadderFriendsListManager friends = new GameObject("ProgressLadderFriendsListManager").AddComponent<UI.Content.ProgressLadderFriendsListManager>();
+            Wire(friends, "m_progressLadder", ladder);
+            Wire(friends, "m_friendListItemPrefab", AreaHChild(prefabs, "FriendMarker", typeof(UI.Content.ProgressLadderFriendItem)));
+            Wire(friends, "m_playerItemPrefab", AreaHChild(prefabs, "PlayerMarker", typeof(UI.Content.ProgressLadderFriendItem)));
+
+            // Landing and character select: the team's character slots and sprite slots.
+            UI.Content.LandingPage landing = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.LandingPage>((int)UI.MenuPageIdentifier.landing);
+            Wire(landing, "m_characterSlots", AreaHCharacterSlots(landing.transform, false));
+            UI.Content.SpriteSlotImageSelector[] spriteSlots = landing.GetComponentsInChildren<UI.Content.SpriteSlotImageSelector>(true);
+            for (int slot = 0; slot < spriteSlots.Length; ++slot)
+            {
+                Wire(spriteSlots[slot], "m_slot", slot);
+            }
+            AreaHCharacterSlots(UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.characterselect).transform, true);
+
+            // The character info dialog: per-character backgrounds, buy and upgrade buttons, the
+            // next level's bonus or the red star ring balance, and the list of levels.
+            UI.DialogPage infoDialog = UI.GuiPageRegistry.Instance.LoadPage<UI.DialogPage>((int)UI.DialogPageIdentifier.character_select_info);
+            UI.Content.CharacterSelectedInfoDisplay display = infoDialog.GetComponent<UI.Content.CharacterSelectedInfoDisplay>();
+            Wire(display, "m_characterBackgrounds", AreaHPerCharacter(infoDialog.transform, "Background"));
+            Wire(display, "m_purchaseCharacterButton", AreaHChild(infoDialog.transform, "PurchaseCharacter", typeof(UnityEngine.UI.Button)));
+            Wire(display, "m_abilityUpgradeButton", AreaHChild(infoDialog.transform, "UpgradeAbility", typeof(UnityEngine.UI.Button)));
+            Wire(display, "m_nextLevelInfo", AreaHChild(infoDialog.transform, "NextLevelInfo"));
+            GameObject balance = AreaHChild(infoDialog.transform, "RedStarRingBalance");
+            Wire(display, "m_rsrBalanceInfo", balance);
+            Wire(display, "m_rsrBalanceAmount", AreaHChild(balance.transform, "Amount", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(display, "m_scroll", AreaHChild(infoDialog.transform, "Levels", typeof(UnityEngine.UI.ScrollRect)).GetComponent<UnityEngine.UI.ScrollRect>());
+
+            // The event info page: labels, run button, event containers, prize boxes, leaderboards and
+            // tutorial; it fills itself in as it comes up.
+            UI.Content.EventInfo eventInfo = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.EventInfo>((int)UI.MenuPageIdentifier.Events_Info);
+            Transform eventPage = eventInfo.transform;
+            Wire(eventInfo, "m_label", AreaHChild(eventPage, "Label", typeof(UnityEngine.UI.Text)));
+            Wire(eventInfo, "m_timeLeft", AreaHChild(eventPage, "TimeLeft", typeof(UnityEngine.UI.Text)));
+            Wire(eventInfo, "m_runCost", AreaHReference(AreaHChild(eventPage, "RunCost", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
+            GameObject run = AreaHChild(eventPage, "Run", typeof(UnityEngine.UI.Button));
+            run.SetActive(false);
+            Wire(eventInfo, "m_run", run);
+            Wire(eventInfo, "m_progressScrollPanel", AreaHChild(AreaHChild(eventPage, "ProgressArea").transform, "ProgressScroll", typeof(UnityEngine.UI.ScrollRect)));
+            Wire(eventInfo, "m_progress", AreaHChild(eventPage, "Progress"));
+            Wire(eventInfo, "m_daily", AreaHChild(eventPage, "Daily"));
+            Wire(eventInfo, "m_global", AreaHChild(eventPage, "Global", typeof(UI.Content.EventProgress)));
+            Wire(eventInfo, "m_eventRewardParent", AreaHChild(eventPage, "Rewards").transform);
+            Wire(eventInfo, "m_eventRewardPrefab", AreaHChild(prefabs, "EventPrizebox", typeof(UI.Content.EventPrizebox)));
+            Wire(eventInfo, "m_leaderboardPanel", AreaHLeaderboard(eventPage, prefabs, "Leaderboard", false).gameObject);
+            Wire(eventInfo, "m_tabUILeaderboard", AreaHLeaderboard(eventPage, prefabs, "TabLeaderboard", false));
+            GameObject tutorial = AreaHChild(eventPage, "Tutorial");
+            Wire(eventInfo, "m_tutorialContent", tutorial);
+            Wire(eventInfo, "m_topTutorialText", AreaHChild(tutorial.transform, "Top", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(eventInfo, "m_bottomTutorialText", AreaHChild(tutorial.transform, "Bottom", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(eventInfo.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(eventInfo.Setup));
+
+            UI.Content.LeaderboardsMenu leaderboards = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.LeaderboardsMenu>((int)UI.MenuPageIdentifier.leaderboards);
+            leaderboards.m_leaderboardUIController = AreaHLeaderboard(leaderboards.transform, prefabs, "Leaderboard", true);
+
+            // An event dialog's button opens the events page on the dialog's event.
+            foreach (UI.DialogPageIdentifier eventDialog in new[] { UI.DialogPageIdentifier.event_advert, UI.DialogPageIdentifier.event_teaser })
+            {
+                UI.DialogPage dialog = UI.GuiPageRegistry.Instance.LoadPage<UI.DialogPage>((int)eventDialog);
+                Wire(dialog.GetComponentInChildren<UI.Content.EventDialogUIButton>(true), "m_contentController", dialog);
+            }
+
+            // Results: the distance bar of each team slot counts up as the page comes up.
+            UI.MenuPage results = UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.results);
+            UI.Content.DistanceBarHandler[] bars = results.GetComponentsInChildren<UI.Content.DistanceBarHandler>(true);
+            for (int slot = 0; slot < bars.Length; ++slot)
+            {
+                Transform bar = bars[slot].transform;
+                Wire(bars[slot], "m_slot", slot);
+                Wire(bars[slot], "m_progressBar", AreaHReference(AreaHChild(bar, "Bar", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>(), "fillAmount"));
+                Wire(bars[slot], "m_progressValue", AreaHReference(AreaHChild(bar, "Value", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
+                Wire(bars[slot], "m_progressTarget", AreaHReference(AreaHChild(bar, "Target", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
+                Wire(bar.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(bars[slot].StartCounter));
+            }
+
+            // The menu HUD: the inbox badge and the XP bar with the level.
+            UI.OverlayPage menuHud = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.event_nav);
+            UI.Content.InboxNotification inbox = menuHud.GetComponentInChildren<UI.Content.InboxNotification>(true);
+            Wire(inbox, "m_notificationElement", AreaHChild(inbox.transform, "Badge"));
+            Wire(inbox, "m_inboxButtonCallout", AreaHChild(inbox.transform, "Callout"));
+            AreaHXPProgress(menuHud.GetComponentInChildren<UI.Content.XPProgress>(true));
+
+            // The in-run HUD: the distance label, and the mission panels opened with it.
+            UI.OverlayPage hud = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingameHUD);
+            Wire(hud, "m_distanceLabel", hud.GetComponentInChildren<UI.Content.DistanceRunLabel>(true));
+            UI.OpenOverlayPage openMissions = hud.GetComponentInChildren<UI.OpenOverlayPage>(true);
+            Wire(openMissions, "m_pageToOpen", UI.OverlayPageIdentifier.ingame_mission);
+            Wire(openMissions.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(openMissions.OpenPage));
+
+            UI.Content.IngameMission missions = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingame_mission).GetComponentInChildren<UI.Content.IngameMission>(true);
+            missions.m_singleMission = AreaHMission(missions.transform, "SingleMission", true, true);
+            missions.m_leftMission = AreaHMission(missions.transform, "LeftMission", true, true);
+            missions.m_rightMission = AreaHMission(missions.transform, "RightMission", true, false);
+            missions.m_redStarRings = AreaHMission(missions.transform, "RedStarRings", false, false);
+            Wire(missions.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(missions.ShowMissions));
+
+            UI.Content.IngameEvent ingameEvent = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingame_event).GetComponentInChildren<UI.Content.IngameEvent>(true);
+            UI.Content.IngameMission.MissionDetails eventPanel = AreaHMission(ingameEvent.transform, "Event", false, false);
+            ingameEvent.m_singleEvent.m_event = eventPanel.m_mission;
+            ingameEvent.m_singleEvent.m_startAnim = eventPanel.m_startAnim;
+            ingameEvent.m_singleEvent.m_leaveAnim = eventPanel.m_leaveAnim;
+            Wire(ingameEvent.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(ingameEvent.ShowEvents));
+
+            UI.Content.NextScoreHud nextScore = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingame_friend_score).GetComponentInChildren<UI.Content.NextScoreHud>(true);
+            Wire(nextScore, "m_hudAnimator", nextScore.gameObject.AddComponent<Animator>());
+            Wire(nextScore, "m_friendImage", AreaHChild(nextScore.transform, "Picture", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>());
+            Wire(nextScore, "m_friendScore", AreaHChild(nextScore.transform, "Difference", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(nextScore, "m_friendScoreBoundary", AreaHChild(nextScore.transform, "Boundary", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(nextScore, "m_friendName", AreaHChild(nextScore.transform, "Name", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+
+            UI.OverlayPage feedback = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.sprite_ingame_feedback);
+            UnityEngine.UI.Image[] feedbackImages = feedback.GetComponentsInChildren<UnityEngine.UI.Image>(true);
+            Wire(feedback, "m_behaviourText", feedback.GetComponentInChildren<UnityEngine.UI.Text>(true));
+            Wire(feedback, "m_spriteImage", feedbackImages[0]);
+            Wire(feedback, "m_backgroundImage", feedbackImages[1]);
+
+            UI.OverlayPage textBox = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ftue_text_box);
+            Wire(textBox, "m_textProperty", AreaHReference(textBox.GetComponentInChildren<UnityEngine.UI.Text>(true), "text"));
         }
 
         // Loads the saved player, the language strings and the resources, in that order.
         private IEnumerator LoadGame()
         {
+            HLPropertyStore.Load();
+            LoadingProgress = 0.5f;
+            yield return null;
+            PlayerStateManager.Instance.LoadPlayerState();
+            LoadingProgress = 0.75f;
             yield return null;
         }
 
+        // The title page; its button leads on to the landing page. A development build also shows
+        // the debug status overlay (frame rate and server time).
         private void OpenFirstPage()
         {
+            SonicDash.UI.MenuSystem.Instance.MoveToPage(SonicDash.UI.MenuPageIdentifier.splash);
+#if DEVELOPMENT_BUILD
+            SonicDash.UI.OverlaySystem.Instance.ShowPage(SonicDash.UI.OverlayPageIdentifier.debug_status);
+#endif
+        }
+    
+
+        // Sets a field that a scene would have set, private serialized fields included.
+        private static void Wire(object target, string field, object value)
+        {
+            System.Reflection.FieldInfo info = null;
+            for (System.Type type = target.GetType(); info == null && type != null; type = type.BaseType)
+            {
+                info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            }
+            info.SetValue(target, value);
+        }
+
+        // B: the intro cutscene prefab, with one camera shot and the Eggman animator.
+        private static Cutscene AreaBCutscenePrefab(Transform prefabs)
+        {
+            GameObject cutsceneObject = new GameObject("Cutscene");
+            cutsceneObject.transform.SetParent(prefabs, false);
+            Cutscene cutscene = cutsceneObject.AddComponent<Cutscene>();
+            GameObject shot = new GameObject("CameraShot");
+            shot.transform.SetParent(cutsceneObject.transform, false);
+            GameObject eggman = new GameObject("Eggman");
+            eggman.transform.SetParent(cutsceneObject.transform, false);
+            Wire(cutscene, "m_cameraProxies", new[] { shot.AddComponent<SonicDash.Cameras.CameraProxy>() });
+            Wire(cutscene, "m_cameraAnimators", new[] { shot.AddComponent<Animator>() });
+            Wire(cutscene, "m_eggmanAnimator", eggman.AddComponent<Animator>());
+            return cutscene;
+        }
+
+        // B: a lighting prefab with one set of lighting values for every device.
+        private static ZoneLighting AreaBZoneLightingPrefab(Transform prefabs, string name, Color light)
+        {
+            GameObject lightingObject = new GameObject(name);
+            lightingObject.transform.SetParent(prefabs, false);
+            ZoneLighting lighting = lightingObject.AddComponent<ZoneLighting>();
+            System.Type dataType = typeof(ZoneLighting).GetNestedType("LightingData", System.Reflection.BindingFlags.NonPublic);
+            object data = System.Activator.CreateInstance(dataType, true);
+            Wire(data, "m_ambientLightColor", light);
+            Wire(data, "m_fogLightColor", light);
+            System.Array lightingData = System.Array.CreateInstance(dataType, 1);
+            lightingData.SetValue(data, 0);
+            Wire(lighting, "m_lightingData", lightingData);
+            return lighting;
+        }
+
+        private static UnlockableFeature AreaBFeature(string name, int level, SonicDash.FTUE.FTUEManager.Phase phase, Lorsalio.Localisation.LanguageStringIdentifier id, SonicDash.UI.MenuPageIdentifier showMePage)
+        {
+            UnlockableFeature feature = new UnlockableFeature();
+            feature.m_name = name;
+            feature.m_unlockLevel = level;
+            feature.m_FTUEPhaseToTrigger = phase;
+            feature.m_localisationId = id;
+            feature.m_showMeTargetPage = showMePage;
+            return feature;
+        }
+
+        // B: the back key closes the top dialog, else goes back one menu page.
+        private static void AreaBBackKey()
+        {
+            if (!SonicDash.UI.DialogSystem.Instance.Empty)
+            {
+                SonicDash.UI.DialogSystem.Instance.CloseCurrentPage();
+            }
+            else if (SonicDash.UI.MenuSystem.Instance.CanMoveBack)
+            {
+                SonicDash.UI.MenuSystem.Instance.MoveToPreviousPage();
+            }
+        }
+
+        // B: the swipe overlay's animation tells GameSwipe when it has swept in (the run loads) and
+        // when it is removed. Waits a frame so that the page roots exist.
+        private static IEnumerator AreaBHookSwipeOverlay()
+        {
+            yield return null;
+            SonicDash.UI.OverlayPage page = SonicDash.UI.GuiPageRegistry.Instance.LoadPage<SonicDash.UI.OverlayPage>((int)SonicDash.UI.OverlayPageIdentifier.game_swipe);
+            GameSwipe swipe = page.gameObject.AddComponent<GameSwipe>();
+            MonoBehaviourEvents swipeAnimation = page.gameObject.AddComponent<MonoBehaviourEvents>();
+            UnityEngine.Events.UnityEvent sweptIn = new UnityEngine.Events.UnityEvent();
+            sweptIn.AddListener(swipe.TriggerLoading);
+            UnityEngine.Events.UnityEvent removed = new UnityEngine.Events.UnityEvent();
+            removed.AddListener(swipe.TriggerStartRunning);
+            Wire(swipeAnimation, "m_onEnable", sweptIn);
+            Wire(swipeAnimation, "m_onDisable", removed);
+        }
+    
+        // D: a speed descriptor whose levels rise by step from the first level's speed, each lasting duration seconds.
+        private static Utils.SpeedDescriptor AreaDSpeed(GameObject owner, int levels, float speed, float step, float duration)
+        {
+            Utils.SpeedDescriptor descriptor = owner.AddComponent<Utils.SpeedDescriptor>();
+            Utils.SpeedDescriptor.SpeedHolder[] speeds = new Utils.SpeedDescriptor.SpeedHolder[levels];
+            for (int i = 0; i < levels; ++i)
+            {
+                speeds[i] = new Utils.SpeedDescriptor.SpeedHolder();
+                speeds[i].m_ProgressCurve = new AnimationCurve(new Keyframe(0.0f, 0.0f, 1.0f, 1.0f), new Keyframe(1.0f, 1.0f, 1.0f, 1.0f));
+                speeds[i].m_minSpeed = speed + step * i;
+                speeds[i].m_MaxSpeed = speed + step * (i + 1);
+                speeds[i].m_Duration = duration;
+            }
+            Wire(descriptor, "m_speeds", speeds);
+            return descriptor;
+        }
+
+        // D: a prefab pool object holding the given prefabs.
+        private static nwPrefabPool AreaDPool(Transform parent, string name, params GameObject[] prefabs)
+        {
+            GameObject poolObject = new GameObject(name);
+            poolObject.transform.SetParent(parent, false);
+            nwPrefabPool pool = poolObject.AddComponent<nwPrefabPool>();
+            Wire(pool, "m_prefabs", new System.Collections.Generic.List<GameObject>(prefabs));
+            return pool;
+        }
+
+        // D: a prefab object named name carrying a T.
+        private static T AreaDPrefab<T>(Transform holder, string name) where T : Component
+        {
+            GameObject prefab = new GameObject(name);
+            prefab.transform.SetParent(holder, false);
+            return prefab.AddComponent<T>();
+        }
+
+        // D: a track piece 30 units long, its spline three knots down the middle of the piece.
+        private static Track.TrackPiece AreaDPiece(Transform holder, Track.TrackPiece.Type type)
+        {
+            Track.TrackPiece piece = AreaDPrefab<Track.TrackPiece>(holder, type.ToString());
+            Splines.LightWeightSpline spline = piece.gameObject.AddComponent<Splines.LightWeightSpline>();
+            float[] lut = new float[Splines.Knot.numDiv + 1];
+            for (int i = 0; i < lut.Length; ++i)
+            {
+                lut[i] = (float)i / Splines.Knot.numDiv;
+            }
+            Splines.LightWeightSpline.LightWeightKnot[] knots = new Splines.LightWeightSpline.LightWeightKnot[3];
+            for (int i = 0; i < knots.Length; ++i)
+            {
+                knots[i] = new Splines.LightWeightSpline.LightWeightKnot();
+                Splines.KnotTrackType.Type knotType = type == Track.TrackPiece.Type.Gap ? Splines.KnotTrackType.Type.Gap : Splines.KnotTrackType.Type.Track;
+                knots[i].Initialise(Matrix4x4.TRS(new Vector3(0.0f, 0.0f, 15.0f * i), Quaternion.identity, Vector3.one), knotType, i < 2 ? 15.0f : 0.0f, new Vector3(0.0f, 0.0f, -5.0f), new Vector3(0.0f, 0.0f, 5.0f), lut);
+            }
+            Wire(spline, "m_knots", knots);
+            Wire(spline, "m_totalLength", 30.0f);
+            Wire(piece, "m_type", type);
+            Wire(piece, "m_spline", spline);
+            return piece;
+        }
+
+        private static Track.ScenicSegment AreaDScenic(Transform holder, Track.ScenicSegment.Type type)
+        {
+            Track.ScenicSegment scenic = AreaDPrefab<Track.ScenicSegment>(holder, "Scenic" + type);
+            scenic.m_type = type;
+            return scenic;
+        }
+
+        // D: an obstacle with its hard collider child.
+        private static Track.TrackObstacle AreaDObstacle(Transform holder, string name, Track.TrackObstacle.Type type)
+        {
+            Track.TrackObstacle obstacle = AreaDPrefab<Track.TrackObstacle>(holder, name);
+            obstacle.m_type = type;
+            GameObject colliders = new GameObject(Track.TrackObstacle.HardCollidersObjectName, typeof(BoxCollider));
+            colliders.transform.SetParent(obstacle.transform, false);
+            Wire(colliders.AddComponent<ObstacleCollision>(), "m_collisionType", ObstacleCollision.Density.Hard);
+            return obstacle;
+        }
+
+        private static Skybox.SkyboxController AreaDSkybox(Transform holder, string zone)
+        {
+            Skybox.SkyboxController skybox = AreaDPrefab<Skybox.SkyboxController>(holder, zone + "Skybox");
+            GameObject rotator = new GameObject("VerticalRotator");
+            rotator.transform.SetParent(skybox.transform, false);
+            GameObject model = new GameObject("Model");
+            model.transform.SetParent(rotator.transform, false);
+            Wire(skybox, "m_verticalRotator", rotator);
+            Wire(skybox, "m_model", model);
+            return skybox;
+        }
+
+        // D: the track objects the templates place (each a TrackObject), and the pools they come from.
+        private static GameObject[] AreaDObjectPrefabs(Transform holder)
+        {
+            System.Collections.Generic.List<GameObject> objects = new System.Collections.Generic.List<GameObject>();
+            foreach (string name in new[] { "PowerUp", "PowerUpRings", "PowerUpEnerbeam" })
+            {
+                Objects.PowerUp powerUp = AreaDPrefab<Objects.PowerUp>(holder, name);
+                Wire(powerUp, "m_powerUpType", name == "PowerUp" ? Objects.PowerUp.Type.RandomPowerUp : name == "PowerUpRings" ? Objects.PowerUp.Type.RandomRSRorRingBundles : Objects.PowerUp.Type.Enerbeam);
+                objects.Add(powerUp.gameObject);
+            }
+            foreach (Objects.Enemy.Kind kind in new[] { Objects.Enemy.Kind.Bee, Objects.Enemy.Kind.Crab, Objects.Enemy.Kind.MotoBug, Objects.Enemy.Kind.BeeWithAttack })
+            {
+                Objects.Enemy enemy = AreaDPrefab<Objects.Enemy>(holder, "Enemy" + kind);
+                enemy.m_kind = kind;
+                GameObject model = new GameObject("Model", typeof(Animator));
+                model.transform.SetParent(enemy.transform, false);
+                if (kind == Objects.Enemy.Kind.MotoBug)
+                {
+                    AreaDSpeed(enemy.gameObject, 1, 8.0f, 0.0f, 1.0f);
+                    Wire(enemy.gameObject.AddComponent<Track.TrackMovable>(), "m_activationDistance", 40.0f);
+                    model.AddComponent<Track.TrackMovableAnimatorHelper>();
+                }
+                if (kind == Objects.Enemy.Kind.BeeWithAttack)
+                {
+                    Objects.EnemyAttack attack = AreaDPrefab<Objects.EnemyAttack>(enemy.transform, "Attack");
+                    GameObject beam = new GameObject("Beam", typeof(BoxCollider));
+                    beam.transform.SetParent(attack.transform, false);
+                    Wire(attack, "m_attackRepresentation", beam);
+                    Wire(attack, "m_attackPreLoadTime", 1.5f);
+                    Wire(attack, "m_attackDuration", 2.0f);
+                }
+                objects.Add(enemy.gameObject);
+            }
+            objects.Add(AreaDPrefab<Objects.Hoop>(holder, "ObjectHoop").gameObject);
+            objects.Add(AreaDPrefab<Objects.Dashpad>(holder, "Dashpad").gameObject);
+            objects.Add(AreaDPrefab<Objects.Reference>(holder, "Reference").gameObject);
+            objects.Add(AreaDPrefab<Objects.RewindCheckpoint>(holder, "RewindCheckpoint").gameObject);
+            objects.Add(AreaDPrefab<Objects.Spring>(holder, "Spring").gameObject);
+            objects.Add(AreaDPrefab<Objects.LightWeightRingStreak>(holder, "RingStreak").gameObject);
+            objects.Add(AreaDPrefab<Objects.OverlayTrigger>(holder, "OverlayTrigger").gameObject);
+            objects.Add(AreaDTrigger(holder, "TutorialJump", UI.OverlayPageIdentifier.gesture_up, true, 0));
+            objects.Add(AreaDTrigger(holder, "TutorialJumpDone", UI.OverlayPageIdentifier.gesture_up, false, 0));
+            objects.Add(AreaDTrigger(holder, "TutorialKnuckles", UI.OverlayPageIdentifier.knuckle_slam, true, 0));
+            objects.Add(AreaDTrigger(holder, "TutorialKnucklesDone", UI.OverlayPageIdentifier.knuckle_slam, false, 1));
+            objects.Add(AreaDTrigger(holder, "TutorialShadow", UI.OverlayPageIdentifier.shadow_ftue_01, true, 0));
+            objects.Add(AreaDTrigger(holder, "TutorialShadowDone", UI.OverlayPageIdentifier.shadow_ftue_01, false, 2));
+            objects.Add(AreaDTrigger(holder, "TutorialBoss", UI.OverlayPageIdentifier.eggman_ftue_01, true, 0));
+            objects.Add(AreaDTrigger(holder, "TutorialBossDone", UI.OverlayPageIdentifier.eggman_ftue_01, false, 3));
+            objects.Add(AreaDBossMine(holder, "BossMine", Objects.BossMine.MineType.Permanent).gameObject);
+            foreach (GameObject prefab in objects)
+            {
+                prefab.AddComponent<Track.TrackObject>();
+            }
+            return objects.ToArray();
+        }
+
+        // D: a tutorial trigger opening (with the sideways and roll input locked) or closing a page, and completing tutorial 1 Knuckles, 2 Shadow or 3 boss.
+        private static GameObject AreaDTrigger(Transform holder, string name, UI.OverlayPageIdentifier page, bool open, int completes)
+        {
+            Objects.OverlayTrigger trigger = AreaDPrefab<Objects.OverlayTrigger>(holder, name);
+            trigger.Page = page;
+            trigger.Behaviour = open ? Objects.OverlayTrigger.TriggerBehaviour.OpenPage : Objects.OverlayTrigger.TriggerBehaviour.ClosePage;
+            trigger.LeftDisabled = open;
+            trigger.RightDisabled = open;
+            trigger.RollDisabled = open;
+            trigger.CompleteKnucklesTutorial = completes == 1;
+            trigger.CompleteShadowTutorial = completes == 2;
+            trigger.CompleteBossTutorial = completes == 3;
+            return trigger.gameObject;
+        }
+
+        private static Objects.BossMine AreaDBossMine(Transform holder, string name, Objects.BossMine.MineType type)
+        {
+            Objects.BossMine mine = AreaDPrefab<Objects.BossMine>(holder, name);
+            Wire(mine, "m_type", type);
+            return mine;
+        }
+
+        // D: the boss: its controller, behaviour, mines, movement, effects, animation, templates and speed.
+        private static Boss.BossController AreaDBoss(Transform holder)
+        {
+            Boss.BossController boss = AreaDPrefab<Boss.BossController>(holder, "EggmanBoss");
+            GameObject bossObject = boss.gameObject;
+            bossObject.AddComponent<Boss.BossEggmanBehaviour>();
+            Boss.BossEggmanWeaponController weapon = bossObject.AddComponent<Boss.BossEggmanWeaponController>();
+            Wire(weapon, "m_permanentMine", AreaDBossMine(boss.transform, "PermanentMine", Objects.BossMine.MineType.Permanent));
+            Wire(weapon, "m_interactableMine", AreaDBossMine(boss.transform, "InteractableMine", Objects.BossMine.MineType.Interactable));
+            bossObject.AddComponent<Boss.BossMovementController>();
+            bossObject.AddComponent<Boss.BossEggmanEffectsController>();
+            Wire(bossObject.AddComponent<Boss.BossEggmanAnimationController>(), "m_animator", bossObject.AddComponent<Animator>());
+            Wire(bossObject.AddComponent<Track.TrackGeneratorTemplates>(), "m_group", Templates.TemplateGroups.Group.Boss);
+            AreaDSpeed(bossObject, 1, 18.0f, 0.0f, 60.0f);
+            return boss;
+        }
+
+        // C: builds an object tree from the data file Resources/Scene/<name>: each object has a name,
+        // its components by type name with their serialized fields, and children ("active": false
+        // leaves one switched off). The root stays switched off, for the caller to finish and wake.
+        private static GameObject AreaCBuild(string name)
+        {
+            using (System.Text.Json.JsonDocument document = System.Text.Json.JsonDocument.Parse(Resources.Load<TextAsset>("Scene/" + name).text))
+            {
+                return AreaCObject(document.RootElement, null);
+            }
+        }
+
+        private static GameObject AreaCObject(System.Text.Json.JsonElement entry, Transform parent)
+        {
+            GameObject created = new GameObject(entry.GetProperty("name").GetString());
+            System.Text.Json.JsonElement value;
+            if (parent == null || (entry.TryGetProperty("active", out value) && !value.GetBoolean()))
+            {
+                created.SetActive(false);
+            }
+            created.transform.SetParent(parent, false);
+            foreach (System.Text.Json.JsonProperty component in entry.GetProperty("components").EnumerateObject())
+            {
+                JsonUtility.FromJsonOverwrite(component.Value.GetRawText(), created.AddComponent(typeof(EntryPoint).Assembly.GetType(component.Name)));
+            }
+            if (entry.TryGetProperty("children", out value))
+            {
+                foreach (System.Text.Json.JsonElement child in value.EnumerateArray())
+                {
+                    AreaCObject(child, created.transform);
+                }
+            }
+            return created;
+        }
+
+        // C: a sprite's effect prefab: the effect root and its particles.
+        private static Sprites.SpriteEffects AreaCSpriteEffect(Transform sprite)
+        {
+            GameObject effect = new GameObject("Effect");
+            effect.transform.SetParent(sprite, false);
+            new GameObject("Particles", typeof(ParticleSystem)).transform.SetParent(effect.transform, false);
+            return effect.AddComponent<Sprites.SpriteEffects>();
+        }
+
+        // C: the criteria missions and events track: each counts a stat of the run (the key is the
+        // stat's name) or, for score, combo and character level, reads the game directly.
+        private static System.Collections.Generic.List<Missions.MissionCriteria> AreaCMissionCriteria()
+        {
+            System.Collections.Generic.List<Missions.MissionCriteria> criteria = new System.Collections.Generic.List<Missions.MissionCriteria>();
+            foreach (Missions.MissionCriteria.CriteriaType type in System.Enum.GetValues(typeof(Missions.MissionCriteria.CriteriaType)))
+            {
+                string stat = AreaCCriteriaStat(type);
+                PlayerStats.Stat runStat;
+                bool usesStat = System.Enum.TryParse(stat + "_Run", out runStat);
+                if (usesStat || type == Missions.MissionCriteria.CriteriaType.CriteriaScore || type == Missions.MissionCriteria.CriteriaType.CriteriaComboLength || type == Missions.MissionCriteria.CriteriaType.CriteriaCharacterLevel)
+                {
+                    Missions.MissionCriteria entry = new Missions.MissionCriteria(stat);
+                    entry.Type = type;
+                    entry.UsePlayerStat = usesStat;
+                    entry.PlayerStat = runStat;
+                    criteria.Add(entry);
+                }
+            }
+            return criteria;
+        }
+
+        private static string AreaCCriteriaStat(Missions.MissionCriteria.CriteriaType type)
+        {
+            switch (type)
+            {
+                case Missions.MissionCriteria.CriteriaType.CriteriaDistance: return "DistanceRun";
+                case Missions.MissionCriteria.CriteriaType.CriteriaCollectRings: return "RingsCollected";
+                case Missions.MissionCriteria.CriteriaType.CriteriaBankRings: return "RingsBanked";
+                case Missions.MissionCriteria.CriteriaType.CriteriaDestroyEnemy: return "EnemiesDestroyed";
+                case Missions.MissionCriteria.CriteriaType.CriteriaDestroyBee: return "BeeDestroyed";
+                case Missions.MissionCriteria.CriteriaType.CriteriaDestroyCrab: return "CrabDestroyed";
+                case Missions.MissionCriteria.CriteriaType.CriteriaDestroyMotoBug: return "MotoBugDestroyed";
+                case Missions.MissionCriteria.CriteriaType.CriteriaDestroyMines: return "MinesDestroyed";
+                case Missions.MissionCriteria.CriteriaType.CriteriaUseDash: return "UsedDash";
+                case Missions.MissionCriteria.CriteriaType.CriteriaDashDistance: return "DashDistance";
+                case Missions.MissionCriteria.CriteriaType.CriteriaRollDistance: return "RollDistance";
+                case Missions.MissionCriteria.CriteriaType.CriteriaJumpObstacle: return "JumpedObstacle";
+                case Missions.MissionCriteria.CriteriaType.CriteriaJumpEnemy: return "JumpedEnemy";
+                case Missions.MissionCriteria.CriteriaType.CriteriaCollectOrbs: return "OrbsCollected";
+                case Missions.MissionCriteria.CriteriaType.CriteriaUsedPowerup: return "CollectedPowerup";
+                case Missions.MissionCriteria.CriteriaType.CriteriaEnerbeamDistance: return "EnerbeamDistance";
+                case Missions.MissionCriteria.CriteriaType.CriteriaRailDistance: return "RailGrindDistance";
+                case Missions.MissionCriteria.CriteriaType.CriteriaNearMiss: return "NearMiss";
+                case Missions.MissionCriteria.CriteriaType.CriteriaSmashObjectsDuringDash: return "SmashedObjectsDuringDash";
+                case Missions.MissionCriteria.CriteriaType.CriteriaAvoidDamageDistance: return "DamageAvoidedDistance";
+                case Missions.MissionCriteria.CriteriaType.CriteriaAccumulateCombo: return "ComboAccumulation";
+            }
+            return type.ToString().Substring("Criteria".Length);
+        }
+    
+
+        // E: the tuning every character falls back on, with working curves and an enerbeam whip.
+        private static void AreaEDefaultParameters(Transform holder)
+        {
+            Player.CharacterDefaultParameters defaults = new GameObject("CharacterDefaultParameters").AddComponent<Player.CharacterDefaultParameters>();
+            defaults.m_mainTrackMovementControllerParameters.m_jumpingHeight = AreaECurve(0.0f, 0.0f, 0.35f, 1.0f, 0.7f, 0.0f);
+            defaults.m_mainTrackMovementControllerParameters.m_postEventAcceleration = AreaECurve(0.0f, 0.5f, 2.0f, 1.0f);
+            defaults.m_animationControllerParameters.m_gradientAnimationMultiplier = AreaECurve(0.0f, 1.0f);
+            defaults.m_characterSwapControllerParameters.m_leavingCurve = AreaECurve(0.0f, 0.0f, 1.0f, 1.0f);
+            defaults.m_characterSwapControllerParameters.m_arrivingCurve = AreaECurve(0.0f, 0.0f, 1.0f, 1.0f);
+            defaults.m_characterSwapControllerParameters.m_swapOffsetFromCenterLane = new Vector3(Track.TrackPiece.LaneWidth, 0.0f, -2.0f);
+
+            GameObject whip = new GameObject("EnerbeamWhip");
+            whip.transform.SetParent(holder, false);
+            GameObject whipMesh = new GameObject("enerbeam_mesh", typeof(Renderer));
+            whipMesh.transform.SetParent(whip.transform, false);
+            defaults.m_enerbeamControllerParameters.m_enerbeamWhipModel = whip;
+        }
+
+        // E: a playable character: model with animator and ball/body switch, hand bone, near-miss
+        // and jump-over triggers, movement, animation, swap and invincibility parts.
+        private static Player.Character AreaECharacter(Transform team, Constants.CharacterDefines.Type type)
+        {
+            GameObject characterObject = new GameObject(type.ToString(), typeof(Rigidbody));
+            characterObject.transform.SetParent(team, false);
+
+            GameObject model = new GameObject("Model");
+            model.transform.SetParent(characterObject.transform, false);
+            Animator animator = model.AddComponent<Animator>();
+            CharacterAnimationEvents animationEvents = model.AddComponent<CharacterAnimationEvents>();
+            GameObject ball = new GameObject("Ball");
+            ball.transform.SetParent(model.transform, false);
+            GameObject body = new GameObject("Body");
+            body.transform.SetParent(model.transform, false);
+            Renderer bodyRenderer = body.AddComponent<Renderer>();
+            Wire(animationEvents, "m_ballModel", ball);
+            Wire(animationEvents, "m_skeletonModel", body);
+            GameObject hand = new GameObject("HandBone");
+            hand.transform.SetParent(model.transform, false);
+
+            GameObject nearMissObject = new GameObject("NearMiss");
+            nearMissObject.transform.SetParent(characterObject.transform, false);
+            Player.Components.NearMissController nearMiss = nearMissObject.AddComponent<Player.Components.NearMissController>();
+            Wire(nearMiss, "m_collider", nearMissObject.AddComponent<BoxCollider>());
+            Wire(nearMiss, "m_sizeRunning", new Vector3(3.0f, 2.0f, 2.0f));
+            Wire(nearMiss, "m_sizeRolling", new Vector3(3.0f, 1.0f, 2.0f));
+            GameObject jumpObject = new GameObject("JumpDetection");
+            jumpObject.transform.SetParent(characterObject.transform, false);
+            Player.Components.JumpDetectionController jumpDetection = jumpObject.AddComponent<Player.Components.JumpDetectionController>();
+            jumpDetection.m_collider = jumpObject.AddComponent<SphereCollider>();
+            jumpDetection.m_collider.radius = 0.5f;
+
+            Player.Character character = characterObject.AddComponent<Player.Character>();
+            character.SetCharType(type);
+            Wire(character.MainTrackMovementController, "m_animationEvents", animationEvents);
+            Wire(character.AnimationController, "m_animator", new System.Collections.Generic.List<Animator> { animator });
+            Wire(character.Invincibility, "m_playerMesh", bodyRenderer);
+            Wire(character, "m_handBone", hand);
+            characterObject.AddComponent<Player.Components.CharacterSwapController>();
+            // Off until the Team lines it up for a run.
+            characterObject.SetActive(false);
+            return character;
+        }
+
+        // E: the turbo charger's prizes (its prize class is private to it).
+        private static System.Array AreaETurboPrizes(float[] multipliers, int[] weights)
+        {
+            System.Type prizeType = typeof(Gameplay.TurboCharger).GetNestedType("TurboChargePrizes", System.Reflection.BindingFlags.NonPublic);
+            System.Array prizes = System.Array.CreateInstance(prizeType, multipliers.Length);
+            for (int i = 0; i < multipliers.Length; ++i)
+            {
+                object prize = System.Activator.CreateInstance(prizeType);
+                Wire(prize, "m_addtionalMultiplier", multipliers[i]);
+                Wire(prize, "m_weight", weights[i]);
+                prizes.SetValue(prize, i);
+            }
+            return prizes;
+        }
+
+        // E: a prefab pool on the owner holding one plain prefab per name.
+        private static nwPrefabPool AreaEPool(GameObject owner, Transform holder, params string[] names)
+        {
+            nwPrefabPool pool = owner.AddComponent<nwPrefabPool>();
+            foreach (string name in names)
+            {
+                GameObject prefab = new GameObject(name);
+                prefab.transform.SetParent(holder, false);
+                pool.AddPrefab(prefab);
+            }
+            return pool;
+        }
+
+        // E: the game camera under its controller, and the state machine with its follow proxies.
+        private static void AreaECameras()
+        {
+            GameObject controllerObject = new GameObject("CameraController");
+            controllerObject.SetActive(false);
+            GameObject cameraObject = new GameObject("Main Camera");
+            cameraObject.transform.SetParent(controllerObject.transform, false);
+            Camera camera = cameraObject.AddComponent<Camera>();
+            cameraObject.AddComponent<Cameras.CameraWobble>();
+            cameraObject.AddComponent<Cameras.CameraDrawDistanceConfiguration>();
+            Wire(controllerObject.AddComponent<Cameras.CameraController>(), "m_mainCamera", camera);
+            controllerObject.SetActive(true);
+
+            GameObject machineObject = new GameObject("CameraStateMachine");
+            machineObject.SetActive(false);
+            Cameras.CameraStateMachine machine = machineObject.AddComponent<Cameras.CameraStateMachine>();
+            Wire(machine, "m_followCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("FollowCamera", 8.0f, -15.0f) });
+            Wire(machine, "m_highRailsFollowCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("HighRailsCamera", 10.0f, -25.0f) });
+            Wire(machine, "m_followUnderObstaclesCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("RollUnderCamera", 6.0f, -5.0f) });
+            Wire(machine, "m_followUnderLerpCurve", AreaECurve(0.0f, 0.0f, 10.0f, 1.0f));
+            Wire(machine, "m_teamSwapCamera", AreaEFollowProxy("TeamSwapCamera", 12.0f, -20.0f));
+            Wire(machine, "m_dashCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("DashCamera", 11.0f, -12.0f) });
+            Cameras.CameraProxy enerbeamProxy = AreaEProxy("EnerbeamCamera");
+            enerbeamProxy.gameObject.AddComponent<Cameras.CameraEnerbeam>();
+            Wire(machine, "m_enerBeamCamera", enerbeamProxy);
+            Wire(machine, "m_springJumpCamera", AreaEFollowProxy("SpringJumpCamera", 14.0f, -30.0f));
+            Wire(machine, "m_springJumpCameraWeightCurve", AreaECurve(0.0f, 0.0f, 0.5f, 1.0f, 1.0f, 0.0f));
+            machineObject.SetActive(true);
+        }
+
+        // E: a camera proxy for every character.
+        private static Cameras.CameraProxy AreaEProxy(string name)
+        {
+            Cameras.CameraProxy proxy = new GameObject(name).AddComponent<Cameras.CameraProxy>();
+            Wire(proxy, "m_characterFilter", Utils.BitFlags32.AllSelectedNonFlags<Constants.CharacterDefines.Type>());
+            return proxy;
+        }
+
+        // E: a proxy that trails the runner at the distance, pitched by the angle.
+        private static Cameras.CameraProxy AreaEFollowProxy(string name, float distance, float pitch)
+        {
+            Cameras.CameraProxy proxy = AreaEProxy(name);
+            Cameras.CameraSplineTrackFollow follow = proxy.gameObject.AddComponent<Cameras.CameraSplineTrackFollow>();
+            Wire(follow, "m_distanceFromTarget", distance);
+            Wire(follow, "m_latitudinalRotationAngle", 180.0f);
+            Wire(follow, "m_longditudinalRotationAngle", pitch);
+            Wire(follow, "m_lookAheadOffset", new Vector3(0.0f, 1.0f, 5.0f));
+            Wire(follow, "m_middleLaneWeight", 0.5f);
+            return proxy;
+        }
+
+        // E: a curve through (time, value) pairs.
+        private static AnimationCurve AreaECurve(params float[] timeValuePairs)
+        {
+            Keyframe[] keys = new Keyframe[timeValuePairs.Length / 2];
+            for (int i = 0; i < keys.Length; ++i)
+            {
+                keys[i] = new Keyframe(timeValuePairs[2 * i], timeValuePairs[2 * i + 1]);
+            }
+            return new AnimationCurve(keys);
+        }
+
+        // H: a UI object under the parent with the components; switched off while they are added,
+        // so under a switched-off parent nothing of it runs yet.
+        private static GameObject AreaHChild(Transform parent, string name, params System.Type[] components)
+        {
+            GameObject child = new GameObject(name, typeof(RectTransform));
+            child.SetActive(false);
+            child.transform.SetParent(parent, false);
+            foreach (System.Type component in components)
+            {
+                child.AddComponent(component);
+            }
+            child.SetActive(true);
+            return child;
+        }
+
+        // H: a reference to a property of a UI component, as a scene sets one.
+        private static UI.PropertyReference AreaHReference(Component target, string property)
+        {
+            UI.PropertyReference reference = new UI.PropertyReference();
+            reference.target = target;
+            reference.property = property;
+            return reference;
+        }
+
+        // H: an event that calls the action.
+        private static UnityEngine.Events.UnityEvent AreaHCall(UnityEngine.Events.UnityAction action)
+        {
+            UnityEngine.Events.UnityEvent call = new UnityEngine.Events.UnityEvent();
+            call.AddListener(action);
+            return call;
+        }
+
+        // H: the XP bar's level label, bar and "xp/next" label.
+        private static void AreaHXPProgress(UI.Content.XPProgress xp)
+        {
+            Wire(xp, "m_currentLevelText", AreaHReference(AreaHChild(xp.transform, "Level", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
+            Wire(xp, "m_experienceProgressBar", AreaHReference(AreaHChild(xp.transform, "Bar", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>(), "fillAmount"));
+            Wire(xp, "XPProgressText", AreaHChild(xp.transform, "Experience", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+        }
+
+        // H: one picture object per character id, in id order.
+        private static GameObject[] AreaHPerCharacter(Transform parent, string name)
+        {
+            GameObject[] perCharacter = new GameObject[Constants.CharacterDefines.NumCharacterIDs];
+            for (int id = 0; id < perCharacter.Length; ++id)
+            {
+                perCharacter[id] = AreaHChild(parent, name + (Constants.CharacterDefines.Type)id, typeof(UnityEngine.UI.Image));
+            }
+            return perCharacter;
+        }
+
+        // H: the character slots of a page, in order: each shows its character's picture, or a lock.
+        private static UI.Content.CharacterSlotSpecificContent[] AreaHCharacterSlots(Transform page, bool characterSelect)
+        {
+            UI.Content.CharacterSlotSpecificContent[] slots = page.GetComponentsInChildren<UI.Content.CharacterSlotSpecificContent>(true);
+            for (int slot = 0; slot < slots.Length; ++slot)
+            {
+                Wire(slots[slot], "m_slot", slot);
+                Wire(slots[slot], "m_characterSelectSlot", characterSelect);
+                Wire(slots[slot], "m_characterContent", AreaHPerCharacter(slots[slot].transform, "Character"));
+                GameObject locked = AreaHChild(slots[slot].transform, "Locked");
+                locked.SetActive(false);
+                Wire(slots[slot], "m_characterContentLocked", locked);
+            }
+            return slots;
+        }
+
+        // H: an in-run panel, hidden until shown, with its animator and its in and out animations;
+        // a mission panel shows a mission of chain A or B.
+        private static UI.Content.IngameMission.MissionDetails AreaHMission(Transform parent, string name, bool missionBox, bool chainA)
+        {
+            UI.Content.IngameMission.MissionDetails panel = new UI.Content.IngameMission.MissionDetails();
+            panel.m_mission = AreaHChild(parent, name, typeof(Animator));
+            panel.m_mission.SetActive(false);
+            if (missionBox)
+            {
+                Wire(panel.m_mission.AddComponent<UI.Content.MissionBox>(), "m_chainA", chainA);
+            }
+            panel.m_startAnim = new AnimationClip();
+            panel.m_startAnim.name = name + "In";
+            panel.m_startAnim.length = 0.5f;
+            panel.m_leaveAnim = new AnimationClip();
+            panel.m_leaveAnim.name = name + "Out";
+            panel.m_leaveAnim.length = 0.5f;
+            return panel;
+        }
+
+        // H: a leaderboard list: a scroll view with pull-to-refresh and focus, the list, the
+        // player's row and the prefabs of the other rows. A finished fetch rebuilds the list.
+        private static UI.Content.LeaderboardUIController AreaHLeaderboard(Transform parent, Transform prefabs, string name, bool friendsOnly)
+        {
+            GameObject root = AreaHChild(parent, name);
+            UnityEngine.UI.ScrollRect scroll = AreaHChild(root.transform, "Scroll", typeof(UnityEngine.UI.ScrollRect)).GetComponent<UnityEngine.UI.ScrollRect>();
+            GameObject list = AreaHChild(scroll.transform, "List", typeof(UnityEngine.UI.VerticalLayoutGroup));
+            scroll.content = (RectTransform)list.transform;
+            UI.Content.UIScrollRectFocus focus = scroll.gameObject.AddComponent<UI.Content.UIScrollRectFocus>();
+            Wire(focus, "m_scrollRect", scroll);
+            PullDownRefresh pull = scroll.gameObject.AddComponent<PullDownRefresh>();
+
+            UI.Content.LeaderboardUIController controller = root.AddComponent<UI.Content.LeaderboardUIController>();
+            Wire(controller, "m_isAlwaysFriendsLeaderboard", friendsOnly);
+            Wire(controller, "m_leaderboardObject", list);
+            Wire(controller, "m_playerLeaderboardEntry", AreaHChild(scroll.transform, "PlayerEntry", typeof(UI.Content.LeaderboardUIEntry)));
+            Wire(controller, "m_friendLeaderboardEntry", AreaHChild(prefabs, name + "FriendEntry", typeof(UI.Content.LeaderboardUIEntry)));
+            Wire(controller, "m_fakeFriendLeaderboardEntry", AreaHChild(prefabs, name + "FakeFriendEntry", typeof(UI.Content.LeaderboardUIEntry)));
+            Wire(controller, "m_friendRequestLeaderboardEntry", AreaHChild(prefabs, name + "RequestEntry", typeof(UI.Content.LeaderboardUIEntry)));
+            Wire(controller, "m_rectFocus", focus);
+            Wire(controller, "m_pullDownRefresh", pull);
+            Wire(controller, "m_onFinishedReloadingLeaderboard", AreaHCall(controller.RefreshAnimationFinihed));
+            Wire(pull, "m_onRefresh", AreaHCall(controller.RefreshLeaderbaord));
+            return controller;
         }
     }
 }

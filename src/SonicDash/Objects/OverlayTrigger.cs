@@ -2,7 +2,7 @@ using UnityEngine;
 using SonicDash.Utils;
 using SonicDash.Player;
 using SonicDash.UI;
-using SonicDash.Event;
+using SonicDash.Events;
 using SonicDash.FTUE;
 using SonicDash.Track;
 

@@ -42,6 +42,7 @@ namespace SonicDash.Objects
             OrbMagnet,
             ScoreDoubler,
             RedStarRing,
+            BOOST,
         }
 
         [SerializeField]

@@ -26,10 +26,10 @@ namespace SonicDash.Sprites
         private SpriteEffects m_effectPrefab = null;
         
         [SerializeField]
-        public LanguageStringIdentifier NameStringIdentifier = null;
+        public LanguageStringIdentifier NameStringIdentifier = LanguageStringIdentifier.None;
         
         [SerializeField]
-        public LanguageStringIdentifier AbilityStringIdentifier = null;
+        public LanguageStringIdentifier AbilityStringIdentifier = LanguageStringIdentifier.None;
 
         [SerializeField]
         private bool m_isEnabledInGame = true;

@@ -2,8 +2,6 @@ using System;
 
 using UnityEngine;
 
-using nwPrefabPool = PrefabPool;
-
 namespace SonicDash.Track
 {
 	public class TrackObject : TrackPlaceable

@@ -6,8 +6,6 @@ using SonicDash.Player;
 using SonicDash.Objects;
 using SonicDash.Gameplay;
 
-using nwPrefabPool = PrefabPool;
-
 namespace SonicDash.Track
 {
 	public class TrackObstacle : TrackPlaceable
@@ -29,6 +27,17 @@ namespace SonicDash.Track
 			DecorationNormalToRail,
 			DecorationRailToNormal,
 			DecorationNormalEndFall,
+		}
+
+		public enum ObstacleType
+		{
+			Hazard,
+			GroundDecoration,
+		}
+
+		public ObstacleType Category
+		{
+			get { return m_type >= Type.DecorationNormalToRail ? ObstacleType.GroundDecoration : ObstacleType.Hazard; }
 		}
 
 		public enum Placement

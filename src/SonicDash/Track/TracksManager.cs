@@ -324,13 +324,12 @@ namespace SonicDash.Track
 
         void Awake()
         {
+            Instance = this;
             StartCoroutine(LoadTemplates());
         }
 
         void Start()
         {
-            Instance = this;
-
             HLEventDispatch.RegisterInterest("InitialGameLoadComplete", this, HLEventDispatch.Priority.Highest);
             HLEventDispatch.RegisterInterest("StartRunning", this, HLEventDispatch.Priority.Highest);
             HLEventDispatch.RegisterInterest("EndRunning", this, HLEventDispatch.Priority.Highest);
@@ -419,7 +418,7 @@ namespace SonicDash.Track
             // Override for debug.
             if (GeneratingFromEditor && TrackResourcesManager.Instance.GetSpeedDescriptor().m_overrideLevel >= 0)
             {
-                TrackResourcesManager.Instance.GetSpeedDescriptor().SetProgressToLevel(TrackResourcesManager.Instance.GetSpeedDescriptor().m_overrideLevel, useSpeedFromLastOverrideLevelFixed: false);
+                TrackResourcesManager.Instance.GetSpeedDescriptor().SetProgressToLevel(TrackResourcesManager.Instance.GetSpeedDescriptor().m_overrideLevel, fromStart: false);
             }
             int nextGenDiff = GetDifficultyAtNextNegmentGenerationPoint();
             if (nextGenDiff != m_pendingDifficulty)

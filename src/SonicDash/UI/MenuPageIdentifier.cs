@@ -24,6 +24,7 @@ namespace SonicDash.UI
 		sprite_select = -1420084983,
 		sprite_drop = -204539229,
 		mission_prize = 524365008,
-		multiplierup = -551787562
+		multiplierup = -551787562,
+		trials = -1575258095
 	}
 }

@@ -62,6 +62,9 @@ namespace SonicDash.UI
         public override void Hide()
         {
             base.Hide();
+
+            DialogSystem.Instance.OnSystemOpened -= DialogSystemOpenedHandler;
+            DialogSystem.Instance.OnSystemClosed -= DialogSystemClosedHandler;
         }
 
         /// <summary>
@@ -78,6 +81,9 @@ namespace SonicDash.UI
         [HideInInspector]
         protected override void ShowComplete()
         {
+            DialogSystem.Instance.OnSystemOpened += DialogSystemOpenedHandler;
+            DialogSystem.Instance.OnSystemClosed += DialogSystemClosedHandler;
+
             base.ShowComplete();
         }
 

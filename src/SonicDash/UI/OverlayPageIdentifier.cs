@@ -41,6 +41,8 @@ namespace SonicDash.UI
         ingame_switch = 673495704,
         info = 48440092,
         info_results = -1898112717,
-        knuckle_slam = -1434779717
+        knuckle_slam = -1434779717,
+        event_nav = 1917336106,
+        invalid = 992181093
     }
 }

@@ -6,7 +6,7 @@ namespace SonicDash.UI
 
 	public class PauseButton : MonoBehaviour
 	{
-		void Start()
+		void OnEnable()
 		{
 			HLEventDispatch.RegisterInterest("OnGamePause", this);
 			HLEventDispatch.RegisterInterest("OnGameUnpause", this);

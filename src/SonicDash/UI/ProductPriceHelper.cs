@@ -64,7 +64,7 @@ namespace SonicDash.UI
 			RefreshFields();
 		}
 
-		void OnUpdate()
+		void Update()
 		{
 			if(m_liveUpdate)
 			{

@@ -8,5 +8,9 @@ namespace UnityEngine
         public AddComponentMenuAttribute(string menuName)
         {
         }
+
+        public AddComponentMenuAttribute(string menuName, int order)
+        {
+        }
     }
 }

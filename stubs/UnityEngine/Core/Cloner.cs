@@ -11,6 +11,7 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
+        private static readonly MethodInfo s_memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
         private static readonly HashSet<string> s_bookkeeping = new HashSet<string> { "m_gameObject", "m_awoken", "m_onEnableSent", "m_destroyed", "m_id", "m_parent", "Children", "ComponentList" };
 
         internal static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
@@ -89,14 +90,36 @@ namespace UnityEngine
                 {
                     if (!s_bookkeeping.Contains(field.Name) && !field.IsInitOnly)
                     {
-                        object value = field.GetValue(source);
-                        Object engineObject = value as Object;
-                        Object mapped;
-                        field.SetValue(target, engineObject != null && map.TryGetValue(engineObject, out mapped) ? mapped : value);
+                        field.SetValue(target, CopyEngineValue(field.GetValue(source), map));
                     }
                 }
             }
             Serializer.CopyFields(source, target, map, 0);
+        }
+
+        // A clone gets its own copy of an engine component's arrays and small value objects, and
+        // new events without the original's run-time listeners, as in the engine.
+        private static object CopyEngineValue(object value, Dictionary<Object, Object> map)
+        {
+            Object engineObject = value as Object;
+            Object mapped;
+            if (engineObject != null)
+            {
+                return map.TryGetValue(engineObject, out mapped) ? mapped : value;
+            }
+            if (value is UnityEngine.Events.UnityEventBase)
+            {
+                return Activator.CreateInstance(value.GetType(), true);
+            }
+            if (value is Array)
+            {
+                return ((Array)value).Clone();
+            }
+            if (value != null && value.GetType().IsClass && value.GetType().Assembly == typeof(Object).Assembly && !(value is Delegate))
+            {
+                return s_memberwiseClone.Invoke(value, null);
+            }
+            return value;
         }
     }
 }

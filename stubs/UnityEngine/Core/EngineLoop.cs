@@ -2,7 +2,9 @@
  * Engine stand-in: THE HOST'S HOOK. The host (host/) and the tests call RunFrame to run one frame
  * as the engine would: Start for new scripts, FixedUpdate, Update, due Invokes, coroutines,
  * LateUpdate, end-of-frame coroutines, then the deferred Destroys. Time moves on by a fixed step
- * each frame, so runs repeat exactly. Nothing in the game's scripts calls this class.
+ * each frame, so runs repeat exactly. They also feed the device's input here (PressKey, TouchPath,
+ * Tap, Swipe, SetAcceleration); each frame takes its share before any script runs. Nothing in the
+ * game's scripts calls this class.
  */
 using System;
 using System.Collections;
@@ -58,8 +60,10 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.Advance(FrameStep);
+            InputFeed.NextFrame();
             RunStarts();
             Broadcast("FixedUpdate");
+            TriggerPass.Run();
             Broadcast("Update");
             RunInvokes();
             RunCoroutines(false);
@@ -89,7 +93,37 @@ namespace UnityEngine
             return condition();
         }
 
-        /// <summary>Sends an application message (OnApplicationPause, OnApplicationFocus, OnApplicationQuit) to every live script.</summary>
+        /// <summary>Presses a key in the next frame (GetKeyDown); it is released in the frame after (GetKeyUp).</summary>
+        public static void PressKey(KeyCode key)
+        {
+            InputFeed.PressKey(key);
+        }
+
+        /// <summary>Queues one finger's path in screen pixels, a point a frame: Began at the first, Moved, Ended at the last.</summary>
+        public static void TouchPath(params Vector2[] points)
+        {
+            InputFeed.TouchPath(points);
+        }
+
+        /// <summary>Queues a tap: a touch that begins in one frame and ends in the next at the same place.</summary>
+        public static void Tap(Vector2 position)
+        {
+            InputFeed.TouchPath(new Vector2[] { position, position });
+        }
+
+        /// <summary>Queues a swipe ("left", "right", "up" or "down") of one inch from the middle of the screen over five frames.</summary>
+        public static void Swipe(string direction)
+        {
+            InputFeed.Swipe(direction);
+        }
+
+        /// <summary>Sets the device's acceleration (its tilt), as Input.acceleration reports it.</summary>
+        public static void SetAcceleration(Vector3 acceleration)
+        {
+            Input.acceleration = acceleration;
+        }
+
+        /// <summary>Sends an application message (OnApplicationPause, OnApplicationFocus, OnApplicationQuit) to every live script; on quit the PlayerPrefs are saved, as the engine does.</summary>
         public static void SendApplicationMessage(string message, object value)
         {
             foreach (Component component in s_components.ToArray())
@@ -98,6 +132,10 @@ namespace UnityEngine
                 {
                     Messages.Send(component, message, value);
                 }
+            }
+            if (message == "OnApplicationQuit")
+            {
+                PlayerPrefs.SaveIfUsed();
             }
         }
 
@@ -116,6 +154,7 @@ namespace UnityEngine
             s_coroutines.Clear();
             s_invokes.Clear();
             s_destroys.Clear();
+            InputFeed.Reset();
         }
 
         private static void RunStarts()

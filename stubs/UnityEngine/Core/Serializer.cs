@@ -131,6 +131,10 @@ namespace UnityEngine
                 }
                 return list;
             }
+            if (value is UnityEngine.Events.UnityEventBase && value.GetType().Assembly == typeof(Object).Assembly)
+            {
+                return Activator.CreateInstance(value.GetType(), true);
+            }
             if (depth >= MaxDepth || value.GetType().Assembly == typeof(Object).Assembly)
             {
                 return value;

@@ -22,6 +22,11 @@ namespace UnityEngine
             get { return new Vector2(0f, 0f); }
         }
 
+        public float magnitude
+        {
+            get { return Mathf.Sqrt(x * x + y * y); }
+        }
+
         public void Set(float newX, float newY)
         {
             x = newX;
@@ -49,6 +54,16 @@ namespace UnityEngine
         {
             t = Mathf.Clamp01(t);
             return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
+        }
+
+        public static Vector2 operator +(Vector2 a, Vector2 b)
+        {
+            return new Vector2(a.x + b.x, a.y + b.y);
+        }
+
+        public static Vector2 operator -(Vector2 a, Vector2 b)
+        {
+            return new Vector2(a.x - b.x, a.y - b.y);
         }
 
         public static Vector2 operator *(Vector2 a, float d)

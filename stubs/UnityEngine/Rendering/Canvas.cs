@@ -2,5 +2,6 @@ namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
     {
+        public Camera worldCamera { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using SonicDash.Constants;
-using SonicDash.Gameplay.Magnetizer;
+using static SonicDash.Gameplay.Magnetizer;
 using SonicDash.Objects;
 using SonicDash.SpriteBehaviour;
 using SonicDash.Sprites;

@@ -197,7 +197,7 @@ namespace SonicDash.Player.Components
 		/// </summary>
 		public void UpdateValues(TeamSwapCharacterInformation other)
 		{
-			Utilities.DeepCopy_Slow(other, this);
+			global::Utilities.DeepCopy_Slow(other, this);
 		}
 
 		/// <summary>

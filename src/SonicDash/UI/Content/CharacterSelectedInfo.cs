@@ -239,14 +239,14 @@ namespace SonicDash.UI.Content
 
 		public void SelectedCharacter(CharacterDefines.Type selected)
 		{
-			if(DialogSystem.Instance.CurrentPageID == DialogPageIdentifier.winvip || 
-			   DialogSystem.Instance.NextPageID == DialogPageIdentifier.winvip)
+			if(DialogSystem.Instance.CurrentPageID == (int)DialogPageIdentifier.won_VIP || 
+			   DialogSystem.Instance.NextPageID == (int)DialogPageIdentifier.won_VIP)
 				return;
 				s_character = selected;
 
 			    s_nextLevelSpecial = false;
 
-				if(selected != CharacterDefines.Type.Sonic)
+				if(selected != CharacterDefines.Type.None)
 				{
 				    int index = CharacterDefines.GetCharacterID(s_character);
 

@@ -6,7 +6,6 @@ using SMU = SonicDash.UI.Managed;
 using Lorsalio.Localisation;
 using SonicDash.Economy;
 using SonicDash.Events;
-using SonicDash.Utilities.Text;
 using UnityEngine.UI;
 using Lorsalio.Localisation;
 using Lorsalio;

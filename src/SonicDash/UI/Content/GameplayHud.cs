@@ -3,6 +3,7 @@ using System.Text;
 using UnityEngine.Events;
 using SonicDash.Sprites;
 using SonicDash.SpriteBehaviour;
+using Sprite = UnityEngine.Sprite;
 
 namespace SonicDash.UI.Content
 {

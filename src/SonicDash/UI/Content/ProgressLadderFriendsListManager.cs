@@ -76,6 +76,7 @@ namespace SonicDash.UI.Content
 				if( m_scoreLeaderboard.GetPlayerId ( i ) == m_currentPlayerID)
 				{
 					updatePlayer = true;
+					if (m_myself != null) Destroy(m_myself.gameObject);
 					GameObject playerItemToInstance = (GameObject)Instantiate(m_playerItemPrefab);
 					m_myself = playerItemToInstance.GetComponent<ProgressLadderFriendItem>();
 					

@@ -35,7 +35,7 @@ namespace SonicDash.UI.Content
             }
 
             m_ringsBanked = Gameplay.Scoring.Instance.CurrentHeldRings;
-            m_multiplierValue = (int)PlayerStats.Instance.GetStat(PlayerStats.Stat.Stages_Run);
+            m_multiplierValue = (int)PlayerStats.Instance.GetStat(PlayerStats.Stat.Stages_Run) + 1;
 
             base.Show(parameters);
 

@@ -1,0 +1,10 @@
+/*
+ * The game server's reply status codes.
+ */
+namespace CTNetTypes
+{
+    public enum CTNetErrors
+    {
+        success = 0,
+    }
+}

@@ -1,0 +1,58 @@
+/*
+ * The dialog shown while the server enters the player into an event for the first time. When the
+ * entry is confirmed the event is kept as entered and its run commences; a failed entry just
+ * closes the dialog. Commencing an event run spends its tickets, enrols the player and asks the
+ * game flow for an event run.
+ */
+using SonicDash.Constants;
+using SonicDash.Events;
+
+namespace SonicDash.UI.Content
+{
+    using Event = SonicDash.Events.Event;
+
+    public class EventEnterDialog : DialogPage
+    {
+        private static Event s_event;
+
+        public static void SetEvent(Event theEvent)
+        {
+            s_event = theEvent;
+        }
+
+        public static void EventCommence(Event theEvent)
+        {
+            using (PlayerStateWriter writer = new PlayerStateWriter("Event Run Start"))
+            {
+                MonoSingleton<TicketManager>.Instance.SpendTickets(writer, theEvent.Cost);
+            }
+            MonoSingleton<EventsController>.Instance.StartEventRun(theEvent);
+            MonoSingleton<GameFlow>.Instance.GameStartSelected(RunType.Event, theEvent);
+        }
+
+        public override void Show(object parameters)
+        {
+            base.Show(parameters);
+            HLEventDispatch.RegisterInterest("EnterEventResponse", this);
+        }
+
+        public override void Hide()
+        {
+            HLEventDispatch.UnregisterInterest("EnterEventResponse", this);
+            base.Hide();
+        }
+
+        private void Event_EnterEventResponse(CTNet.EventEnterResult result)
+        {
+            Close();
+            if (result == CTNet.EventEnterResult.Ok && s_event != null)
+            {
+                using (PlayerStateWriter writer = new PlayerStateWriter("Event Entered"))
+                {
+                    writer.PlayerState.AddEnteredEvent(s_event.EventId);
+                }
+                EventCommence(s_event);
+            }
+        }
+    }
+}

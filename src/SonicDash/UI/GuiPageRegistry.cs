@@ -1,0 +1,205 @@
+/*
+ * Turns a page id into a page object, standing in for the page scenes (s_menu_<id>, s_dialog_<id>,
+ * s_overlay_<id>). A page is created on first use as a GameObject named after its identifier,
+ * under the root tagged for its kind ("Menu Root", "Dialog Root", "Overlay Root"), and kept for
+ * later use. Its content comes from the table below: the components of the page object (the page
+ * component first), then one child object for each further list, as a scene holds its buttons and
+ * widgets. A page missing from the table is a plain MenuPage, DialogPage or OverlayPage.
+ */
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using SonicDash.DebugMenu;
+using SonicDash.UI.Content;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace SonicDash.UI
+{
+    public sealed class GuiPageRegistry
+    {
+        public static readonly GuiPageRegistry Instance = new GuiPageRegistry();
+
+        private static readonly Dictionary<int, Type[][]> s_pageContents = new Dictionary<int, Type[][]>
+        {
+            { (int)MenuPageIdentifier.splash, new[] { new[] { typeof(MenuPage) }, new[] { typeof(OpenMenuPage), typeof(Button) } } },
+            { (int)MenuPageIdentifier.landing, new[] { new[] { typeof(LandingPage) }, new[] { typeof(OpenMenuPage), typeof(Button) },
+                new[] { typeof(CharacterSlotSpecificContent) }, new[] { typeof(CharacterSlotSpecificContent) }, new[] { typeof(CharacterSlotSpecificContent) },
+                new[] { typeof(SpriteSlotImageSelector), typeof(Image) }, new[] { typeof(SpriteSlotImageSelector), typeof(Image) }, new[] { typeof(SpriteSlotImageSelector), typeof(Image) },
+                new[] { typeof(RedStarRingsLabel), typeof(Text) } } },
+            { (int)MenuPageIdentifier.characterselect, new[] { new[] { typeof(CharacterSelectPage) },
+                new[] { typeof(CharacterSlotSpecificContent) }, new[] { typeof(CharacterSlotSpecificContent) }, new[] { typeof(CharacterSlotSpecificContent) } } },
+            { (int)MenuPageIdentifier.settings, new[] { new[] { typeof(MenuPage) }, new[] { typeof(OpenMenuPage), typeof(Button) } } },
+            { (int)MenuPageIdentifier.Events_Info, new[] { new[] { typeof(Content.EventInfo), typeof(MonoBehaviourEvents) } } },
+            { (int)MenuPageIdentifier.progressLadder, new[] { new[] { typeof(ProgressLadder) }, new[] { typeof(XPProgress) } } },
+            { (int)MenuPageIdentifier.events, new[] { new[] { typeof(EventsMenu) } } },
+            { (int)MenuPageIdentifier.leaderboards, new[] { new[] { typeof(LeaderboardsMenu) } } },
+            { (int)MenuPageIdentifier.results, new[] { new[] { typeof(MenuPage) }, new[] { typeof(DistanceBarHandler), typeof(MonoBehaviourEvents) }, new[] { typeof(CloseOverlayPage), typeof(MonoBehaviourEvents) },
+                new[] { typeof(DistanceBarHandler), typeof(MonoBehaviourEvents) }, new[] { typeof(DistanceBarHandler), typeof(MonoBehaviourEvents) } } },
+            { (int)MenuPageIdentifier.pause, new[] { new[] { typeof(MenuPage) }, new[] { typeof(RequestPause) }, new[] { typeof(PauseScreenEventInfo) } } },
+            { (int)MenuPageIdentifier.debug, new[] { new[] { typeof(MenuPage) },
+                new[] { typeof(DebugGainRingsHandler) }, new[] { typeof(DebugModifyXP) }, new[] { typeof(DebugResetAllXP) },
+                new[] { typeof(DebugModifyGM) }, new[] { typeof(DebugUnlockCharsHandler) }, new[] { typeof(DebugResetToOneChar) },
+                new[] { typeof(ToggleSONICLockButtonHandler) }, new[] { typeof(ToggleTAILSLockButtonHandler) },
+                new[] { typeof(ToggleTAILSPurchaseButtonHandler) }, new[] { typeof(ToggleKNUCKLESLockButtonHandler) },
+                new[] { typeof(ToggleKNUCKLESPurchaseButtonHandler) }, new[] { typeof(ToggleAMYLockButtonHandler) },
+                new[] { typeof(ToggleSTICKSLockButtonHandler) }, new[] { typeof(ResetSaveButtonHandler) },
+                new[] { typeof(ToggleResetDifficultyHelper) }, new[] { typeof(ToggleFPSDebug) }, new[] { typeof(ToggleGyroDebug) },
+                new[] { typeof(GooglePlayButtonHandler), typeof(Button) }, new[] { typeof(DebugCrash) },
+                new[] { typeof(ToggleHUDInvisibleHandler) }, new[] { typeof(ToggleTutorialButtonHandler) } } },
+            { (int)MenuPageIdentifier.debug_abilities, new[] { new[] { typeof(MenuPage) },
+                new[] { typeof(ToggleInvincibilityHandler) }, new[] { typeof(DebugSmashMode) }, new[] { typeof(ToggleTestEnerbeam) } } },
+            { (int)MenuPageIdentifier.debug_popups, new[] { new[] { typeof(MenuPage) },
+                new[] { typeof(LaunchLevelUpRewardInterstitial) }, new[] { typeof(DebugAddInboxRewards) } } },
+            { (int)DialogPageIdentifier.general_information, new[] { new[] { typeof(DialogGeneralInformation) } } },
+            { (int)DialogPageIdentifier.tickets, new[] { new[] { typeof(TicketsDialog) } } },
+            { (int)DialogPageIdentifier.ticketsconfirm, new[] { new[] { typeof(DialogPage), typeof(TicketsConfirm) } } },
+            { (int)DialogPageIdentifier.turbo_charger, new[] { new[] { typeof(TurboChargerDialog) } } },
+            { (int)DialogPageIdentifier.league_ranking, new[] { new[] { typeof(LeagueRankingDialog) } } },
+            { (int)DialogPageIdentifier.level_up_interstitial, new[] { new[] { typeof(LevelUpInterstitialDialog) } } },
+            { (int)DialogPageIdentifier.won_VIP, new[] { new[] { typeof(DialogPage), typeof(WonVipDialog) } } },
+            { (int)OverlayPageIdentifier.ingameHUD, new[] { new[] { typeof(GameplayHud) }, new[] { typeof(PauseButton), typeof(Button) }, new[] { typeof(DistanceRunLabel), typeof(Text) },
+                new[] { typeof(TeamSwapInformation) }, new[] { typeof(OpenOverlayPage), typeof(MonoBehaviourEvents) } } },
+            { (int)OverlayPageIdentifier.event_nav, new[] { new[] { typeof(MenuHud) }, new[] { typeof(OpenPreviousMenuPage), typeof(Button) }, new[] { typeof(InboxNotification) }, new[] { typeof(XPProgress) } } },
+            { (int)OverlayPageIdentifier.ingame_mission, new[] { new[] { typeof(OverlayPage) }, new[] { typeof(IngameMission), typeof(MonoBehaviourEvents) } } },
+            { (int)OverlayPageIdentifier.ingame_event, new[] { new[] { typeof(OverlayPage) }, new[] { typeof(IngameEvent), typeof(MonoBehaviourEvents) } } },
+            { (int)OverlayPageIdentifier.ingame_friend_score, new[] { new[] { typeof(OverlayPage) }, new[] { typeof(NextScoreHud) } } },
+            { (int)OverlayPageIdentifier.ingame_ringsbanked, new[] { new[] { typeof(RingsBanked) } } },
+            { (int)OverlayPageIdentifier.sprite_ingame_feedback, new[] { new[] { typeof(SpriteBehaviourOverlay) }, new[] { typeof(Text) }, new[] { typeof(Image) }, new[] { typeof(Image) } } },
+            { (int)OverlayPageIdentifier.ftue_text_box, new[] { new[] { typeof(GenericTextBox) }, new[] { typeof(Text) } } },
+            { (int)OverlayPageIdentifier.event_pop_up, new[] { new[] { typeof(EventPopUp) } } },
+            { (int)DialogPageIdentifier.character_select_info, new[] { new[] { typeof(DialogPage), typeof(CharacterSelectedInfoDisplay) } } },
+            { (int)DialogPageIdentifier.event_enter, new[] { new[] { typeof(EventEnterDialog) } } },
+            { (int)DialogPageIdentifier.event_advert, new[] { new[] { typeof(DialogContentController) }, new[] { typeof(EventDialogUIButton), typeof(Button) } } },
+            { (int)DialogPageIdentifier.event_teaser, new[] { new[] { typeof(DialogContentController) }, new[] { typeof(EventDialogUIButton), typeof(Button) } } },
+            { (int)OverlayPageIdentifier.debug_status, new[] { new[] { typeof(OverlayPage) }, new[] { typeof(FPSText), typeof(Text) }, new[] { typeof(HLTimeText), typeof(Text) } } },
+        };
+
+        // What a page scene would have set up beyond its components: serialized values and event wiring.
+        private static readonly Dictionary<int, Action<GameObject>> s_pageSetups = new Dictionary<int, Action<GameObject>>
+        {
+            { (int)MenuPageIdentifier.splash, page =>
+                {
+                    OpenMenuPage openLanding = page.GetComponentInChildren<OpenMenuPage>(true);
+                    SetField(openLanding, "m_pageToOpen", MenuPageIdentifier.landing);
+                    SetField(openLanding, "m_replaceCurrent", true);
+                } },
+            { (int)MenuPageIdentifier.landing, page => SetField(page.GetComponentInChildren<OpenMenuPage>(true), "m_pageToOpen", MenuPageIdentifier.settings) },
+            { (int)MenuPageIdentifier.settings, page => SetField(page.GetComponentInChildren<OpenMenuPage>(true), "m_pageToOpen", MenuPageIdentifier.debug) },
+            { (int)MenuPageIdentifier.results, page =>
+                {
+                    // The results page takes the in-game HUD away when it comes up after a run.
+                    CloseOverlayPage closeHud = page.GetComponentInChildren<CloseOverlayPage>(true);
+                    SetField(closeHud, "m_pageToClose", OverlayPageIdentifier.ingameHUD);
+                    UnityEvent onEnable = new UnityEvent();
+                    onEnable.AddListener(closeHud.ClosePage);
+                    SetField(closeHud.GetComponent<MonoBehaviourEvents>(), "m_onEnable", onEnable);
+                } },
+            { (int)OverlayPageIdentifier.event_nav, page =>
+                {
+                    OpenPreviousMenuPage backButton = page.GetComponentInChildren<OpenPreviousMenuPage>(true);
+                    SetField(backButton, "m_defaultPage", MenuPageIdentifier.landing);
+                    SetField(page.GetComponent<MenuHud>(), "m_backButton", backButton.gameObject);
+                } },
+        };
+
+        private readonly Dictionary<int, GuiPage> m_loadedPages = new Dictionary<int, GuiPage>();
+
+        private GuiPageRegistry() { }
+
+        /// <summary>
+        /// The page with the passed id if it has been created and is still there, else null.
+        /// </summary>
+        public T GetGuiPageIfLoaded<T>(int id) where T : GuiPage
+        {
+            GuiPage page;
+            if (m_loadedPages.TryGetValue(id, out page) && page != null)
+            {
+                return page as T;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The page with the passed id, created (switched off, ready to be shown) if it isn't there yet.
+        /// </summary>
+        public T LoadPage<T>(int id) where T : GuiPage
+        {
+            T page = GetGuiPageIfLoaded<T>(id);
+            if (page != null)
+            {
+                return page;
+            }
+
+            string identifier;
+            string rootTag;
+            Type pageType;
+            if (Enum.IsDefined(typeof(MenuPageIdentifier), id))
+            {
+                identifier = ((MenuPageIdentifier)id).ToString();
+                rootTag = "Menu Root";
+                pageType = typeof(MenuPage);
+            }
+            else if (Enum.IsDefined(typeof(DialogPageIdentifier), id))
+            {
+                identifier = ((DialogPageIdentifier)id).ToString();
+                rootTag = "Dialog Root";
+                pageType = typeof(DialogPage);
+            }
+            else
+            {
+                identifier = ((OverlayPageIdentifier)id).ToString();
+                rootTag = "Overlay Root";
+                pageType = typeof(OverlayPage);
+            }
+
+            Type[][] content;
+            if (!s_pageContents.TryGetValue(id, out content))
+            {
+                content = new[] { new[] { pageType } };
+            }
+
+            GameObject pageObject = new GameObject(identifier);
+            pageObject.SetActive(false);
+            GameObject root = GameObject.FindWithTag(rootTag);
+            if (root != null)
+            {
+                pageObject.transform.SetParent(root.transform, false);
+            }
+            pageObject.AddComponent<Canvas>();
+            foreach (Type type in content[0])
+            {
+                pageObject.AddComponent(type);
+            }
+            for (int i = 1; i < content.Length; ++i)
+            {
+                GameObject child = new GameObject(content[i][0].Name);
+                child.transform.SetParent(pageObject.transform, false);
+                foreach (Type type in content[i])
+                {
+                    if (child.GetComponent(type) == null)
+                    {
+                        child.AddComponent(type);
+                    }
+                }
+            }
+
+            Action<GameObject> setup;
+            if (s_pageSetups.TryGetValue(id, out setup))
+            {
+                setup(pageObject);
+            }
+
+            page = pageObject.GetComponent<T>();
+            page.Identifier = identifier;
+            m_loadedPages[id] = page;
+            return page;
+        }
+    
+        private static void SetField(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        }
+    }
+}

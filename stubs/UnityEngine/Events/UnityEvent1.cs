@@ -1,0 +1,29 @@
+/*
+ * Engine stand-in: an event with one argument with real AddListener, RemoveListener and Invoke.
+ */
+using System;
+
+namespace UnityEngine.Events
+{
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call)
+        {
+            AddDelegate(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            RemoveDelegate(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (Delegate listener in Listeners())
+            {
+                ((UnityAction<T0>)listener)(arg0);
+            }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace UnityEngine
+{
+    public class Gyroscope
+    {
+        public bool enabled { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+}

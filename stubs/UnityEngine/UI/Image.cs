@@ -1,0 +1,8 @@
+namespace UnityEngine.UI
+{
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite { get; set; }
+        public float fillAmount { get; set; } = 1.0f;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class LayoutGroup : UIBehaviour
+    {
+        public RectOffset padding { get; set; } = new RectOffset();
+
+        public abstract void SetLayoutVertical();
+    }
+}
