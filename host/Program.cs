@@ -1,15 +1,18 @@
 /*
- * The start: does the engine's part. It loads the first scene (the object holding EntryPoint),
+ * The start: does the engine's part. It starts the game server's stand-in on this machine and
+ * points the client at it, loads the first scene (the object holding EntryPoint),
  * then runs frames and, between them, takes commands from standard input as the device and the UI
  * event system would deliver them:
  *   frames N                  run N frames
  *   tap <Component>.<Method>  call a button handler on the active component of that type
+ *   swipe left|right|up|down  swipe a finger across the screen
  *   key Escape                press a key for one frame
  *   quit                      send OnApplicationQuit and stop
  */
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using SonicDash.Loaders;
 using UnityEngine;
 
@@ -19,6 +22,7 @@ public static class Program
     {
         Application.persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "save");
         Directory.CreateDirectory(Application.persistentDataPath);
+        CTNet.BaseURL = GameServer.Start(0, Path.Combine(Application.persistentDataPath, "server.json"));
         new GameObject("EntryPoint", typeof(EntryPoint));
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -31,21 +35,44 @@ public static class Program
             switch (words[0])
             {
                 case "frames":
-                    EngineLoop.RunFrames(words.Length > 1 ? int.Parse(words[1]) : 1);
+                    RunFrames(words.Length > 1 ? int.Parse(words[1]) : 1);
                     break;
                 case "tap":
                     Tap(words[1]);
-                    EngineLoop.RunFrame();
+                    RunFrames(1);
+                    break;
+                case "swipe":
+                    EngineLoop.Swipe(words[1]);
+                    RunFrames(5);
+                    break;
+                case "key":
+                    EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+                    RunFrames(2);
                     break;
                 case "quit":
-                    EngineLoop.SendApplicationMessage("OnApplicationQuit", null);
-                    return 0;
+                    return Quit();
                 default:
                     Console.WriteLine("host: unknown command " + line);
                     break;
             }
         }
+        return Quit();
+    }
+
+    // Frames keep a little real time between them, so that server replies arrive as on a device.
+    private static void RunFrames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            EngineLoop.RunFrame();
+            Thread.Sleep(5);
+        }
+    }
+
+    private static int Quit()
+    {
         EngineLoop.SendApplicationMessage("OnApplicationQuit", null);
+        GameServer.Stop();
         return 0;
     }
 

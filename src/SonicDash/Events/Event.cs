@@ -140,13 +140,9 @@ namespace SonicDash.Events
             return TimeDisplayUtility.FormatTimeRemaining(TimeRemaining);
         }
 
-        // Pays the entry and makes the coming run this event's run.
+        // Makes the coming run this event's run.
         public void Enrol()
         {
-            using (PlayerStateWriter writer = new PlayerStateWriter("Event Entry"))
-            {
-                MonoSingleton<TicketManager>.Instance.SpendTickets(writer, Cost);
-            }
             if (m_rankAtStart < 0 && EventClassification == EventDefinition.Classification.Ranking)
             {
                 m_rankAtStart = MonoSingleton<ServerDispatchEvents>.Instance.PlayerRank;

@@ -315,6 +315,34 @@ namespace SonicDash.Loaders
         // Timed events and the tutorials.
         private void CreateEventsAndTutorials()
         {
+            Events.EventsController events = new GameObject("EventsController").AddComponent<Events.EventsController>();
+            Lorsalio.Localisation.LanguageStringIdentifier[] leagues = { Lorsalio.Localisation.LanguageStringIdentifier.RANK_NAME_STEEL, Lorsalio.Localisation.LanguageStringIdentifier.RANK_NAME_BRONZE,
+                Lorsalio.Localisation.LanguageStringIdentifier.RANK_NAME_SILVER, Lorsalio.Localisation.LanguageStringIdentifier.RANK_NAME_GOLD, Lorsalio.Localisation.LanguageStringIdentifier.RANK_NAME_PLATINUM,
+                Lorsalio.Localisation.LanguageStringIdentifier.RANK_NAME_RUBY, Lorsalio.Localisation.LanguageStringIdentifier.RANK_NAME_EMERALD };
+            for (int rank = 0; rank < Events.EventsController.MaxRankIcons; ++rank)
+            {
+                events.m_rankDisplayData[rank] = new Events.EventsController.RankDisplayData();
+                events.m_rankDisplayData[rank].m_sprite = AreaFSprite("Rank" + rank);
+                events.m_rankDisplayData[rank].m_stringId = leagues[rank / 3];
+                events.m_rankDisplayData[rank].m_level = rank % 3 + 1;
+            }
+            events.m_bannerSprites = System.Array.ConvertAll(System.Enum.GetNames(typeof(Events.EventDefinition.Classification)), type => AreaFSprite("EventBanner_" + type));
+
+            // The tutorial chain: each phase completed activates the next; the in-run tutorials wait
+            // from the start for their part of the track.
+            FTUE.FTUEManager ftue = new GameObject("FTUEManager").AddComponent<FTUE.FTUEManager>();
+            Wire(ftue, "m_phaseSequences", AreaFPhaseSequences(FTUE.FTUEManager.Phase.FTUE_Start, FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize,
+                FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize, FTUE.FTUEManager.Phase.FTUE_Character_Purchase,
+                FTUE.FTUEManager.Phase.FTUE_Character_Purchase, FTUE.FTUEManager.Phase.FTUE_Run_With_Second_Character,
+                FTUE.FTUEManager.Phase.FTUE_Sprite_Get_First_Drop, FTUE.FTUEManager.Phase.FTUE_Sprite_Equip_First_sprite,
+                FTUE.FTUEManager.Phase.FTUE_Sprite_Equip_First_sprite, FTUE.FTUEManager.Phase.FTUE_Run_With_Sprite,
+                FTUE.FTUEManager.Phase.FTUE_Run_With_Sprite, FTUE.FTUEManager.Phase.FTUE_Sprite_Get_Second_Drop));
+            Wire(ftue, "m_intialActiveFTUEPhases", (int)(FTUE.FTUEManager.Phase.FTUE_Start | FTUE.FTUEManager.Phase.Tutorial_Gameplay | FTUE.FTUEManager.Phase.Tutorial_Junction
+                | FTUE.FTUEManager.Phase.Tutorial_Knuckles | FTUE.FTUEManager.Phase.Tutorial_Enerbeam | FTUE.FTUEManager.Phase.Tutorial_Shadow | FTUE.FTUEManager.Phase.Tutorial_Boss));
+            Wire(ftue, "m_phasesThatRequireServer", (int)FTUE.FTUEManager.Phase.FTUE_Events);
+            Wire(ftue, "m_firstRunDeathTelemetry", AreaFTelemetry(ftue.transform, "ftue_first_run_death", FTUE.FTUEManager.Phase.Tutorial_Gameplay | FTUE.FTUEManager.Phase.FTUE_Start));
+            Wire(ftue, "m_purchase3rdCharacterTelemetry", AreaFTelemetry(ftue.transform, "ftue_purchase_3rd_character", 0));
+            StartCoroutine(AreaFSceneTutorials(ftue.transform));
         }
 
         // The page system, page cameras and dialogs.
@@ -1068,6 +1096,112 @@ namespace SonicDash.Loaders
                 keys[i] = new Keyframe(timeValuePairs[2 * i], timeValuePairs[2 * i + 1]);
             }
             return new AnimationCurve(keys);
+        }
+
+        // F: a blank picture with the name.
+        private static Sprite AreaFSprite(string name)
+        {
+            Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0.0f, 0.0f, 1.0f, 1.0f), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
+        // F: the tutorial chain from pairs of phases: when the first completes the second becomes active.
+        private static System.Array AreaFPhaseSequences(params FTUE.FTUEManager.Phase[] pairs)
+        {
+            System.Type stepType = typeof(FTUE.FTUEManager).GetNestedType("PhaseSequenceStep", System.Reflection.BindingFlags.NonPublic);
+            System.Array steps = System.Array.CreateInstance(stepType, pairs.Length / 2);
+            for (int i = 0; i < steps.Length; ++i)
+            {
+                object step = System.Activator.CreateInstance(stepType);
+                Wire(step, "m_completedPhase", pairs[2 * i]);
+                Wire(step, "m_phasesToActivate", (int)pairs[2 * i + 1]);
+                steps.SetValue(step, i);
+            }
+            return steps;
+        }
+
+        // F: a once-only tutorial telemetry step, sent while any of the phases is active (no phases: at any time).
+        private static FTUE.FTUEActionTelemetryEvent AreaFTelemetry(Transform holder, string id, FTUE.FTUEManager.Phase phases)
+        {
+            GameObject step = new GameObject(id);
+            step.transform.SetParent(holder, false);
+            FTUE.FTUEActionTelemetryEvent telemetry = step.AddComponent<FTUE.FTUEActionTelemetryEvent>();
+            telemetry.StepID = id;
+            telemetry.StepName = id;
+            telemetry.PhaseToSendOn = phases;
+            telemetry.RequiresFTUEToBeActive = phases != 0;
+            return telemetry;
+        }
+
+        // F: the tutorials the menu and tutorial pages hold, made once the saved player is loaded: a
+        // sequence per phase whose one step is done when a page closes, hints on the landing page while
+        // their phase is active, and two versions of the jump prompt shown in turn.
+        private static IEnumerator AreaFSceneTutorials(Transform holder)
+        {
+            while (!LoadingComplete)
+            {
+                yield return null;
+            }
+            UI.GuiPageRegistry pages = UI.GuiPageRegistry.Instance;
+            GameObject jump = pages.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.gesture_up).gameObject;
+            AreaFOnClose(jump, AreaFSequence(holder, FTUE.FTUEManager.Phase.Tutorial_Gameplay).Complete);
+            GameObject messageB = AreaHChild(jump.transform, "MessageB");
+            messageB.SetActive(false);
+            Wire(jump.AddComponent<FTUE.FTUETutorialMessageCycler>(), "m_mesageElements", new[] { AreaHChild(jump.transform, "MessageA"), messageB });
+
+            AreaFOnClose(pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.inbox).gameObject, AreaFSequence(holder, FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize).Complete);
+            FTUE.FTUESequenceStep purchase = AreaFSequence(holder, FTUE.FTUEManager.Phase.FTUE_Character_Purchase);
+            int sonic = 1 << Constants.CharacterDefines.GetCharacterID(Constants.CharacterDefines.Type.Sonic);
+            AreaFOnClose(pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.characterselect).gameObject, () =>
+            {
+                if ((PlayerState.Instance.CharacterUnlocks & ~sonic) != 0)
+                {
+                    purchase.Complete();
+                }
+            });
+            AreaFOnClose(pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.Events_Info).gameObject, AreaFSequence(holder, FTUE.FTUEManager.Phase.FTUE_Events).Complete);
+
+            GameObject landing = pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.landing).gameObject;
+            AreaFHint(landing, FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize);
+            AreaFHint(landing, FTUE.FTUEManager.Phase.FTUE_Events);
+        }
+
+        // F: a tutorial sequence of one step for the phase; finishing the step completes the phase.
+        private static FTUE.FTUESequenceStep AreaFSequence(Transform holder, FTUE.FTUEManager.Phase phase)
+        {
+            GameObject sequenceObject = new GameObject(phase + "Sequence");
+            sequenceObject.SetActive(false);
+            sequenceObject.transform.SetParent(holder, false);
+            FTUE.FTUESequenceStep step = sequenceObject.AddComponent<FTUE.FTUESequenceStep>();
+            FTUE.FTUESequence sequence = sequenceObject.AddComponent<FTUE.FTUESequence>();
+            Wire(sequence, "m_activePhase", phase);
+            Wire(sequence, "m_autoCompletePhase", true);
+            Wire(sequence, "m_steps", new[] { step });
+            sequenceObject.SetActive(true);
+            return step;
+        }
+
+        // F: calls the action each time the page closes.
+        private static void AreaFOnClose(GameObject page, UnityEngine.Events.UnityAction action)
+        {
+            Wire(page.AddComponent<MonoBehaviourEvents>(), "m_onDisable", AreaHCall(action));
+        }
+
+        // F: a hint on the page, shown while any of the phases is active.
+        private static void AreaFHint(GameObject page, FTUE.FTUEManager.Phase phases)
+        {
+            GameObject hint = AreaHChild(page.transform, phases + "Hint");
+            GameObject arrow = AreaHChild(hint.transform, "Arrow");
+            arrow.SetActive(false);
+            FTUE.FTUEUIComponent component = hint.AddComponent<FTUE.FTUEUIComponent>();
+            Wire(component, "m_PhasesActiveOn", phases);
+            FTUE.FTUEUIComponent.FTUEUIComponentEvent show = new FTUE.FTUEUIComponent.FTUEUIComponentEvent();
+            show.AddListener(data => arrow.SetActive(true));
+            FTUE.FTUEUIComponent.FTUEUIComponentEvent hide = new FTUE.FTUEUIComponent.FTUEUIComponentEvent();
+            hide.AddListener(data => arrow.SetActive(false));
+            Wire(component, "m_onActivate", show);
+            Wire(component, "m_onDeactivate", hide);
         }
 
         // H: a UI object under the parent with the components; switched off while they are added,

@@ -101,9 +101,16 @@ namespace SonicDash.UI
         {
             gameObject.SetActive(true);
             Alpha = 0.0f;
-            Show(parameters);
             StopTransition();
-            m_transition = StartCoroutine(RunTransition(true, true, onShown));
+            try
+            {
+                Show(parameters);
+            }
+            finally
+            {
+                // A page whose Show failed still completes its transition, so its system goes on.
+                m_transition = StartCoroutine(RunTransition(true, true, onShown));
+            }
         }
 
         /// <summary>
@@ -112,8 +119,19 @@ namespace SonicDash.UI
         /// </summary>
         public void BeginHide(bool useTransition, Action onHidden)
         {
-            Hide();
             StopTransition();
+            try
+            {
+                Hide();
+            }
+            finally
+            {
+                FinishHide(useTransition, onHidden);
+            }
+        }
+
+        private void FinishHide(bool useTransition, Action onHidden)
+        {
             bool running = useTransition && gameObject.activeInHierarchy;
             IEnumerator routine = RunTransition(false, running, onHidden);
             if (running)
@@ -144,20 +162,29 @@ namespace SonicDash.UI
             {
                 yield return show ? transition.TransitionIn(this) : transition.TransitionOut(this);
             }
-            if (show)
+            try
             {
-                Alpha = 1.0f;
-                ShowComplete();
+                if (show)
+                {
+                    Alpha = 1.0f;
+                    ShowComplete();
+                }
+                else
+                {
+                    Alpha = 0.0f;
+                    HideComplete();
+                }
             }
-            else
+            finally
             {
-                Alpha = 0.0f;
-                HideComplete();
-                gameObject.SetActive(false);
-            }
-            if (onDone != null)
-            {
-                onDone();
+                if (!show)
+                {
+                    gameObject.SetActive(false);
+                }
+                if (onDone != null)
+                {
+                    onDone();
+                }
             }
         }
 

@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Lorsalio.Localisation;
 using SonicDash.DebugMenu;
 using SonicDash.UI.Content;
 using UnityEngine;
@@ -54,7 +55,7 @@ namespace SonicDash.UI
                 new[] { typeof(LaunchLevelUpRewardInterstitial) }, new[] { typeof(DebugAddInboxRewards) } } },
             { (int)DialogPageIdentifier.general_information, new[] { new[] { typeof(DialogGeneralInformation) } } },
             { (int)DialogPageIdentifier.tickets, new[] { new[] { typeof(TicketsDialog) } } },
-            { (int)DialogPageIdentifier.ticketsconfirm, new[] { new[] { typeof(DialogPage), typeof(TicketsConfirm) } } },
+            { (int)DialogPageIdentifier.ticketsconfirm, new[] { new[] { typeof(DialogPage), typeof(TicketsConfirm), typeof(MonoBehaviourEvents) } } },
             { (int)DialogPageIdentifier.turbo_charger, new[] { new[] { typeof(TurboChargerDialog) } } },
             { (int)DialogPageIdentifier.league_ranking, new[] { new[] { typeof(LeagueRankingDialog) } } },
             { (int)DialogPageIdentifier.level_up_interstitial, new[] { new[] { typeof(LevelUpInterstitialDialog) } } },
@@ -95,6 +96,41 @@ namespace SonicDash.UI
                     UnityEvent onEnable = new UnityEvent();
                     onEnable.AddListener(closeHud.ClosePage);
                     SetField(closeHud.GetComponent<MonoBehaviourEvents>(), "m_onEnable", onEnable);
+                } },
+            { (int)MenuPageIdentifier.ringstore, page =>
+                {
+                    // One store item per product: its price (with the gold or red star ring icon) and a buy button.
+                    foreach (string productId in new[] { "RedStarRingPack", "Ticket" })
+                    {
+                        Component price = AddLabel(page, productId, LanguageStringIdentifier.None);
+                        ProductPriceHelper priceHelper = price.gameObject.AddComponent<ProductPriceHelper>();
+                        SetField(priceHelper, "m_productID", productId);
+                        SetField(priceHelper, "m_priceLable", price);
+                        SetField(priceHelper, "m_goldRingIcon", AddChild(price.gameObject, "GoldRingIcon", typeof(Image)).gameObject);
+                        SetField(priceHelper, "m_redStarRingIcon", AddChild(price.gameObject, "RedStarRingIcon", typeof(Image)).gameObject);
+                        SetField(price.gameObject.AddComponent<ProductPurchaseHelper>(), "m_productID", productId);
+                    }
+                } },
+            { (int)DialogPageIdentifier.tickets, page =>
+                {
+                    TicketsDialog tickets = page.GetComponent<TicketsDialog>();
+                    SetField(tickets, "m_ticketCountdownText", Reference(AddLabel(page, "Countdown", LanguageStringIdentifier.None), "text"));
+                    SetField(tickets, "m_nextTicket", Reference(AddLabel(page, "NextTicket", LanguageStringIdentifier.LABEL_TICKET_COUNTDOWN), "text"));
+                    SetField(tickets, "m_refillCost", Reference(AddLabel(page, "RefillCost", LanguageStringIdentifier.None), "text"));
+                    SetField(tickets, "m_refillText", Reference(AddLabel(page, "Refill", LanguageStringIdentifier.LABEL_TICKET_REFILL), "enabled"));
+                    SetField(tickets, "m_buy1TicketText", Reference(AddLabel(page, "BuyTicket", LanguageStringIdentifier.LABEL_TICKET_BUY_TICKET), "enabled"));
+                    SetField(tickets, "m_buyTicketsText", Reference(AddLabel(page, "BuyTickets", LanguageStringIdentifier.LABEL_TICKET_BUY_TICKETS), "enabled"));
+                    SetField(tickets, "m_advertButton", Reference(AddChild(page, "WatchAdvert", typeof(Button)), "interactable"));
+                    SetField(tickets, "m_vipModeButton", Reference(AddChild(page, "VipMode", typeof(Button)), "interactable"));
+                } },
+            { (int)DialogPageIdentifier.ticketsconfirm, page =>
+                {
+                    TicketsConfirm confirm = page.GetComponent<TicketsConfirm>();
+                    SetField(confirm, "m_refilledText", Reference(AddLabel(page, "Refilled", LanguageStringIdentifier.LABEL_TICKET_REFILLED), "enabled"));
+                    SetField(confirm, "m_maximumText", Reference(AddLabel(page, "Full", LanguageStringIdentifier.LABEL_TICKET_FULL), "enabled"));
+                    UnityEvent onEnable = new UnityEvent();
+                    onEnable.AddListener(confirm.ShowInfo);
+                    SetField(page.GetComponent<MonoBehaviourEvents>(), "m_onEnable", onEnable);
                 } },
             { (int)OverlayPageIdentifier.event_nav, page =>
                 {
@@ -197,6 +233,32 @@ namespace SonicDash.UI
             return page;
         }
     
+        private static Component AddChild(GameObject page, string name, Type type)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(page.transform, false);
+            return child.AddComponent(type);
+        }
+
+        // A label; with a string id it shows that localised string.
+        private static Component AddLabel(GameObject page, string name, LanguageStringIdentifier stringId)
+        {
+            Component text = AddChild(page, name, typeof(Text));
+            if (stringId != LanguageStringIdentifier.None)
+            {
+                SetField(text.gameObject.AddComponent<HLLocalisedString>(), "m_stringId", stringId);
+            }
+            return text;
+        }
+
+        private static PropertyReference Reference(Component target, string property)
+        {
+            PropertyReference reference = new PropertyReference();
+            reference.target = target;
+            reference.property = property;
+            return reference;
+        }
+
         private static void SetField(object target, string field, object value)
         {
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
