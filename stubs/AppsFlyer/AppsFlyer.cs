@@ -1,6 +1,6 @@
 /*
  * Stands in for the AppsFlyer tracking plug-in (its old static API): it keeps the key and app id
- * it is given and logs each tracked event instead of sending it.
+ * it is given and logs and keeps each tracked event (Events) instead of sending it.
  */
 using System;
 using System.Collections.Generic;
@@ -9,6 +9,7 @@ public static class AppsFlyer
 {
     public static string DevKey { get; private set; }
     public static string AppId { get; private set; }
+    public static readonly List<string> Events = new List<string>();
 
     public static void setAppsFlyerKey(string key)
     {
@@ -27,6 +28,7 @@ public static class AppsFlyer
         {
             values.Add(value.Key + "=" + value.Value);
         }
-        Console.WriteLine("AppsFlyer event " + eventName + " {" + string.Join(", ", values) + "}");
+        Events.Add(eventName + " {" + string.Join(", ", values) + "}");
+        Console.WriteLine("AppsFlyer event " + Events[Events.Count - 1]);
     }
 }

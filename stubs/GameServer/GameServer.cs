@@ -73,13 +73,18 @@ public class GameServer
             try
             {
                 Answer(context);
+                context.Response.Close();
             }
-            catch (Exception e)
+            catch (Exception e) when (m_listener.IsListening)
             {
                 Console.WriteLine("GameServer: " + context.Request.Url.AbsolutePath + " failed: " + e.Message);
                 context.Response.StatusCode = 500;
+                context.Response.Close();
             }
-            context.Response.Close();
+            catch (Exception)
+            {
+                return;
+            }
         }
     }
 

@@ -29,8 +29,10 @@ public class ServerCommands
     private const int StatusWrongVersion = 3;
     private const int StatusConflict = 4;
     private const int RankingEventType = 1;
+    private const int GlobalEventType = 3;
     private const int PromotionMessage = 2;
-    private const int RewardMessage = 3;
+    private const int ProgressRewardMessage = 3;
+    private const int RewardMessage = 4;
     private const int PlayerMessage = 1;
 
     // The A/B file is encrypted as the client decrypts it (ABFileParser), with the same placeholders.
@@ -262,6 +264,7 @@ public class ServerCommands
                 {
                     long old = serverEvent.Scores[player.PlayerId];
                     serverEvent.Scores[player.PlayerId] = (int)serverEvent.Definition["Type"] == RankingEventType ? Math.Max(old, score) : old + score;
+                    SendProgressRewards(serverEvent, player, old, serverEvent.Scores[player.PlayerId]);
                     events.Add(serverEvent.EventId);
                 }
             }
@@ -282,6 +285,23 @@ public class ServerCommands
         player.StateMarker = (long)data["RequestMarker"];
         bool newMessage = player.Inbox.Count > (long)data["LastFetchedMessageId"];
         return new JsonObject { ["status"] = 0, ["StateVersion"] = player.StateVersion, ["NewMessage"] = newMessage, ["Events"] = events };
+    }
+
+    // A progress threshold crossed while the event is open rewards the player (in a global event,
+    // where the total of all entrants counts, every entrant).
+    private void SendProgressRewards(ServerEvent serverEvent, ServerPlayer player, long before, long after)
+    {
+        bool global = (int)serverEvent.Definition["Type"] == GlobalEventType;
+        long total = serverEvent.Scores.Values.Sum();
+        before = global ? total - (after - before) : before;
+        after = global ? total : after;
+        foreach (JsonNode reward in serverEvent.Definition["ProgressRewards"].AsArray().Where(r => before < (int)r["Threshold"] && (int)r["Threshold"] <= after))
+        {
+            foreach (long playerId in global ? serverEvent.Scores.Keys.ToList() : new List<long> { player.PlayerId })
+            {
+                AddMessage(FindPlayer(playerId), ProgressRewardMessage, serverEvent.EventId, (string)reward["RewardList"][0]["ProductId"], null);
+            }
+        }
     }
 
     private JsonArray ActiveFriends(ServerPlayer player)

@@ -61,7 +61,6 @@ namespace SonicDash.Events
         public bool PromotionConfirmed { get { return m_promotionConfirmed; } }
         public int RankAtStart { get { return m_rankAtStart; } }
         public string BannerImageName { get { return m_def.BannerImage; } }
-        public Sprite BannerImage { get { return m_bannerImage; } }
         public Sprite RankIcon { get { return m_rankIcon; } }
 
         // The global total, carried on at the server's rate since it was last told.
@@ -207,12 +206,6 @@ namespace SonicDash.Events
                 m_segments = new EventSegments();
                 m_segments.CreateFromServerData(segments);
             }
-        }
-
-        // The share of players (top N percent) the player's progress puts them in.
-        public float LocalPlayerSegmentPercentage()
-        {
-            return m_segments != null ? m_segments.GetPercentage(m_segments.CalcSegment(m_progress)) : 100.0f;
         }
 
         // Once the event is closed its last leaderboard stays as the final standing.

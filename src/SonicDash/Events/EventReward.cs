@@ -54,7 +54,7 @@ namespace SonicDash.Events
         {
             int chosenIndex = 0;
             int typeWeight = 0;
-            for (int iIndex = 1; iIndex < m_rewards.Length; iIndex++)
+            for (int iIndex = 0; iIndex < m_rewards.Length; iIndex++)
             {
                 VendorProduct product = MonoSingleton<Vendor>.Instance.GetProduct(m_rewards[iIndex]);
                 if ((int)product.Category > typeWeight)

@@ -1079,6 +1079,7 @@ namespace SonicDash.Events
                         {
                             Telemetry.A15_RankingEventAction(theEvent, "Event End");
                         }
+                        processedMessage = true;
                     }
                 } // Reward messages
                 else if (message.MessageType == 3)

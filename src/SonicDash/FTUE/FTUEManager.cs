@@ -243,7 +243,7 @@ namespace SonicDash.FTUE
 			{
 				return false;
 			}
-            var mask = (BitFlags32)ActivePhases;
+            var mask = (BitFlags32)PlayerState.Instance.ActiveFTUEPhases;
             mask.set((int)phase, true);
             writer.PlayerState.SetActiveFTUEPhases(mask.ToInt());
 
@@ -262,7 +262,7 @@ namespace SonicDash.FTUE
 			{
 				return false;
 			}
-			var mask = (BitFlags32)ActivePhases;
+			var mask = (BitFlags32)PlayerState.Instance.ActiveFTUEPhases;
 			mask.set((int)phase, true);
 			writer.PlayerState.SetActiveFTUEPhases(mask.ToInt());
 

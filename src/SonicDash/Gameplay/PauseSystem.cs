@@ -65,9 +65,17 @@ public class PauseSystem : MonoSingleton<PauseSystem>
         IsPaused = false;
         Time.timeScale = m_timeScaleBeforePause;
 
+        // After a quit GameFlow has already asked for the splash page: only that one stays.
         if (MenuSystem.Instance.CurrentPageID == (int)MenuPageIdentifier.pause)
         {
-            MenuSystem.Instance.CloseAllPages();
+            if (MenuSystem.Instance.NextPageID == 0)
+            {
+                MenuSystem.Instance.CloseAllPages();
+            }
+            else
+            {
+                MenuSystem.Instance.CloseAllPagesExcept(MenuSystem.Instance.NextPageID);
+            }
         }
     }
 }

@@ -807,6 +807,8 @@ namespace SonicDash.Loaders
             foreach (GameObject prefab in objects)
             {
                 prefab.AddComponent<Track.TrackObject>();
+                // The runner meets it through its trigger messages.
+                prefab.AddComponent<BoxCollider>();
             }
             return objects.ToArray();
         }
@@ -969,6 +971,9 @@ namespace SonicDash.Loaders
         {
             GameObject characterObject = new GameObject(type.ToString(), typeof(Rigidbody));
             characterObject.transform.SetParent(team, false);
+            BoxCollider hitBox = characterObject.AddComponent<BoxCollider>();
+            hitBox.size = new Vector3(1.0f, 2.0f, 1.0f);
+            hitBox.center = new Vector3(0.0f, 1.0f, 0.0f);
 
             GameObject model = new GameObject("Model");
             model.transform.SetParent(characterObject.transform, false);
@@ -988,8 +993,8 @@ namespace SonicDash.Loaders
             nearMissObject.transform.SetParent(characterObject.transform, false);
             Player.Components.NearMissController nearMiss = nearMissObject.AddComponent<Player.Components.NearMissController>();
             Wire(nearMiss, "m_collider", nearMissObject.AddComponent<BoxCollider>());
-            Wire(nearMiss, "m_sizeRunning", new Vector3(3.0f, 2.0f, 2.0f));
-            Wire(nearMiss, "m_sizeRolling", new Vector3(3.0f, 1.0f, 2.0f));
+            Wire(nearMiss, "m_sizeRunning", new Vector3(5.5f, 2.0f, 2.0f));
+            Wire(nearMiss, "m_sizeRolling", new Vector3(5.5f, 1.0f, 2.0f));
             GameObject jumpObject = new GameObject("JumpDetection");
             jumpObject.transform.SetParent(characterObject.transform, false);
             Player.Components.JumpDetectionController jumpDetection = jumpObject.AddComponent<Player.Components.JumpDetectionController>();

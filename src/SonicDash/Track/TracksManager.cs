@@ -335,6 +335,7 @@ namespace SonicDash.Track
             HLEventDispatch.RegisterInterest("EndRunning", this, HLEventDispatch.Priority.Highest);
             HLEventDispatch.RegisterInterest("ChangeZone", this);
             HLEventDispatch.RegisterInterest("PlayerStateLoadComplete", this);
+            HLEventDispatch.RegisterInterest("TeamSwapCharacterSelected", this);
 
             m_timeNextJunction = CalculateTimeNextJunction(0);
             m_timeNextGroundRails = CalculateTimeNextGroundRails(0);
@@ -1472,6 +1473,13 @@ namespace SonicDash.Track
         void Event_ChangeZone()
         {
             StartCoroutine(ChangeZone());
+        }
+
+        // The team swap is decided: the tunnel ends, into the new runner's tutorial if it still has one to show.
+        void Event_TeamSwapCharacterSelected()
+        {
+            Constants.CharacterDefines.Type character = Team.Instance.CurrentCharacterType;
+            GenerateTunnelExit(Team.Instance.CurrentCharacter.CurrentSegment, character == Constants.CharacterDefines.Type.Knuckles && MonoSingleton<FTUEManager>.Instance.ShowKnucklesTutorial, character == Constants.CharacterDefines.Type.Shadow && MonoSingleton<FTUEManager>.Instance.ShowShadowTutorial);
         }
 
         void RequestResetRunning()

@@ -31,7 +31,7 @@ namespace SonicDash.UI
                 new[] { typeof(RedStarRingsLabel), typeof(Text) } } },
             { (int)MenuPageIdentifier.characterselect, new[] { new[] { typeof(CharacterSelectPage) },
                 new[] { typeof(CharacterSlotSpecificContent) }, new[] { typeof(CharacterSlotSpecificContent) }, new[] { typeof(CharacterSlotSpecificContent) } } },
-            { (int)MenuPageIdentifier.settings, new[] { new[] { typeof(MenuPage) }, new[] { typeof(OpenMenuPage), typeof(Button) } } },
+            { (int)MenuPageIdentifier.settings, new[] { new[] { typeof(MenuPage), typeof(GlobalSettingsHelper) }, new[] { typeof(OpenMenuPage), typeof(Button) } } },
             { (int)MenuPageIdentifier.Events_Info, new[] { new[] { typeof(Content.EventInfo), typeof(MonoBehaviourEvents) } } },
             { (int)MenuPageIdentifier.progressLadder, new[] { new[] { typeof(ProgressLadder) }, new[] { typeof(XPProgress) } } },
             { (int)MenuPageIdentifier.events, new[] { new[] { typeof(EventsMenu) } } },
