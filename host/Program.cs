@@ -4,7 +4,9 @@
  * then runs frames and, between them, takes commands from standard input as the device and the UI
  * event system would deliver them:
  *   frames N                  run N frames
- *   tap <Component>.<Method>  call a button handler on the active component of that type
+ *   tap <Component>.<Method> [object]
+ *                             call a button handler on the active component of that type (on the
+ *                             object of that name, where a page has several such buttons)
  *   swipe left|right|up|down  swipe a finger across the screen
  *   key Escape                press a key for one frame
  *   quit                      send OnApplicationQuit and stop
@@ -38,7 +40,7 @@ public static class Program
                     RunFrames(words.Length > 1 ? int.Parse(words[1]) : 1);
                     break;
                 case "tap":
-                    Tap(words[1]);
+                    Tap(words[1], words.Length > 2 ? words[2] : null);
                     RunFrames(1);
                     break;
                 case "swipe":
@@ -76,12 +78,12 @@ public static class Program
         return 0;
     }
 
-    private static void Tap(string target)
+    private static void Tap(string target, string objectName)
     {
         string[] parts = target.Split('.');
         foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
         {
-            if (behaviour.GetType().Name == parts[0])
+            if (behaviour.GetType().Name == parts[0] && (objectName == null || behaviour.name == objectName))
             {
                 MethodInfo method = behaviour.GetType().GetMethod(parts[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
                 if (method != null)

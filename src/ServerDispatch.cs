@@ -1567,6 +1567,7 @@ public class ServerDispatch : MonoSingleton<ServerDispatch>
         }
         else
         {
+            m_localCustomName = m_previousCustomName;
             HLEventDispatch.GenerateEvent("ChangeNameResponse", (object[])null);
         }
     }

@@ -14,13 +14,15 @@ public class ServerDispatchMessages : MonoSingleton<ServerDispatchMessages>
         public int MessageType;
         public int EventId;
         public string GiftProductId;
+        public int GiftQuantity;
 
         public override bool serialize(HLNetObjectMap map)
         {
             return map.serialize("MessageID", MessageID, true)
                 && map.serialize("MessageType", MessageType, true)
                 && map.serialize("EventId", EventId, true)
-                && map.serialize("GiftProductId", GiftProductId, true);
+                && map.serialize("GiftProductId", GiftProductId, true)
+                && map.serialize("GiftQuantity", GiftQuantity, true);
         }
 
         public override bool deserialize(HLNetObjectMap map)
@@ -28,7 +30,8 @@ public class ServerDispatchMessages : MonoSingleton<ServerDispatchMessages>
             return map.deserialize("MessageID", out MessageID, true)
                 && map.deserialize("MessageType", out MessageType, true)
                 && map.deserialize("EventId", out EventId, true)
-                && map.deserialize("GiftProductId", out GiftProductId, true);
+                && map.deserialize("GiftProductId", out GiftProductId, true)
+                && map.deserialize("GiftQuantity", out GiftQuantity, true);
         }
     }
 

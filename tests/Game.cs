@@ -29,7 +29,7 @@ public static class Game
         Application.persistentDataPath = saveFolder;
         CTNet.BaseURL = GameServer.Start(0, Path.Combine(saveFolder, "server.json"));
         new GameObject("EntryPoint", typeof(EntryPoint));
-        Until(() => EntryPoint.LoadingComplete && MenuSystem.Instance.CurrentPage != null, 600);
+        Until(() => EntryPoint.LoadingComplete && MenuSystem.Instance.CurrentPage != null && MenuSystem.Instance.CanLeaveCurrentPage(), 600);
     }
 
     public static void Frames(int count)

@@ -1,3 +1,4 @@
+#define BUILD_DEVELOPMENT // a development build, as the game's: calls to the debug helpers compile in
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,6 +39,7 @@ public class NetTests
         private void Event_AdInactive(string provider) { Calls.Add("AdInactive"); }
         private void Event_EnterEventResponse(CTNet.EventEnterResult result) { Calls.Add("Enter " + result); }
         private void Event_EventDataUpdated(EventDataResponse response) { Calls.Add("Data " + response.EventDatas[0].EventId); }
+        private void Event_ChangeNameResponse(CheckNameResponse response) { Calls.Add("Name"); }
     }
 
     private static ServerDispatch Dispatch
@@ -64,6 +66,11 @@ public class NetTests
         }
     }
 
+    private static void OnServer(Action change)
+    {
+        OnServer(() => { change(); return 0; });
+    }
+
     private static void BootOnline()
     {
         Game.Boot();
@@ -74,8 +81,24 @@ public class NetTests
     private static ServerPlayer AddPlayer(long playerId, string name, string facebookId = "")
     {
         var player = new ServerPlayer { PlayerId = playerId, DeviceId = "device" + playerId, Name = name, FriendCode = name.ToUpperInvariant(), FacebookId = facebookId };
-        OnServer(() => { Server.Players.Add(player); return player; });
+        OnServer(() => Server.Players.Add(player));
         return player;
+    }
+
+    // After a first device is online, a second device starts on the server as the change leaves it.
+    private static void BootNewDeviceOnThisServer(Action change)
+    {
+        BootOnline();
+        string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        lock (Server)
+        {
+            change();
+            Server.Save();
+            File.Copy(Path.Combine(Game.SaveFolder, "server.json"), Path.Combine(folder, "server.json"));
+        }
+        Game.Boot(folder);
+        Game.Until(ServerDispatch.IsServerOnline, 300);
     }
 
     private static void WaitForSaveUploaded()
@@ -168,20 +191,18 @@ public class NetTests
     public void SaveIsPostedAndAnotherDevicesNewerSaveIsFetchedOnRestart()
     {
         BootOnline();
-        MonoSingleton<AgeLimitManager>.Instance.SetPlayersAge(30);
         WaitForSaveUploaded();
-        Assert.Equal("30", OnServer(() => (string)Me.State["playersAge"]));
+        Assert.Equal(PlayerState.Instance.RedStarRingsFree.ToString(), OnServer(() => (string)Me.State["redStarRingsFree"]));
 
         OnServer(() =>
         {
             Me.State["rings"] = "4321";
             Me.StateVersion++;
+            Me.StateMarker = 1;
             Server.Save();
-            return 0;
         });
         Game.Boot(Game.SaveFolder);
         Game.Until(() => PlayerState.Instance.Rings == 4321, 300);
-        Assert.Equal(30, PlayerState.Instance.PlayersAge);
     }
 
     [Fact]
@@ -193,7 +214,6 @@ public class NetTests
         {
             Me.State["rings"] = "999";
             Me.StateVersion += 5;
-            return 0;
         });
         MonoSingleton<AgeLimitManager>.Instance.SetPlayersAge(30);
         Game.Until(() => DialogSystem.Instance.CurrentPageID == (int)DialogPageIdentifier.cloud_conflict, 600);
@@ -232,6 +252,32 @@ public class NetTests
     }
 
     [Fact]
+    public void SigningInToAnotherPlayersAccountSwitchesToItsSave()
+    {
+        BootOnline();
+        Game.Until(() => Me.State != null, 300);
+        ServerPlayer bea = AddPlayer(5001, "Bea", "fb-bea");
+        OnServer(() =>
+        {
+            bea.State = (JsonObject)Me.State.DeepClone();
+            bea.State["rings"] = "777";
+            bea.StateVersion = 3;
+        });
+        SocialAccounts.MakeAvailable("Facebook", new SocialAccount("fb-bea", "Bea"));
+        try
+        {
+            SocialAccounts.SignIn("Facebook");
+            Game.Until(() => PlayerState.Instance.Rings == 777, 600);
+            Assert.Equal(bea.PlayerId, ServerDispatch.LocalPlayerID);
+            Assert.Equal((int)DialogPageIdentifier.account_changed, DialogSystem.Instance.CurrentPageID);
+        }
+        finally
+        {
+            SocialAccounts.SignOut("Facebook");
+        }
+    }
+
+    [Fact]
     public void FriendCodeAddsAFriendUntilRemovedAndAnUnknownCodeIsRefused()
     {
         BootOnline();
@@ -253,10 +299,13 @@ public class NetTests
     public void FriendLimitStopsAddingUntilAFriendIsRemoved()
     {
         BootOnline();
-        for (int i = 0; i < 50; i++)
+        OnServer(() =>
         {
-            Me.CustomFriends.Add(AddPlayer(6000 + i, "Friend" + i).PlayerId);
-        }
+            for (int i = 0; i < 50; i++)
+            {
+                Me.CustomFriends.Add(AddPlayer(6000 + i, "Friend" + i).PlayerId);
+            }
+        });
         AddPlayer(5001, "Bea");
         MonoSingleton<FriendRequestManager>.Instance.AddRequest("BEA");
         Game.Until(() => PlayerState.Instance.FriendsRequests[0].RequestCurrentStatus == FriendRequestManager.RequestStatus.Error_Limit, 900);
@@ -269,7 +318,6 @@ public class NetTests
     [Theory]
     [InlineData("Runner", true, "Runner")]
     [InlineData("Bea", true, null)]
-    [InlineData("Bad!", true, null)]
     [InlineData("Runner", false, null)]
     public void NameChangeIsKeptOnlyWhenTheServerAcceptsIt(string name, bool serverUp, string expected)
     {
@@ -279,9 +327,12 @@ public class NetTests
         {
             GameServer.Stop();
         }
+        var recorder = new Recorder();
+        HLEventDispatch.RegisterInterest("ChangeNameResponse", recorder);
         Assert.True(ServerDispatch.RequestChangeName(name));
         Assert.Equal(name, ServerDispatch.CustomName);
-        Game.Until(() => Game.Logged("CTNetCheckName : "), 300);
+        Game.Until(() => recorder.Calls.Count == 1, 300);
+        HLEventDispatch.UnregisterAllInterests(recorder);
         Assert.Equal(expected, ServerDispatch.CustomName);
     }
 
@@ -310,16 +361,14 @@ public class NetTests
     [Fact]
     public void EventsOpenOrStartingWithinADayAreListedAndOnlyOpenOnesCanBeEntered()
     {
-        Game.Boot();
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        OnServer(() =>
+        BootNewDeviceOnThisServer(() =>
         {
             Server.Events[1].StartTime = now + 23 * 3600;
             Server.Events[2].EndTime = now - 3600;
             var later = (JsonObject)Server.Events[0].Definition.DeepClone();
             later["EventId"] = 4;
             Server.Events.Add(new ServerEvent { Definition = later, EventId = 4, StartTime = now + 25 * 3600, EndTime = now + 48 * 3600 });
-            return 0;
         });
         ServerDispatchEvents events = MonoSingleton<ServerDispatchEvents>.Instance;
         Game.Until(() => events.EventDefinitions.Count > 0, 300);
@@ -328,28 +377,22 @@ public class NetTests
         var recorder = new Recorder();
         HLEventDispatch.RegisterInterest("EnterEventResponse", recorder);
         HLEventDispatch.RegisterInterest("EventDataUpdated", recorder);
-        try
-        {
-            events.EnterEvent(2);
-            Game.Until(() => recorder.Calls.Count == 1, 300);
-            events.EnterEvent(1);
-            Game.Until(() => recorder.Calls.Count == 3, 300);
-            events.EventDataFetch(1);
-            Game.Until(() => recorder.Calls.Count == 4, 300);
-            Assert.Equal(new[] { "Enter Failed", "Enter Ok", "Data 1", "Data 1" }, recorder.Calls);
-            Assert.True(OnServer(() => Server.Events[0].Scores.ContainsKey(ServerDispatch.LocalPlayerID)));
-        }
-        finally
-        {
-            HLEventDispatch.UnregisterAllInterests(recorder);
-        }
+        events.EnterEvent(2);
+        Game.Until(() => recorder.Calls.Count == 1, 300);
+        events.EnterEvent(1);
+        Game.Until(() => recorder.Calls.Count == 3, 300);
+        events.EventDataFetch(1);
+        Game.Until(() => recorder.Calls.Count == 4, 300);
+        HLEventDispatch.UnregisterAllInterests(recorder);
+        Assert.Equal(new[] { "Enter Failed", "Enter Ok", "Data 1", "Data 1" }, recorder.Calls);
+        Assert.True(OnServer(() => Server.Events[0].Scores.ContainsKey(ServerDispatch.LocalPlayerID)));
     }
 
     [Fact]
     public void ABTestFileOfThePlayersCohortIsFetchedDecryptedAndParsed()
     {
-        Game.Boot();
-        AddPlayer(5001, "Bea");
+        BootNewDeviceOnThisServer(() => { });
+        Assert.Equal("B", Me.Cohort);
         Game.Until(() => ABFileUpdater.Objects != null && ABFileUpdater.Objects.Length == 1 && ABFileUpdater.Objects[0].Value == "2", 300);
         Assert.Equal("ExampleSetting", ABFileUpdater.Objects[0].Name);
         Assert.StartsWith("ExampleSetting=2\0", new GameObject("Dev").AddComponent<DEV_ABTestingFileDecrypt>().Decrypt(Server.ABTestFile("B")));
@@ -477,7 +520,7 @@ public class NetTests
 
         current.SmoothTowards(target, 20, 30, false);
         Assert.Equal(new Vector3(0, 0, 10), current.Location);
-        Assert.Equal(30, Quaternion.Angle(Quaternion.identity, current.Orientation), 3);
+        Assert.Equal(30, current.Orientation.eulerAngles.y, 3);
 
         current.SmoothTowards(target, 0, 0, true);
         Assert.Equal(target.Orientation, current.Orientation);

@@ -1,88 +1,209 @@
+using System.Collections.Generic;
 using System.Linq;
 using SonicDash;
+using SonicDash.Boss;
 using SonicDash.Constants;
 using SonicDash.FTUE;
 using SonicDash.Flow;
+using SonicDash.Objects;
 using SonicDash.Player;
+using SonicDash.Templates;
 using SonicDash.Track;
 using SonicDash.UI;
 using SonicDash.UI.Content;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 public class TrackTests
 {
-    private readonly ITestOutputHelper m_out;
-    public TrackTests(ITestOutputHelper o) { m_out = o; }
-
-    private class Events
+    private class Listener
     {
-        public System.Collections.Generic.List<string> Raised = new System.Collections.Generic.List<string>();
-        void Event_EnterTunnel() { Raised.Add("EnterTunnel"); }
-        void Event_ExitTunnel() { Raised.Add("ExitTunnel"); }
-        void Event_StartTeamSwap() { Raised.Add("StartTeamSwap"); }
-        void Event_EndTeamSwap() { Raised.Add("EndTeamSwap"); }
-        void Event_TeamSwapCharacterSelected() { Raised.Add("Selected"); }
-        void Event_ResetToOrigin(Matrix4x4 m) { Raised.Add("ResetToOrigin"); }
+        public readonly List<string> Raised = new List<string>();
+        public Vector3 FirstSegmentAtReset = Vector3.one;
+
+        private void Event_EnterTunnel() { Raised.Add("EnterTunnel"); }
+        private void Event_StartTeamSwap() { Raised.Add("StartTeamSwap"); }
+        private void Event_EndTeamSwap() { Raised.Add("EndTeamSwap"); }
+        private void Event_ExitTunnel() { Raised.Add("ExitTunnel"); }
+
+        private void Event_ResetToOrigin(Matrix4x4 reset)
+        {
+            Raised.Add("ResetToOrigin");
+            FirstSegmentAtReset = Main.m_segments[0].transform.position;
+        }
     }
 
-    [Fact]
-    public void ExploreBoss()
+    private static Track Main
+    {
+        get { return TracksManager.Instance.GetTrack(Track.Type.Main); }
+    }
+
+    private static Character Runner
+    {
+        get { return Team.Instance.CurrentCharacter; }
+    }
+
+    // A player past the gameplay tutorial starts a free run with the given line-up, after the set-up; sections (if any) are generated in order.
+    private static Listener StartRun(CharacterDefines.Type[] lineUp, System.Action setUp, params string[] sections)
     {
         Game.Boot();
         MonoSingleton<FTUEManager>.Instance.CompletePhase(FTUEManager.Phase.Tutorial_Gameplay, true);
-        new GameObject("EditorLoader").AddComponent<EditorLoader>().m_forceBoss = true;
-        Game.Tap<OpenMenuPage>(p => p.OpenPage());
-        Game.Frames(30);
-        Game.Tap<LandingPage>(p => p.StartGame());
-        Game.Until(() => GameFlow.Instance.RunInProgress, 600);
-        var boss = SonicDash.Boss.BossLoader.Instance.CurrentBoss;
-        for (int i = 0; i < 1200; i++)
+        using (PlayerStateWriter writer = new PlayerStateWriter("Test line-up"))
         {
-            Game.Frames(1);
-            Character c = Team.Instance.CurrentCharacter;
-            var mines = Object.FindObjectsOfType<SonicDash.Objects.BossMine>().Where(m => m.gameObject.activeInHierarchy && m.GetComponent<TrackObject>() != null).ToList();
-            var target = mines.Where(m => m.Type == SonicDash.Objects.BossMine.MineType.Interactable && m.transform.position.z > c.CurrentPosition.z).OrderBy(m => m.transform.position.z).FirstOrDefault();
-            if (target != null)
-            {
-                var lane = target.GetComponent<TrackObject>().m_lane;
-                if (lane < c.CurrentLane && !c.TrackRunner.ChangingLanes) EngineLoop.Swipe("left");
-                if (lane > c.CurrentLane && !c.TrackRunner.ChangingLanes) EngineLoop.Swipe("right");
-            }
-            if (i % 30 == 0)
-                m_out.WriteLine(i + " boss " + (boss ? boss.transform.position.ToString() : "gone") + " runner " + c.CurrentPosition + " lane " + c.CurrentLane + " dead " + c.MainTrackMovementController.IsDeadState + " mines " + string.Join(",", mines.Select(m => m.Type + "@" + m.GetComponent<TrackObject>().m_lane + m.transform.position)) + " hits " + (boss ? typeof(SonicDash.Boss.BossEggmanBehaviour).GetField("m_hits", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(boss.EggmanBehaviour) : -1) + " score " + SonicDash.Gameplay.Scoring.Instance.CurrentScore);
+            writer.PlayerState.SetCharacterSlots(lineUp);
         }
-        foreach (string l in Scene.Log.Where(l => !l.Contains("CTNet"))) m_out.WriteLine(l);
+        Listener listener = new Listener();
+        foreach (string name in new[] { "EnterTunnel", "StartTeamSwap", "EndTeamSwap", "ExitTunnel", "ResetToOrigin" })
+        {
+            HLEventDispatch.RegisterInterest(name, listener);
+        }
+        Game.Tap<OpenMenuPage>(page => page.OpenPage());
+        Game.Until(() => Object.FindObjectOfType<LandingPage>() != null, 60);
+        if (sections.Length > 0)
+        {
+            TracksManager.Instance.SetOrderedGameplayForTrack(Track.Type.Main, sections.Select(TemplateSection.Load).ToArray(), true, true);
+        }
+        setUp();
+        Game.Tap<LandingPage>(page => page.StartGame());
+        Game.Until(() => GameFlow.Instance.RunInProgress, 600);
+        return listener;
+    }
+
+    private static Listener StartRun(params string[] sections)
+    {
+        return StartRun(new[] { CharacterDefines.Type.None, CharacterDefines.Type.Sonic, CharacterDefines.Type.None }, () => { }, sections);
     }
 
     [Fact]
-    public void Explore()
+    public void TrackIsKeptFilledAheadOfTheRunnerWithSceneryAndClearedBehind()
     {
-        Game.Boot();
-        MonoSingleton<FTUEManager>.Instance.CompletePhase(FTUEManager.Phase.Tutorial_Gameplay, true);
-        using (PlayerStateWriter w = new PlayerStateWriter("team"))
+        StartRun("Plain1");
+
+        Game.Until(() => Runner.CurrentSegment.SegmentNumber == 12 && Runner.CurrentSegmentProgression > 0.6f, 900);
+
+        Assert.InRange(Main.m_segments.Count, 10, 11);
+        Assert.Equal(Runner.CurrentSegment, Main.m_segments[0]);
+        Assert.True(Main.GetLastSegment().transform.position.z - Runner.CurrentPosition.z > 8 * 30.0f);
+        Vector3[] scenery = Object.FindObjectsOfType<ScenicSegment>().Select(scenic => scenic.transform.position).ToArray();
+        foreach (TrackSegment segment in Main.m_segments.Where(segment => segment.SegmentNumber >= 6 && (segment.SegmentNumber - 6) % 4 == 0))
         {
-            w.PlayerState.SetCharacterSlots(new[] { CharacterDefines.Type.Tails, CharacterDefines.Type.Sonic, CharacterDefines.Type.None });
+            Assert.Contains(segment.transform.position, scenery);
         }
-        Events ev = new Events();
-        foreach (string n in new[] { "EnterTunnel", "ExitTunnel", "StartTeamSwap", "EndTeamSwap", "TeamSwapCharacterSelected", "ResetToOrigin" }) HLEventDispatch.RegisterInterest(n, ev);
-        Game.Tap<OpenMenuPage>(p => p.OpenPage());
-        Game.Frames(30);
-        Game.Tap<LandingPage>(p => p.StartGame());
-        Game.Until(() => GameFlow.Instance.RunInProgress, 600);
+        Assert.False(Game.ExceptionLogged());
+    }
+
+    [Fact]
+    public void TakingAForkIntoATunnelSwapsTheTeamAndTheTunnelEnds()
+    {
+        // Invincible (the debug menu's switch), so the random road before the fork cannot end the run.
+        Listener listener = StartRun(new[] { CharacterDefines.Type.Tails, CharacterDefines.Type.Sonic, CharacterDefines.Type.None }, () => MonoSingleton<CharacterDefaultParameters>.Instance.m_characterParameters.m_debugInvincible = true);
         Scene.Set(TracksManager.Instance, "m_timeNextJunction", 0.0);
-        Track main = TracksManager.Instance.GetTrack(Track.Type.Main);
-        bool swiped = false, chose = false;
-        for (int i = 0; i < 1500; i++)
+
+        Game.Until(() => Runner.CurrentSegment.IsFork(), 1200);
+        EngineLoop.Swipe("left");
+        Game.Until(() => listener.Raised.Contains("StartTeamSwap"), 300);
+        Game.Frames(5);
+        EngineLoop.Swipe("left");
+        Game.Until(() => listener.Raised.Contains("ExitTunnel"), 600);
+
+        Assert.Equal(new[] { "ResetToOrigin", "EnterTunnel", "StartTeamSwap", "EndTeamSwap", "ExitTunnel" }, listener.Raised);
+        Assert.Equal(CharacterDefines.Type.Tails, Runner.GetCharacterType());
+        Assert.Equal(TrackSegment.Type.Normal, Runner.CurrentSegment.SegmentType);
+        Assert.DoesNotContain(Main.m_segments, segment => segment.SegmentType == TrackSegment.Type.Tunnel && segment.SegmentNumber > Runner.CurrentSegment.SegmentNumber);
+    }
+
+    [Fact]
+    public void ALoneRunnerGetsNoForkButTheWorldIsReBasedAtTheOrigin()
+    {
+        Listener listener = StartRun("Plain1");
+        Game.Until(() => Runner.CurrentSegment.SegmentNumber == 3, 300);
+        Scene.Set(TracksManager.Instance, "m_timeNextJunction", 0.0);
+
+        Game.Until(() => listener.Raised.Contains("ResetToOrigin"), 300);
+        Game.Frames(60);
+
+        Assert.Equal(Vector3.zero, listener.FirstSegmentAtReset);
+        Assert.InRange(Runner.CurrentPosition.z - Runner.CurrentSegment.transform.position.z, 0.0f, 30.0f);
+        Assert.True(Runner.CurrentPosition.z < 90.0f);
+        Assert.DoesNotContain(Main.m_segments, segment => segment.IsFork());
+    }
+
+    [Theory]
+    [InlineData("Spring1", Track.Type.Rails, 25.0f)]
+    [InlineData("EnerbeamPowerUp", Track.Type.Enerbeam, 30.0f)]
+    public void SpringsAndEnerbeamsTakeTheRunnerOntoASideTrackAboveTheRoadAndBack(string section, Track.Type sideTrack, float height)
+    {
+        StartRun(section);
+        Track side = TracksManager.Instance.GetTrack(sideTrack);
+
+        Game.Until(() => Runner.CurrentTrack.TrackType == sideTrack, 450);
+        Assert.Equal(height, side.m_segments[0].transform.position.y);
+        Game.Until(() => Runner.CurrentTrack.TrackType == Track.Type.Main && side.m_segments.Count == 0, 450);
+
+        Assert.False(Runner.MainTrackMovementController.IsDeadState);
+        Assert.False(Game.ExceptionLogged());
+    }
+
+    [Fact]
+    public void APowerUpInTheRunnersLaneIsCollected()
+    {
+        StartRun("PowerUps1");
+
+        Game.Until(() => MonoSingleton<PlayerStats>.Instance.GetStat(PlayerStats.Stat.CollectedPowerup_Run) == 1, 300);
+
+        Assert.DoesNotContain(Object.FindObjectsOfType<PowerUp>(), powerUp => powerUp.GetComponent<TrackObject>().m_lane == TrackPiece.Lane.Middle && powerUp.transform.position.z < Runner.CurrentPosition.z);
+    }
+
+    [Fact]
+    public void AnEnemyInTheRunnersLaneKillsTheRunner()
+    {
+        StartRun("Enemies1");
+
+        Game.Until(() => Runner.MainTrackMovementController.IsDeadState, 450);
+
+        Enemy killer = Object.FindObjectsOfType<Enemy>().OrderBy(enemy => (enemy.transform.position - Runner.CurrentPosition).sqrMagnitude).First();
+        Assert.Equal(Enemy.Kind.MotoBug, killer.m_kind);
+    }
+
+    [Fact]
+    public void TheBossFollowsAndFiresMinesAndIsBeatenByKnockingOutThreeOfThem()
+    {
+        StartRun(new[] { CharacterDefines.Type.None, CharacterDefines.Type.Sonic, CharacterDefines.Type.None }, () => new GameObject("EditorLoader").AddComponent<EditorLoader>().m_forceBoss = true, "Plain1");
+        BossController boss = BossLoader.Instance.CurrentBoss;
+
+        for (int frame = 0; frame < 1200 && !boss.EggmanBehaviour.IsDefeated; ++frame)
         {
             Game.Frames(1);
-            Character c = Team.Instance.CurrentCharacter;
-            if (!swiped && c.CurrentSegment != null && c.CurrentSegment.IsFork()) { EngineLoop.Swipe("left"); swiped = true; m_out.WriteLine("swipe at " + i); }
-            if (!chose && ev.Raised.Contains("StartTeamSwap")) { Game.Frames(10); EngineLoop.Swipe("left"); chose = true; m_out.WriteLine("choose at " + i); }
-            if (i % 30 == 0)
-            m_out.WriteLine(i + " " + c.GetCharacterType() + " seg " + (c.CurrentSegment ? c.CurrentSegment.SegmentNumber + ":" + c.CurrentSegment.SegmentType : "-") + " lane " + c.CurrentLane + " pos " + c.CurrentPosition + " dead " + c.MainTrackMovementController.IsDeadState + " segs " + string.Join(",", main.m_segments.Select(s => s.SegmentNumber + ":" + s.SegmentType)) + " ev " + string.Join(",", ev.Raised));
+            Assert.True(boss.transform.position.z > Runner.CurrentPosition.z);
+            BossMine target = Object.FindObjectsOfType<BossMine>().Where(mine => mine.Type == BossMine.MineType.Interactable && mine.GetComponent<TrackObject>() != null && mine.transform.position.z > Runner.CurrentPosition.z).OrderBy(mine => mine.transform.position.z).FirstOrDefault();
+            if (target != null && !Runner.TrackRunner.ChangingLanes && target.GetComponent<TrackObject>().m_lane != Runner.CurrentLane)
+            {
+                EngineLoop.Swipe(target.GetComponent<TrackObject>().m_lane < Runner.CurrentLane ? "left" : "right");
+            }
         }
-        foreach (string l in Scene.Log.Where(l => !l.Contains("CTNet"))) m_out.WriteLine(l);
+
+        Assert.True(boss.EggmanBehaviour.IsDefeated);
+        Assert.False(Runner.MainTrackMovementController.IsDeadState);
+        float height = boss.transform.position.y;
+        Game.Frames(10);
+        Assert.True(boss.transform.position.y > height);
+    }
+
+    [Fact]
+    public void TheSkyFollowsTheCameraAndCollectedRingsAreHeard()
+    {
+        StartRun("Plain1");
+        SonicDash.Rings.Audio ringsAudio = Object.FindObjectOfType<SonicDash.Rings.Audio>();
+        object ringClip = typeof(SonicDash.Rings.Audio).GetField("m_ringClip", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ringsAudio);
+
+        Game.Until(() => MonoSingleton<PlayerStats>.Instance.GetStat(PlayerStats.Stat.RingsCollected_Run) > 0, 300);
+
+        AudioSource sound = ringsAudio.GetComponentsInChildren<AudioSource>(true).First();
+        Assert.Same(ringClip, sound.clip);
+        Assert.Equal(MonoSingleton<GlobalSettings>.Instance.SfxVolume, sound.volume);
+        Transform camera = SonicDash.Cameras.CameraController.Instance.MainCamera.transform;
+        Transform sky = Object.FindObjectOfType<SonicDash.Skybox.SkyboxController>().transform.GetChild(0);
+        Assert.Equal(camera.position.x, sky.position.x);
+        Assert.Equal(camera.position.z, sky.position.z);
     }
 }

@@ -1,8 +1,8 @@
 /*
  * Local notifications: the player's answer to the notification prompt (kept in the player state)
  * and the notifications scheduled while it allows them. The device shows nothing here: each
- * notification is recorded and logged. Push-notification tokens come from the platform, which
- * gives none.
+ * notification is recorded and logged. Push-notification tokens come from the platform's plug-in
+ * (AlleLor.Utils).
  */
 using System;
 using System.Collections.Generic;
@@ -45,12 +45,12 @@ namespace SonicDash
 
         public static bool IsDevicePushNotificationTokenAvailable()
         {
-            return false;
+            return AlleLor.Utils.IsPushNotificationTokenAvailable();
         }
 
         public static string GetDevicePushNotificationToken()
         {
-            return null;
+            return AlleLor.Utils.GetPushNotificationToken();
         }
 
         // The player's answer to the notification prompt.

@@ -28,6 +28,13 @@ namespace SonicDash
         public PlayerStateDataTransaction[] PlayerStateDataTransactions { get { return m_transactions.ToArray(); } }
         public bool IsInConflict { get { return m_conflictState != null; } }
 
+        // A start has no player until LoadPlayerState has read or made one.
+        protected override void Awake()
+        {
+            base.Awake();
+            PlayerState.Instance = null;
+        }
+
         private static string SavePath { get { return Path.Combine(Application.persistentDataPath, SaveFileName); } }
 
         public int GetInitialStateVersion()

@@ -1,7 +1,7 @@
 /*
  * A player's team as leaderboards show it: the characters and sprites in the three slots, the
- * sprite levels, VIP and the XP level. The server keeps it packed into two numbers:
- * PlayerData1 = character of each slot (8 bits a slot), VIP (bit 24), XP level (bits 32..63);
+ * sprite levels, VIP and the XP. The server keeps it packed into two numbers:
+ * PlayerData1 = character of each slot (8 bits a slot), VIP (bit 24), XP (bits 32..63);
  * PlayerData2 = per slot 20 bits: sprite id + 1 (12 bits, 0 = empty) and sprite level (8 bits).
  */
 using SonicDash.Constants;
@@ -50,7 +50,7 @@ namespace SonicDash
                 m_spriteLevels[slot] = sprite != null ? sprite.GetAbstractLevel() : -1;
             }
             m_vip = Vip.VipManager.Instance != null && Vip.VipManager.Instance.IsVip;
-            m_xp = state.GetXPLevel + 1;
+            m_xp = state.XP;
         }
 
         public CTNetTypes.PlayerSnapshot toServerSnapshot()

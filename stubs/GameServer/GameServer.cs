@@ -48,11 +48,15 @@ public class GameServer
         return Current.BaseUrl;
     }
 
+    // Waits for a command being answered, so that a server started next reads a whole save file.
     public static void Stop()
     {
         if (Current != null)
         {
-            Current.m_listener.Close();
+            lock (Current.Commands)
+            {
+                Current.m_listener.Close();
+            }
             Current = null;
         }
     }
@@ -75,15 +79,11 @@ public class GameServer
                 Answer(context);
                 context.Response.Close();
             }
-            catch (Exception e) when (m_listener.IsListening)
+            catch (Exception e)
             {
+                // A failed command, or a client or listener gone mid-answer: the connection is dropped.
                 Console.WriteLine("GameServer: " + context.Request.Url.AbsolutePath + " failed: " + e.Message);
-                context.Response.StatusCode = 500;
-                context.Response.Close();
-            }
-            catch (Exception)
-            {
-                return;
+                context.Response.Abort();
             }
         }
     }
@@ -121,7 +121,10 @@ public class GameServer
                     data[key] = request.QueryString[key];
                 }
                 JsonObject reply = Commands.Run(path.Substring(0, path.Length - 3), request.Headers["AuthenticationToken"], data);
-                Commands.Save();
+                if (m_listener.IsListening)
+                {
+                    Commands.Save();
+                }
                 if (reply == null)
                 {
                     context.Response.StatusCode = 401;

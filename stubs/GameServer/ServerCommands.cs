@@ -3,9 +3,10 @@
  * name (First and Login need no session); it takes the player and the request's JSON (query
  * entries included) and returns the reply. Players, friends, saved states and inboxes live in
  * memory, and in the save file if one is given, so that they outlast a restart; events, live
- * strings, promo codes, ad units and the A/B settings come from ServerData.json. An event whose
- * end has passed is settled: its entrants get their ranking reward as an inbox message, and in a
- * ranking event the top ranks are promoted.
+ * strings, promo codes, ad units and the A/B settings come from ServerData.json. A progress
+ * threshold crossed while an event is open sends its reward as an inbox message; an event whose
+ * end has passed is settled: its entrants get their ranking reward, and in a ranking event the
+ * top ranks are promoted.
  */
 using System;
 using System.Collections.Generic;
@@ -299,7 +300,7 @@ public class ServerCommands
         {
             foreach (long playerId in global ? serverEvent.Scores.Keys.ToList() : new List<long> { player.PlayerId })
             {
-                AddMessage(FindPlayer(playerId), ProgressRewardMessage, serverEvent.EventId, (string)reward["RewardList"][0]["ProductId"], null);
+                AddMessage(FindPlayer(playerId), ProgressRewardMessage, serverEvent.EventId, reward["RewardList"][0], null);
             }
         }
     }
@@ -490,9 +491,10 @@ public class ServerCommands
         return new JsonObject { ["status"] = 0, ["EventDatas"] = datas };
     }
 
-    private void AddMessage(ServerPlayer player, int type, int eventId, string productId, string text)
+    // A gift is one entry of a reward list: its product and quantity go with the message.
+    private void AddMessage(ServerPlayer player, int type, int eventId, JsonNode gift, string text)
     {
-        player.Inbox.Add(new JsonObject { ["MessageID"] = (long)(player.Inbox.Count + 1), ["MessageType"] = type, ["EventId"] = eventId, ["GiftProductId"] = productId, ["Text"] = text, ["Claimed"] = false });
+        player.Inbox.Add(new JsonObject { ["MessageID"] = (long)(player.Inbox.Count + 1), ["MessageType"] = type, ["EventId"] = eventId, ["GiftProductId"] = gift == null ? null : (string)gift["ProductId"], ["GiftQuantity"] = gift == null ? 0 : (int)gift["Quantity"], ["Text"] = text, ["Claimed"] = false });
     }
 
     private void SettleEvents()
@@ -507,7 +509,7 @@ public class ServerCommands
                 JsonNode reward = serverEvent.Definition["Rewards"].AsArray().Where(r => (int)r["Threshold"] >= rank).OrderBy(r => (int)r["Threshold"]).FirstOrDefault();
                 if (reward != null)
                 {
-                    AddMessage(player, RewardMessage, serverEvent.EventId, (string)reward["RewardList"][0]["ProductId"], null);
+                    AddMessage(player, RewardMessage, serverEvent.EventId, reward["RewardList"][0], null);
                 }
                 if ((int)serverEvent.Definition["Type"] == RankingEventType && rank <= (int)serverEvent.Definition["RankUpThreshold"])
                 {
@@ -520,7 +522,7 @@ public class ServerCommands
 
     private JsonObject GetMessages(ServerPlayer player, JsonObject data)
     {
-        return new JsonObject { ["status"] = 0, ["Messages"] = new JsonArray(player.Inbox.Select(m => m.DeepClone()).ToArray()) };
+        return new JsonObject { ["status"] = 0, ["Messages"] = new JsonArray(player.Inbox.Where(m => !(bool)m["Claimed"]).Select(m => m.DeepClone()).ToArray()) };
     }
 
     private JsonObject PostPNSToken(ServerPlayer player, JsonObject data)

@@ -13,6 +13,16 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1.0f;
         public static float fixedDeltaTime { get; set; } = EngineLoop.FrameStep;
 
+        internal static void Reset()
+        {
+            time = 0.0f;
+            deltaTime = 0.0f;
+            unscaledDeltaTime = 0.0f;
+            realtimeSinceStartup = 0.0f;
+            frameCount = 0;
+            timeScale = 1.0f;
+        }
+
         internal static void Advance(float step)
         {
             frameCount++;

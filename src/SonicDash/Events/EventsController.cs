@@ -313,6 +313,15 @@ namespace SonicDash.Events
             HLEventDispatch.RegisterInterest("OnPropertyStoreSave", this);
             HLEventDispatch.RegisterInterest("OnPropertyStoreLoad", this);
         }
+
+        // An event enrolled in a run that never ended stops listening with its controller.
+        private void OnDestroy()
+        {
+            foreach (Event theEvent in m_events)
+            {
+                HLEventDispatch.UnregisterAllInterests(theEvent);
+            }
+        }
         
         public void OnApplicationPause(bool pause)
         {

@@ -68,13 +68,13 @@ public class PauseSystem : MonoSingleton<PauseSystem>
         // After a quit GameFlow has already asked for the splash page: only that one stays.
         if (MenuSystem.Instance.CurrentPageID == (int)MenuPageIdentifier.pause)
         {
-            if (MenuSystem.Instance.NextPageID == 0)
+            if (MenuSystem.Instance.IsPageInStack((int)MenuPageIdentifier.splash))
             {
-                MenuSystem.Instance.CloseAllPages();
+                MenuSystem.Instance.CloseAllPagesExcept((int)MenuPageIdentifier.splash);
             }
             else
             {
-                MenuSystem.Instance.CloseAllPagesExcept(MenuSystem.Instance.NextPageID);
+                MenuSystem.Instance.CloseAllPages();
             }
         }
     }

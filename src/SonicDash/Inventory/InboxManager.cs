@@ -1,6 +1,7 @@
 /*
- * The player's inbox: prizes waiting to be collected (mission and distance rewards, league
- * results). Items are kept in the player state; collecting them gives their product.
+ * The player's inbox: prizes waiting to be collected (mission and distance rewards kept in the
+ * player state, and the server's gift messages such as event rewards). Collecting an item gives its
+ * product; a gift message is claimed with the transaction that gives it, so the server drops it.
  */
 using System.Collections.Generic;
 using Lorsalio.Localisation;
@@ -36,7 +37,17 @@ namespace SonicDash.Inventory
 
         public int NumItems
         {
-            get { return PlayerState.Instance != null ? PlayerState.Instance.LocalInboxItems.Count : 0; }
+            get { return (PlayerState.Instance != null ? PlayerState.Instance.LocalInboxItems.Count : 0) + GiftMessages().Count; }
+        }
+
+        private static List<ServerDispatchMessages.MessageEntry> GiftMessages()
+        {
+            List<ServerDispatchMessages.MessageEntry> gifts = new List<ServerDispatchMessages.MessageEntry>();
+            if (ServerDispatchMessages.Messages != null)
+            {
+                gifts.AddRange(ServerDispatchMessages.Messages.FindAll(m => !string.IsNullOrEmpty(m.GiftProductId)));
+            }
+            return gifts;
         }
 
         public InboxItem AddItem(LanguageStringIdentifier title, string description, string productId, int quantity, PlayerStateWriter writer)
@@ -73,6 +84,15 @@ namespace SonicDash.Inventory
                     MonoSingleton<PrizeManager>.Instance.AwardPrize(item.ProductID, item.Quantity, true, writer);
                     writer.PlayerState.RemoveInboxItem(item.Id);
                 }
+            }
+            foreach (ServerDispatchMessages.MessageEntry gift in GiftMessages())
+            {
+                using (PlayerStateWriter writer = new PlayerStateWriter("Inbox gift claim"))
+                {
+                    MonoSingleton<PrizeManager>.Instance.AwardPrize(gift.GiftProductId, gift.GiftQuantity, true, writer);
+                    writer.AttachMessageClaim(new CTNetTypes.MessageClaim { MessageId = gift.MessageID });
+                }
+                ServerDispatchMessages.Messages.Remove(gift);
             }
         }
 

@@ -92,10 +92,12 @@ public class Vendor : MonoSingleton<Vendor>
 
         if (context.PayWithIncentivisedAd)
         {
-            if (m_pendingAdPurchase == null && Ads.ShowRewardedVideo())
+            // Pending before the advert shows: its completion may be reported before Show returns.
+            if (m_pendingAdPurchase == null && Ads.IsRewardedReady())
             {
                 m_pendingAdPurchase = context;
                 m_pendingAdCallback = callback;
+                Ads.ShowRewardedVideo();
             }
             else
             {

@@ -19,7 +19,8 @@ namespace SonicDash.Loaders
             LoadingProgress = 0.0f;
             LoadingComplete = false;
             DontDestroyOnLoad(gameObject);
-            new GameObject("BootFlow", typeof(BootFlow));
+            GameObject bootFlow = new GameObject("BootFlow");
+            Wire(bootFlow.AddComponent<BootFlow>(), "m_canvas", bootFlow.AddComponent<Canvas>());
         }
 
         private IEnumerator Start()
@@ -42,6 +43,7 @@ namespace SonicDash.Loaders
             HLEventDispatch.GenerateEvent("InitialGameLoadComplete");
             yield return null;
             OpenFirstPage();
+            BootFlow.HideCanvas();
         }
 
         // Native plug-ins, the server session and platform services. The plug-ins' callbacks are
@@ -281,6 +283,11 @@ namespace SonicDash.Loaders
             unbreakableSetup.m_character = Constants.CharacterDefines.Type.Amy;
             unbreakableSetup.m_abilityNameStringID = "SIGNATURE_ABILITY_AMY_SHORT";
             Wire(unbreakable, "m_characterSetups", new[] { unbreakableSetup });
+            BonusReviveController.BonusReviveCharacterSetup reviveSetup = new BonusReviveController.BonusReviveCharacterSetup();
+            reviveSetup.m_character = Constants.CharacterDefines.Type.Sticks;
+            reviveSetup.m_bonusRevives = 1;
+            reviveSetup.m_abilityNameStringID = "SIGNATURE_ABILITY_STICKS_SHORT";
+            Wire(BonusReviveController.Instance, "m_characterSetups", new[] { reviveSetup });
 
             Gameplay.StageScoreMultiplier stageMultiplier = new GameObject("StageScoreMultiplier").AddComponent<Gameplay.StageScoreMultiplier>();
             Wire(stageMultiplier, "m_possibleCriteriasDescriptions", new[]
@@ -310,6 +317,12 @@ namespace SonicDash.Loaders
             Wire(commonAudio, "m_audio", new[] { new AudioClip(), new AudioClip() });
 
             AreaECameras();
+
+            Audio.MusicManager music = MonoSingleton<Audio.MusicManager>.Instance;
+            Wire(music, "m_menuMusic", new AudioClip());
+            Wire(music, "m_zoneMusic", new AudioClip());
+            Wire(music, "m_junctionMusic", new AudioClip());
+            StartCoroutine(AreaEHookMusic());
         }
 
         // Timed events and the tutorials.
@@ -348,6 +361,10 @@ namespace SonicDash.Loaders
         // The page system, page cameras and dialogs.
         private void CreatePages()
         {
+            // A start begins with no page open.
+            SonicDash.UI.MenuSystem.Instance.Reset();
+            SonicDash.UI.DialogSystem.Instance.Reset();
+            SonicDash.UI.OverlaySystem.Instance.Reset();
             // The parents the page registry puts menu, dialog and overlay pages under.
             foreach (string rootTag in new[] { "Menu Root", "Dialog Root", "Overlay Root" })
             {
@@ -803,7 +820,9 @@ namespace SonicDash.Loaders
             objects.Add(AreaDTrigger(holder, "TutorialShadowDone", UI.OverlayPageIdentifier.shadow_ftue_01, false, 2));
             objects.Add(AreaDTrigger(holder, "TutorialBoss", UI.OverlayPageIdentifier.eggman_ftue_01, true, 0));
             objects.Add(AreaDTrigger(holder, "TutorialBossDone", UI.OverlayPageIdentifier.eggman_ftue_01, false, 3));
-            objects.Add(AreaDBossMine(holder, "BossMine", Objects.BossMine.MineType.Permanent).gameObject);
+            Objects.BossMine bossMine = AreaDBossMine(holder, "BossMine", Objects.BossMine.MineType.Permanent);
+            new GameObject("Knock", typeof(BoxCollider), typeof(Boss.BossInteractableMineController)).transform.SetParent(bossMine.transform, false);
+            objects.Add(bossMine.gameObject);
             foreach (GameObject prefab in objects)
             {
                 prefab.AddComponent<Track.TrackObject>();
@@ -1092,6 +1111,23 @@ namespace SonicDash.Loaders
             return proxy;
         }
 
+        // E: the menus play the menu music and the in-game HUD the zone music, each from when it opens.
+        private static IEnumerator AreaEHookMusic()
+        {
+            yield return null;
+            AreaEMusicOnEnable(UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.landing).gameObject, false);
+            AreaEMusicOnEnable(UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingameHUD).gameObject, true);
+        }
+
+        private static void AreaEMusicOnEnable(GameObject page, bool zone)
+        {
+            Audio.MusicChangeController change = page.AddComponent<Audio.MusicChangeController>();
+            Wire(change, "targetVolume", 1.0f);
+            Wire(change, "fadeOutTime", 0.5f);
+            Wire(change, "fadeInTime", 0.5f);
+            Wire(page.AddComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(zone ? (UnityEngine.Events.UnityAction)change.TransitionCurrentMusicToZoneMusic : change.TransitionCurrentMusicToMenuMusic));
+        }
+
         // E: a curve through (time, value) pairs.
         private static AnimationCurve AreaECurve(params float[] timeValuePairs)
         {
@@ -1170,6 +1206,11 @@ namespace SonicDash.Loaders
             GameObject landing = pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.landing).gameObject;
             AreaFHint(landing, FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize);
             AreaFHint(landing, FTUE.FTUEManager.Phase.FTUE_Events);
+
+            // The debug page's tutorial buttons: start a run, reset or skip the tutorials, replay the events tutorial.
+            Transform debug = pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.debug).transform;
+            AreaHChild(debug, "FTUEHelper", typeof(FTUE.FTUEHelper));
+            Wire(AreaHChild(debug, "ReplayEventsFTUE", typeof(FTUE.FTUEDebugButtonManager)).GetComponent<FTUE.FTUEDebugButtonManager>(), "m_phaseToReset", (int)FTUE.FTUEManager.Phase.FTUE_Events);
         }
 
         // F: a tutorial sequence of one step for the phase; finishing the step completes the phase.

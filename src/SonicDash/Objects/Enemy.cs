@@ -22,7 +22,7 @@ namespace SonicDash.Objects
         private static nwPrefabPool.PoolIdentifier s_motoBugPool;
         private static nwPrefabPool.PoolIdentifier s_crabPool;
         private static nwPrefabPool.PoolIdentifier s_beeWithAttackPool;
-        private static List<Enemy> s_enemyList = null;
+        private static List<Enemy> s_enemyList = new List<Enemy>(32);
 
         private TrackMovable m_movable;
         private bool m_previousMovableWasMovingAwayFromCharater = false;
@@ -62,6 +62,12 @@ namespace SonicDash.Objects
             }
 
             m_trackObject = GetComponent<TrackObject>();
+        }
+
+        // A destroyed enemy (the scene unloaded) leaves the list of live enemies.
+        private void OnDestroy()
+        {
+            s_enemyList.Remove(this);
         }
 
         /// <summary>

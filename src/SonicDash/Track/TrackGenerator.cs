@@ -58,6 +58,8 @@ namespace SonicDash.Track
 
         void Start()
         {
+            // A start begins at the lowest difficulty, whatever run the last one was in.
+            s_difficulty = 1.0f;
             if (m_group != TemplateGroups.Group.NONE)
             {
                 m_standardTemplates = Resources.Load<TemplateSectionList>("Track/" + TemplateGroups.GetNameForGroup(m_group));

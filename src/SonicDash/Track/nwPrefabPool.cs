@@ -1,7 +1,7 @@
 /*
  * Pools of reusable instances of prefabs. Each prefab the pool holds has a pool named after it;
  * Spawn hands out a free instance (making a new one when none is free) and Despawn takes it back,
- * inactive, under the pool's object.
+ * inactive, under the pool's object. A pool identifier is the pool's name, so callers may keep it.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -11,15 +11,14 @@ public class nwPrefabPool : MonoBehaviour
 {
     public class PoolIdentifier
     {
-        public GameObject m_prefab;
-        public readonly Stack<GameObject> m_free = new Stack<GameObject>();
+        public string m_name;
     }
 
     [SerializeField]
     private List<GameObject> m_prefabs = new List<GameObject>();
 
-    private readonly Dictionary<string, PoolIdentifier> m_pools = new Dictionary<string, PoolIdentifier>();
-    private readonly Dictionary<GameObject, PoolIdentifier> m_spawned = new Dictionary<GameObject, PoolIdentifier>();
+    private readonly Dictionary<string, Stack<GameObject>> m_free = new Dictionary<string, Stack<GameObject>>();
+    private readonly Dictionary<GameObject, Stack<GameObject>> m_spawned = new Dictionary<GameObject, Stack<GameObject>>();
 
     public void AddPrefab(GameObject prefab)
     {
@@ -33,50 +32,48 @@ public class nwPrefabPool : MonoBehaviour
 
     public PoolIdentifier GetPool(string name)
     {
-        PoolIdentifier pool;
-        if (!m_pools.TryGetValue(name, out pool))
+        if (GetPrefab(name) == null)
         {
-            GameObject prefab = GetPrefab(name);
-            if (prefab == null)
-            {
-                Debug.LogError("nwPrefabPool: no prefab named " + name + " in " + this.name);
-                return null;
-            }
-            pool = new PoolIdentifier();
-            pool.m_prefab = prefab;
-            m_pools[name] = pool;
+            Debug.LogError("nwPrefabPool: no prefab named " + name + " in " + this.name);
+            return null;
         }
-        return pool;
+        return new PoolIdentifier { m_name = name };
     }
 
     public GameObject Spawn(PoolIdentifier pool)
     {
-        GameObject instance = null;
-        while (instance == null && pool.m_free.Count > 0)
+        Stack<GameObject> free;
+        if (!m_free.TryGetValue(pool.m_name, out free))
         {
-            instance = pool.m_free.Pop();
+            free = new Stack<GameObject>();
+            m_free[pool.m_name] = free;
+        }
+        GameObject instance = null;
+        while (instance == null && free.Count > 0)
+        {
+            instance = free.Pop();
         }
         if (instance == null)
         {
-            instance = Instantiate(pool.m_prefab, transform);
-            instance.name = pool.m_prefab.name;
+            instance = Instantiate(GetPrefab(pool.m_name), transform);
+            instance.name = pool.m_name;
         }
-        m_spawned[instance] = pool;
+        m_spawned[instance] = free;
         instance.SetActive(true);
         return instance;
     }
 
     public void Despawn(GameObject instance)
     {
-        PoolIdentifier pool;
-        if (instance == null || !m_spawned.TryGetValue(instance, out pool))
+        Stack<GameObject> free;
+        if (instance == null || !m_spawned.TryGetValue(instance, out free))
         {
             return;
         }
         m_spawned.Remove(instance);
         instance.SetActive(false);
         instance.transform.SetParent(transform, false);
-        pool.m_free.Push(instance);
+        free.Push(instance);
     }
 
     public void Despawn(GameObject instance, float delay)

@@ -27,7 +27,7 @@ namespace SonicDash.UI
 		protected void Update()
 		{
 			m_timeleft -= Time.deltaTime;
-			m_accum += Time.timeScale/Time.deltaTime;
+			m_accum += 1.0f/Time.unscaledDeltaTime;
 			++m_frames;
 
 			// Interval ended - update GUI text and start new interval

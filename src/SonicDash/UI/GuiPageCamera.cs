@@ -32,19 +32,17 @@ namespace SonicDash.UI
         {
             Camera cameraComponent = GetComponent<Camera>();
 
-            // the only difference between this method and just
-            // calling GetCameraFromTag is that in the later case
-            // we also want to do the destruction stuff,
-            // which means we would be doing two tag lookups if we called it.
+            // a duplicate destroys itself; a registered camera that has since been
+            // destroyed (its scene unloaded) gives way to this one.
             if (cameraComponent != null)
             {
-                if (s_cameraRegistry.ContainsKey(gameObject.tag))
+                if (GetCameraFromTag(gameObject.tag) != null)
                 {
                     Destroy(gameObject);
                 }
                 else
                 {
-                    s_cameraRegistry.Add(gameObject.tag, cameraComponent);
+                    s_cameraRegistry[gameObject.tag] = cameraComponent;
                 }
             }
         }

@@ -48,7 +48,8 @@ namespace SonicDash.UI
                 new[] { typeof(ToggleSTICKSLockButtonHandler) }, new[] { typeof(ResetSaveButtonHandler) },
                 new[] { typeof(ToggleResetDifficultyHelper) }, new[] { typeof(ToggleFPSDebug) }, new[] { typeof(ToggleGyroDebug) },
                 new[] { typeof(GooglePlayButtonHandler), typeof(Button) }, new[] { typeof(DebugCrash) },
-                new[] { typeof(ToggleHUDInvisibleHandler) }, new[] { typeof(ToggleTutorialButtonHandler) } } },
+                new[] { typeof(ToggleHUDInvisibleHandler) }, new[] { typeof(ToggleTutorialButtonHandler) },
+                new[] { typeof(OpenMenuPage), typeof(Button) }, new[] { typeof(OpenMenuPage), typeof(Button) } } },
             { (int)MenuPageIdentifier.debug_abilities, new[] { new[] { typeof(MenuPage) },
                 new[] { typeof(ToggleInvincibilityHandler) }, new[] { typeof(DebugSmashMode) }, new[] { typeof(ToggleTestEnerbeam) } } },
             { (int)MenuPageIdentifier.debug_popups, new[] { new[] { typeof(MenuPage) },
@@ -88,6 +89,35 @@ namespace SonicDash.UI
                 } },
             { (int)MenuPageIdentifier.landing, page => SetField(page.GetComponentInChildren<OpenMenuPage>(true), "m_pageToOpen", MenuPageIdentifier.settings) },
             { (int)MenuPageIdentifier.settings, page => SetField(page.GetComponentInChildren<OpenMenuPage>(true), "m_pageToOpen", MenuPageIdentifier.debug) },
+            { (int)MenuPageIdentifier.pause, page =>
+                {
+                    // The event panel: title and time left; the progress bar with the last won and the next
+                    // prize, or the ranking rows around the player with the row of the next better reward.
+                    PauseScreenEventInfo info = page.GetComponentInChildren<PauseScreenEventInfo>(true);
+                    info.Label = AddChild(info.gameObject, "Label", typeof(Text)).gameObject;
+                    info.TimeLeft = AddChild(info.gameObject, "TimeLeft", typeof(Text)).gameObject;
+                    info.Progress = AddChild(info.gameObject, "Progress", typeof(EventProgress)).gameObject;
+                    SetField(info, "m_currentProgressPrizeBox", AddChild(info.Progress, "CurrentPrize", typeof(EventPrizebox)).gameObject);
+                    SetField(info, "m_nextProgressPrizeBox", AddChild(info.Progress, "NextPrize", typeof(EventPrizebox)).gameObject);
+                    info.Ranking = AddChild(info.gameObject, "Ranking", typeof(RectTransform)).gameObject;
+                    foreach (string row in new[] { "m_playerAboveRankingEntry", "m_playerRankingEntry", "m_playerBelowRankingEntry", "m_nextRewardPlayerRankingEntry" })
+                    {
+                        SetField(info, row, AddChild(info.Ranking, row.Substring(2), typeof(RankingEventEntryPicker)).gameObject);
+                    }
+                    SetField(info, "m_promotionDivider", AddChild(info.Ranking, "PromotionDivider", typeof(RectTransform)).gameObject);
+                    SetField(info, "m_rankingInfoText", AddChild(info.Ranking, "Info", typeof(Text)));
+                } },
+            { (int)MenuPageIdentifier.debug, page =>
+                {
+                    // Buttons to the other debug pages, and the object the crash test switches on.
+                    OpenMenuPage[] links = page.GetComponentsInChildren<OpenMenuPage>(true);
+                    SetField(links[0], "m_pageToOpen", MenuPageIdentifier.debug_abilities);
+                    SetField(links[1], "m_pageToOpen", MenuPageIdentifier.debug_popups);
+                    GameObject crasher = new GameObject("Crasher");
+                    crasher.SetActive(false);
+                    crasher.transform.SetParent(page.transform, false);
+                    page.GetComponentInChildren<DebugCrash>(true).m_crasher = crasher;
+                } },
             { (int)MenuPageIdentifier.results, page =>
                 {
                     // The results page takes the in-game HUD away when it comes up after a run.

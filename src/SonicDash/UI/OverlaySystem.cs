@@ -49,6 +49,11 @@ namespace SonicDash.UI
             }
         }
 
+        public void Reset()
+        {
+            m_openPages.Clear();
+        }
+
         public bool IsOpen(OverlayPageIdentifier identifier)
         {
             return m_openPages.ContainsKey((int)identifier);

@@ -143,6 +143,19 @@ namespace SonicDash.UI
             return m_state == State.Open;
         }
 
+        /// <summary>
+        /// Forgets every page, as at the game's start: pages of an earlier start are gone with their scenes.
+        /// </summary>
+        public void Reset()
+        {
+            m_stack.Clear();
+            m_shownEntry = null;
+            m_currentPage = null;
+            m_nextPageID = 0;
+            m_state = State.Closed;
+            m_systemOpen = false;
+        }
+
         protected virtual void OnPageClosing() { }
 
         protected virtual void OnPageOpening() { }

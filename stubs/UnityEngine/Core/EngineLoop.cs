@@ -139,7 +139,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Destroys every object, as unloading every scene would, and clears pending work.</summary>
+        /// <summary>Destroys every object and clears pending work and time, as a new start of the program would.</summary>
         public static void Reset()
         {
             foreach (GameObject gameObject in GameObject.AllLive())
@@ -154,6 +154,7 @@ namespace UnityEngine
             s_coroutines.Clear();
             s_invokes.Clear();
             s_destroys.Clear();
+            Time.Reset();
             InputFeed.Reset();
         }
 

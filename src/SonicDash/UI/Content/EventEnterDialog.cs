@@ -1,8 +1,8 @@
 /*
  * The dialog shown while the server enters the player into an event for the first time. When the
- * entry is confirmed the event is kept as entered and its run commences; a failed entry just
- * closes the dialog. Commencing an event run spends its tickets, enrols the player and asks the
- * game flow for an event run.
+ * entry is confirmed the event's run commences (the event keeps itself as entered when the run
+ * ends); a failed entry just closes the dialog. Commencing an event run spends its tickets, enrols
+ * the player and asks the game flow for an event run.
  */
 using SonicDash.Constants;
 using SonicDash.Events;
@@ -47,10 +47,6 @@ namespace SonicDash.UI.Content
             Close();
             if (result == CTNet.EventEnterResult.Ok && s_event != null)
             {
-                using (PlayerStateWriter writer = new PlayerStateWriter("Event Entered"))
-                {
-                    writer.PlayerState.AddEnteredEvent(s_event.EventId);
-                }
                 EventCommence(s_event);
             }
         }

@@ -1,6 +1,6 @@
 /*
  * The progress ladder page: one display item per XP level, from the first level up. Friends'
- * markers are placed on it by the level their XP reaches.
+ * markers are placed on it by the level their XP reaches. Showing it completes pending level-ups.
  */
 using SonicDash.Progress;
 using UnityEngine;
@@ -11,6 +11,30 @@ namespace SonicDash.UI.Content
     {
         [SerializeField]
         private ProgressLadderDisplayItem[] m_displayItems;
+
+        /// <summary>
+        /// Levels reached since the ladder was last shown are taken on as it shows: the player's
+        /// marker moves up to the XP, the global multiplier rises to the new level's and the
+        /// features of each new level (counted from 1) unlock.
+        /// </summary>
+        public override void Show(object parameters)
+        {
+            base.Show(parameters);
+            int shownLevel = ProgressLadderManager.Instance.GetLevelForXp(PlayerState.Instance.ProgressLadderAnimatedXPAmount);
+            int level = PlayerState.Instance.GetXPLevel;
+            if (level > shownLevel)
+            {
+                using (PlayerStateWriter writer = new PlayerStateWriter("Level Up"))
+                {
+                    writer.PlayerState.SetProgressLadderAnimatedXPAmount(PlayerState.Instance.XP);
+                    writer.PlayerState.SetGlobalMultiplier(Mathf.Max(PlayerState.Instance.GlobalMultiplier, ProgressLadderManager.Instance.GetGlobalMultiplierForLevel(level)));
+                    for (int reached = shownLevel + 1; reached <= level; ++reached)
+                    {
+                        FeatureUnlockManager.Instance.TriggerUnlockForLevel(writer, reached + 1);
+                    }
+                }
+            }
+        }
 
         /// <summary>
         /// The display item of the level that the XP is in; level gets that level's index.
