@@ -25,5 +25,9 @@ public class EventButton : MonoBehaviour
         {
             EventInfo.SetEvent(null);
         }
+        else
+        {
+            EventInfo.SetEvent(MonoSingleton<EventsController>.Instance.GetEvent(Index));
+        }
     }
 }

@@ -4,6 +4,7 @@
  * with swipes, taps and the track objects the generator would place ahead of the runner.
  */
 using SonicDash;
+using SonicDash.AgeLimit;
 using SonicDash.Audio;
 using SonicDash.Cameras;
 using SonicDash.Constants;
@@ -126,10 +127,12 @@ public class GameplayTests
         Assert.True(Runner.MainTrackMovementController.IsRolling);
         Game.Until(() => !Runner.MainTrackMovementController.IsRolling, 60);
 
+        Assert.True(OverlaySystem.Instance.IsOpen(OverlayPageIdentifier.ingame_floating_score));
         PlaceAhead("Block", 6.0f);
         Game.Until(() => Runner.MainTrackMovementController.IsDeadState, 30);
         Game.Until(() => !GameFlow.Instance.RunInProgress, 150);
         Game.Until(() => MenuSystem.Instance.CurrentPageID == (int)MenuPageIdentifier.results, 300);
+        Assert.False(OverlaySystem.Instance.IsOpen(OverlayPageIdentifier.ingame_floating_score));
         Assert.False(Game.ExceptionLogged());
     }
 
@@ -312,6 +315,122 @@ public class GameplayTests
         Game.Until(() => !near.activeSelf, 30);
         Assert.True(far.activeSelf);
         Assert.Equal(1, Stat(PlayerStats.Stat.EnemiesDestroyed_Run));
+    }
+
+    // Three rings in the lane, from ahead of the runner on, as the generator lays a streak.
+    private static LightWeightRingStreak PlaceRings(TrackPiece.Lane lane, float ahead)
+    {
+        nwPrefabPool pools = TrackResourcesManager.ObjectPools;
+        LightWeightRingStreak streak = pools.Spawn(pools.GetPool("RingStreak")).GetComponent<LightWeightRingStreak>();
+        TrackSegment segment = Runner.CurrentSegment;
+        streak.transform.SetParent(segment.transform, false);
+        streak.Place(segment, lane, Runner.CurrentSegmentProgression + ahead / segment.Length, 3);
+        return streak;
+    }
+
+    // Rings in another lane are passed by; Tails pulls them in while he dashes, and the magnet
+    // power-up pulls them in for anyone.
+    [Fact]
+    public void TailsDashAndTheMagnetPullInRingsFromOtherLanes()
+    {
+        StartRun(CharacterDefines.Type.None, CharacterDefines.Type.Tails, CharacterDefines.Type.None);
+        LightWeightRingStreak passed = PlaceRings(TrackPiece.Lane.Left, 5.0f);
+        Game.Frames(30);
+        Assert.Equal(3, passed.GetNumOfActiveRings());
+
+        Dashing.Instance.IncreaseCharge(100.0f);
+        Game.Frames(2);
+        DoubleTap();
+        LightWeightRingStreak dashed = PlaceRings(TrackPiece.Lane.Left, 10.0f);
+        Game.Until(() => dashed.GetNumOfActiveRings() == 0, 30);
+        Game.Until(() => !Dashing.Instance.IsDashing, 150);
+
+        PlacePowerUpAhead(PowerUp.Type.Magnet, 4.0f);
+        LightWeightRingStreak pulled = PlaceRings(TrackPiece.Lane.Right, 12.0f);
+        Game.Until(() => pulled.GetNumOfActiveRings() == 0, 30);
+    }
+
+    // A mine in the left lane, on the segment it lies on, as the generator places one.
+    private static TrackObstacle PlaceMine(float ahead)
+    {
+        TrackObstacle mine = PlaceAhead("Mine", ahead, -TrackPiece.LaneWidth).GetComponent<TrackObstacle>();
+        TrackSegment segment = Runner.CurrentSegment;
+        float along = Runner.CurrentSegmentProgression * segment.Length + ahead;
+        while (along > segment.Length)
+        {
+            along -= segment.Length;
+            segment = Runner.CurrentTrack.GetNextSegment(segment);
+        }
+        mine.transform.SetParent(segment.transform, true);
+        segment.AddPlaceable(mine);
+        return mine;
+    }
+
+    // Shadow's slam sends out a wave that blows up the mines and enemies it reaches; a mine blown
+    // up sets off the mines near it.
+    [Fact]
+    public void ShadowSlamSweepsAwayMinesAndEnemies()
+    {
+        StartRun(CharacterDefines.Type.None, CharacterDefines.Type.Shadow, CharacterDefines.Type.None);
+        TrackObstacle near = PlaceMine(12.0f);
+        TrackObstacle chained = PlaceMine(26.0f);
+        GameObject enemy = PlaceAhead("EnemyBee", 14.0f, TrackPiece.LaneWidth);
+        Swipe("up");
+        Swipe("down");
+        Game.Until(() => !near.gameObject.activeSelf && !enemy.activeSelf, 40);
+        Assert.True(chained.gameObject.activeSelf);
+        Game.Until(() => !chained.gameObject.activeSelf, 40);
+        Assert.Equal(2, Stat(PlayerStats.Stat.MinesDestroyed_Run));
+        Assert.Equal(1, Stat(PlayerStats.Stat.EnemiesDestroyed_Run));
+    }
+
+    // Running into a low obstacle is a stumble, not a death: it breaks the combo, but not Amy's.
+    [Theory]
+    [InlineData(CharacterDefines.Type.Sonic, 0)]
+    [InlineData(CharacterDefines.Type.Amy, 1)]
+    public void AStumbleBreaksTheComboButNotAmys(CharacterDefines.Type character, int combo)
+    {
+        StartRun(CharacterDefines.Type.None, character, CharacterDefines.Type.None);
+        PlaceAhead("Block", 6.0f, -TrackPiece.LaneWidth);
+        Game.Until(() => Combo.Instance.ComboCount == 1, 60);
+        PlaceAhead("Low", 3.0f);
+        Game.Until(() => Runner.Invincibility.Invincible, 20);
+        Assert.False(Runner.MainTrackMovementController.IsDeadState);
+        Assert.Equal(combo, Combo.Instance.ComboCount);
+    }
+
+    // The landing page's turbo charger: a rewarded advert adds the first prize of the sequence (+2)
+    // to the score multiplier, and the next run scores with it; with no advert to show, no prize.
+    [Fact]
+    public void TurboChargerAdvertBoostsTheNextRun()
+    {
+        MoPub.HasFill = true;
+        try
+        {
+            Game.Boot();
+            MonoSingleton<AgeLimitManager>.Instance.SetPlayersAge(20);
+            Game.Tap<OpenMenuPage>(p => p.OpenPage());
+            Game.Frames(30);
+            Game.Tap<OpenDialogPage>(p => p.OpenPage());
+            Game.Until(() => DialogSystem.Instance.IsPageOpen(DialogPageIdentifier.turbo_charger), 100);
+            Game.Tap<TurboChargerDialog>(d => d.TriggerTurboChargeAd());
+            Assert.Equal(2.0f, TurboCharger.Instance.GetCurrentTurboChargeAdditionalMultiplier());
+            Assert.Equal("x3", Object.FindObjectOfType<TurboChargerHelper>().BoostedGlobalMultiplierString);
+
+            MoPub.HasFill = false;
+            Game.Tap<TurboChargerDialog>(d => d.TriggerTurboChargeAd());
+            Assert.Equal(1, Stat(PlayerStats.Stat.TurboChargeRewarded_TotalProfile));
+        }
+        finally
+        {
+            MoPub.HasFill = false;
+        }
+        Game.Tap<TurboChargerDialog>(d => d.Close());
+        Game.Tap<LandingPage>(p => p.StartGame());
+        Game.Until(() => GameFlow.Instance.RunInProgress, 600);
+        Game.Frames(30);
+        Assert.Equal(Stat(PlayerStats.Stat.DistanceRun_Run) * 3, Scoring.Instance.GetTotalScoreFromCriteria(Scoring.ScoreCriteria.DistanceCovered));
+        Assert.False(Game.ExceptionLogged());
     }
 
     // The menus play the menu music; the run's HUD fades over to the zone music.

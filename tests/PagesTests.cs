@@ -3,10 +3,12 @@
  * store prices and purchases, and pausing, resuming and quitting a run.
  */
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using SonicDash;
 using SonicDash.Constants;
 using SonicDash.Events;
+using SonicDash.Player;
 using SonicDash.UI;
 using SonicDash.UI.Content;
 using UnityEngine;
@@ -71,6 +73,13 @@ public class PagesTests
         entry.GetType().GetField(field).SetValue(entry, value);
     }
 
+    // Taps the button on the object of that name, as the host's "tap <Component>.<Method> <object>" does.
+    private static void TapButton<T>(string name, Action<T> handler) where T : MonoBehaviour
+    {
+        handler(Array.Find(UnityEngine.Object.FindObjectsOfType<T>(), button => button.name == name));
+        Game.Frames(1);
+    }
+
     private static void StartRun()
     {
         BootToLanding();
@@ -114,6 +123,42 @@ public class PagesTests
         Assert.False(OverlaySystem.Instance.IsOpen(OverlayPageIdentifier.event_nav));
         Assert.False(hudBack.gameObject.activeInHierarchy);
         HLEventDispatch.UnregisterAllInterests(listener);
+    }
+
+    [Fact]
+    public void EachPageIsReachedByItsButtonFromLandingAndTheResultsLeadBackToLanding()
+    {
+        BootToLanding();
+        Game.Until(() => MonoSingleton<EventsController>.Instance.GetNumEvents() == 3, 300);
+        foreach (MenuPageIdentifier page in new[] { MenuPageIdentifier.characterselect, MenuPageIdentifier.events, MenuPageIdentifier.leaderboards,
+            MenuPageIdentifier.progressLadder, MenuPageIdentifier.ringstore })
+        {
+            TapButton<OpenMenuPage>(page.ToString(), button => button.OpenPage());
+            Game.Until(() => OnPage(page), 100);
+            if (page == MenuPageIdentifier.events)
+            {
+                // An event button opens the info page on its own event.
+                List<Event> listed = new List<Event>();
+                MonoSingleton<EventsController>.Instance.GetVisibleEvents(listed);
+                TapButton<EventButton>("event1", button => button.OnClick());
+                TapButton<OpenMenuPage>("event1", button => button.OpenPage());
+                Game.Until(() => OnPage(MenuPageIdentifier.Events_Info), 100);
+                Assert.Same(listed[1], EventInfo.Event);
+                Game.Tap<OpenPreviousMenuPage>(back => back.OpenPage());
+                Game.Until(() => OnPage(MenuPageIdentifier.events), 100);
+            }
+            Game.Tap<OpenPreviousMenuPage>(back => back.OpenPage());
+            Game.Until(() => OnPage(MenuPageIdentifier.landing), 100);
+        }
+
+        Game.Tap<LandingPage>(landing => landing.StartGame());
+        Game.Until(() => GameFlow.Instance.RunInProgress, 600);
+        Team.Instance.CurrentCharacter.MainTrackMovementController.Die(true);
+        Game.Until(() => OnPage(MenuPageIdentifier.results), 300);
+        TapButton<OpenMenuPage>("landing", button => button.OpenPage());
+        Game.Until(() => OnPage(MenuPageIdentifier.landing), 100);
+        Assert.False(MenuSystem.Instance.CanMoveBack);
+        Assert.False(Game.ExceptionLogged());
     }
 
     [Fact]

@@ -146,7 +146,8 @@ public class ScreensTests
         Assert.Equal(mission.Description, hud.MissionText);
         Assert.Equal(mission.Description, InfoBar.Instance.GetComponentInChildren<Text>().text);
 
-        // Nobody steers, so the runner soon crashes: the results come up and the in-run overlays go.
+        // The runner crashes: the results come up and the in-run overlays go.
+        MonoSingleton<SonicDash.Player.Team>.Instance.CurrentCharacter.MainTrackMovementController.Die(true);
         WaitForPage(MenuPageIdentifier.results);
         Assert.False(OverlaySystem.Instance.IsOpen(OverlayPageIdentifier.ingame_mission));
         Assert.False(OverlaySystem.Instance.IsOpen(OverlayPageIdentifier.ingameHUD));

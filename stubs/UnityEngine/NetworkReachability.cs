@@ -3,7 +3,6 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork
+        ReachableViaLocalAreaNetwork = 2
     }
 }

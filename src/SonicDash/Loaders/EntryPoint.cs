@@ -749,14 +749,15 @@ namespace SonicDash.Loaders
             return scenic;
         }
 
-        // D: an obstacle with its hard collider child.
+        // D: an obstacle with its collider child: soft (a trip, or a stumble) on the low one, else hard (a rebound).
         private static Track.TrackObstacle AreaDObstacle(Transform holder, string name, Track.TrackObstacle.Type type)
         {
             Track.TrackObstacle obstacle = AreaDPrefab<Track.TrackObstacle>(holder, name);
             obstacle.m_type = type;
-            GameObject colliders = new GameObject(Track.TrackObstacle.HardCollidersObjectName, typeof(BoxCollider));
+            bool soft = type == Track.TrackObstacle.Type.Low;
+            GameObject colliders = new GameObject(soft ? Track.TrackObstacle.SoftCollidersObjectName : Track.TrackObstacle.HardCollidersObjectName, typeof(BoxCollider));
             colliders.transform.SetParent(obstacle.transform, false);
-            Wire(colliders.AddComponent<ObstacleCollision>(), "m_collisionType", ObstacleCollision.Density.Hard);
+            Wire(colliders.AddComponent<ObstacleCollision>(), "m_collisionType", soft ? ObstacleCollision.Density.Soft : ObstacleCollision.Density.Hard);
             return obstacle;
         }
 

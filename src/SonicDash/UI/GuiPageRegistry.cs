@@ -25,7 +25,7 @@ namespace SonicDash.UI
         private static readonly Dictionary<int, Type[][]> s_pageContents = new Dictionary<int, Type[][]>
         {
             { (int)MenuPageIdentifier.splash, new[] { new[] { typeof(MenuPage) }, new[] { typeof(OpenMenuPage), typeof(Button) } } },
-            { (int)MenuPageIdentifier.landing, new[] { new[] { typeof(LandingPage) }, new[] { typeof(OpenMenuPage), typeof(Button) },
+            { (int)MenuPageIdentifier.landing, new[] { new[] { typeof(LandingPage) },
                 new[] { typeof(CharacterSlotSpecificContent) }, new[] { typeof(CharacterSlotSpecificContent) }, new[] { typeof(CharacterSlotSpecificContent) },
                 new[] { typeof(SpriteSlotImageSelector), typeof(Image) }, new[] { typeof(SpriteSlotImageSelector), typeof(Image) }, new[] { typeof(SpriteSlotImageSelector), typeof(Image) },
                 new[] { typeof(RedStarRingsLabel), typeof(Text) } } },
@@ -87,7 +87,32 @@ namespace SonicDash.UI
                     SetField(openLanding, "m_pageToOpen", MenuPageIdentifier.landing);
                     SetField(openLanding, "m_replaceCurrent", true);
                 } },
-            { (int)MenuPageIdentifier.landing, page => SetField(page.GetComponentInChildren<OpenMenuPage>(true), "m_pageToOpen", MenuPageIdentifier.settings) },
+            { (int)MenuPageIdentifier.landing, page =>
+                {
+                    // The buttons to the pages a player goes to from the landing page.
+                    foreach (MenuPageIdentifier target in new[] { MenuPageIdentifier.settings, MenuPageIdentifier.characterselect, MenuPageIdentifier.events,
+                        MenuPageIdentifier.leaderboards, MenuPageIdentifier.progressLadder, MenuPageIdentifier.ringstore })
+                    {
+                        AddPageButton(page, target.ToString(), target, false);
+                    }
+                    // The turbo charger button opens its dialog; its helper tells of the boost.
+                    OpenDialogPage turbo = AddChild(page, "turbo_charger", typeof(Gameplay.TurboChargerHelper)).gameObject.AddComponent<OpenDialogPage>();
+                    SetField(turbo, "m_pageToOpen", DialogPageIdentifier.turbo_charger);
+                } },
+            { (int)DialogPageIdentifier.turbo_charger, page =>
+                {
+                    SetField(page.GetComponent<TurboChargerDialog>(), "m_onNoBoosterActive", new UnityEvent());
+                    SetField(page.GetComponent<TurboChargerDialog>(), "m_onBoosterActive", new UnityEvent());
+                } },
+            { (int)MenuPageIdentifier.events, page =>
+                {
+                    // One button for each kind of event the page lists (daily, two progress, ranking, global):
+                    // it picks its event and opens the event's info page.
+                    for (int i = 0; i < 5; ++i)
+                    {
+                        AddPageButton(page, "event" + i, MenuPageIdentifier.Events_Info, false).gameObject.AddComponent<EventButton>();
+                    }
+                } },
             { (int)MenuPageIdentifier.settings, page => SetField(page.GetComponentInChildren<OpenMenuPage>(true), "m_pageToOpen", MenuPageIdentifier.debug) },
             { (int)MenuPageIdentifier.pause, page =>
                 {
@@ -120,12 +145,17 @@ namespace SonicDash.UI
                 } },
             { (int)MenuPageIdentifier.results, page =>
                 {
-                    // The results page takes the in-game HUD away when it comes up after a run.
+                    // The results page takes the in-game HUD and the floating score away when it comes up after a run.
                     CloseOverlayPage closeHud = page.GetComponentInChildren<CloseOverlayPage>(true);
                     SetField(closeHud, "m_pageToClose", OverlayPageIdentifier.ingameHUD);
+                    CloseOverlayPage closeScore = closeHud.gameObject.AddComponent<CloseOverlayPage>();
+                    SetField(closeScore, "m_pageToClose", OverlayPageIdentifier.ingame_floating_score);
                     UnityEvent onEnable = new UnityEvent();
                     onEnable.AddListener(closeHud.ClosePage);
+                    onEnable.AddListener(closeScore.ClosePage);
                     SetField(closeHud.GetComponent<MonoBehaviourEvents>(), "m_onEnable", onEnable);
+                    // Its continue button leads back to the landing page, in place of the results.
+                    AddPageButton(page, MenuPageIdentifier.landing.ToString(), MenuPageIdentifier.landing, true);
                 } },
             { (int)MenuPageIdentifier.ringstore, page =>
                 {
@@ -268,6 +298,15 @@ namespace SonicDash.UI
             GameObject child = new GameObject(name);
             child.transform.SetParent(page.transform, false);
             return child.AddComponent(type);
+        }
+
+        // A button that opens a menu page.
+        private static OpenMenuPage AddPageButton(GameObject page, string name, MenuPageIdentifier target, bool replaceCurrent)
+        {
+            OpenMenuPage button = AddChild(page, name, typeof(Button)).gameObject.AddComponent<OpenMenuPage>();
+            SetField(button, "m_pageToOpen", target);
+            SetField(button, "m_replaceCurrent", replaceCurrent);
+            return button;
         }
 
         // A label; with a string id it shows that localised string.

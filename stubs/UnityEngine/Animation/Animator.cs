@@ -1,7 +1,6 @@
 /*
  * Engine stand-in: the animation state machine as a plain state holder. It keeps its parameters
- * (bools, floats, integers, triggers) by name hash and the state last played with the time it
- * started; GetCurrentAnimatorStateInfo answers from that. No clip is evaluated.
+ * (bools, floats, integers, triggers) by name hash and the state last played. No clip is evaluated.
  */
 using System.Collections.Generic;
 
@@ -14,10 +13,7 @@ namespace UnityEngine
         private readonly Dictionary<int, int> m_integers = new Dictionary<int, int>();
         private readonly HashSet<int> m_triggers = new HashSet<int>();
         private int m_stateHash;
-        private float m_stateStartTime;
-        private float m_stateStartNormalized;
 
-        public float speed { get; set; } = 1.0f;
         public bool logWarnings { get; set; } = true;
 
         public static int StringToHash(string name)
@@ -31,30 +27,9 @@ namespace UnityEngine
             return (int)hash;
         }
 
-        public void SetBool(string name, bool value)
-        {
-            SetBool(StringToHash(name), value);
-        }
-
         public void SetBool(int id, bool value)
         {
             m_bools[id] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return GetBool(StringToHash(name));
-        }
-
-        public bool GetBool(int id)
-        {
-            bool value;
-            return m_bools.TryGetValue(id, out value) ? value : m_triggers.Contains(id);
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            SetFloat(StringToHash(name), value);
         }
 
         public void SetFloat(int id, float value)
@@ -62,36 +37,9 @@ namespace UnityEngine
             m_floats[id] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return GetFloat(StringToHash(name));
-        }
-
-        public float GetFloat(int id)
-        {
-            float value;
-            return m_floats.TryGetValue(id, out value) ? value : 0.0f;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            SetInteger(StringToHash(name), value);
-        }
-
         public void SetInteger(int id, int value)
         {
             m_integers[id] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return GetInteger(StringToHash(name));
-        }
-
-        public int GetInteger(int id)
-        {
-            int value;
-            return m_integers.TryGetValue(id, out value) ? value : 0;
         }
 
         public void SetTrigger(string name)
@@ -102,16 +50,6 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             m_triggers.Add(id);
-        }
-
-        public void ResetTrigger(string name)
-        {
-            ResetTrigger(StringToHash(name));
-        }
-
-        public void ResetTrigger(int id)
-        {
-            m_triggers.Remove(id);
         }
 
         public void Play(string stateName)
@@ -127,14 +65,6 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             m_stateHash = stateNameHash;
-            m_stateStartTime = Time.time;
-            m_stateStartNormalized = float.IsNegativeInfinity(normalizedTime) ? 0.0f : normalizedTime;
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            float normalizedTime = m_stateStartNormalized + (Time.time - m_stateStartTime) * speed / AnimatorStateInfo.StateLength;
-            return new AnimatorStateInfo(m_stateHash, normalizedTime);
         }
     }
 }

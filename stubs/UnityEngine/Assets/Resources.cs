@@ -25,11 +25,6 @@ namespace UnityEngine
             return Load(path, typeof(T)) as T;
         }
 
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
         public static Object Load(string path, Type systemTypeInstance)
         {
             string key = systemTypeInstance.FullName + ":" + path;
@@ -45,28 +40,6 @@ namespace UnityEngine
                 s_loaded[key] = asset;
             }
             return asset;
-        }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            List<T> found = new List<T>();
-            string folder = Path.Combine(Root, path);
-            if (Directory.Exists(folder))
-            {
-                List<string> files = new List<string>(Directory.GetFiles(folder, "*", SearchOption.AllDirectories));
-                files.Sort(StringComparer.Ordinal);
-                foreach (string file in files)
-                {
-                    string relative = Path.GetRelativePath(Root, file);
-                    string assetPath = Path.ChangeExtension(relative, null).Replace(Path.DirectorySeparatorChar, '/');
-                    T asset = Load(assetPath, typeof(T)) as T;
-                    if (asset != null && !found.Contains(asset))
-                    {
-                        found.Add(asset);
-                    }
-                }
-            }
-            return found.ToArray();
         }
 
         public static AsyncOperation UnloadUnusedAssets()

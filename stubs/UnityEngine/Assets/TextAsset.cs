@@ -9,11 +9,6 @@ namespace UnityEngine
     {
         private readonly byte[] m_bytes;
 
-        public TextAsset(string text)
-        {
-            m_bytes = Encoding.UTF8.GetBytes(text ?? "");
-        }
-
         internal TextAsset(byte[] bytes)
         {
             m_bytes = bytes;
@@ -22,11 +17,6 @@ namespace UnityEngine
         public string text
         {
             get { return Encoding.UTF8.GetString(m_bytes); }
-        }
-
-        public byte[] bytes
-        {
-            get { return (byte[])m_bytes.Clone(); }
         }
 
         public override string ToString()

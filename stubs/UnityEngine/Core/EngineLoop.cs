@@ -2,8 +2,8 @@
  * Engine stand-in: THE HOST'S HOOK. The host (host/) and the tests call RunFrame to run one frame
  * as the engine would: Start for new scripts, FixedUpdate, Update, due Invokes, coroutines,
  * LateUpdate, end-of-frame coroutines, then the deferred Destroys. Time moves on by a fixed step
- * each frame, so runs repeat exactly. They also feed the device's input here (PressKey, TouchPath,
- * Tap, Swipe, SetAcceleration); each frame takes its share before any script runs. Nothing in the
+ * each frame, so runs repeat exactly. They also feed the device's input here (PressKey, Tap,
+ * Swipe); each frame takes its share before any script runs. Nothing in the
  * game's scripts calls this class.
  */
 using System;
@@ -21,7 +21,6 @@ namespace UnityEngine
             public MonoBehaviour Target;
             public string MethodName;
             public float Due;
-            public float Repeat;
         }
 
         private static readonly List<Component> s_components = new List<Component>();
@@ -29,7 +28,6 @@ namespace UnityEngine
         private static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
         private static readonly List<Invocation> s_invokes = new List<Invocation>();
         private static readonly List<KeyValuePair<Object, float>> s_destroys = new List<KeyValuePair<Object, float>>();
-        private static bool s_endOfFrame;
 
         internal static void Register(Component component)
         {
@@ -47,7 +45,7 @@ namespace UnityEngine
             if (component is MonoBehaviour)
             {
                 StopCoroutines((MonoBehaviour)component, c => true);
-                CancelInvokes((MonoBehaviour)component, null);
+                CancelInvokes((MonoBehaviour)component);
             }
         }
 
@@ -68,9 +66,7 @@ namespace UnityEngine
             RunInvokes();
             RunCoroutines(false);
             Broadcast("LateUpdate");
-            s_endOfFrame = true;
             RunCoroutines(true);
-            s_endOfFrame = false;
             RunDestroys();
         }
 
@@ -93,16 +89,10 @@ namespace UnityEngine
             return condition();
         }
 
-        /// <summary>Presses a key in the next frame (GetKeyDown); it is released in the frame after (GetKeyUp).</summary>
+        /// <summary>Presses a key in the next frame (GetKeyDown).</summary>
         public static void PressKey(KeyCode key)
         {
             InputFeed.PressKey(key);
-        }
-
-        /// <summary>Queues one finger's path in screen pixels, a point a frame: Began at the first, Moved, Ended at the last.</summary>
-        public static void TouchPath(params Vector2[] points)
-        {
-            InputFeed.TouchPath(points);
         }
 
         /// <summary>Queues a tap: a touch that begins in one frame and ends in the next at the same place.</summary>
@@ -115,12 +105,6 @@ namespace UnityEngine
         public static void Swipe(string direction)
         {
             InputFeed.Swipe(direction);
-        }
-
-        /// <summary>Sets the device's acceleration (its tilt), as Input.acceleration reports it.</summary>
-        public static void SetAcceleration(Vector3 acceleration)
-        {
-            Input.acceleration = acceleration;
         }
 
         /// <summary>Sends an application message (OnApplicationPause, OnApplicationFocus, OnApplicationQuit) to every live script; on quit the PlayerPrefs are saved, as the engine does.</summary>
@@ -210,11 +194,6 @@ namespace UnityEngine
             }
         }
 
-        internal static bool IsEndOfFrame
-        {
-            get { return s_endOfFrame; }
-        }
-
         private static void RunCoroutines(bool endOfFrame)
         {
             foreach (Coroutine coroutine in s_coroutines.ToArray())
@@ -227,19 +206,14 @@ namespace UnityEngine
             s_coroutines.RemoveAll(c => c.Finished);
         }
 
-        internal static void AddInvoke(MonoBehaviour target, string methodName, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour target, string methodName, float time)
         {
-            s_invokes.Add(new Invocation { Target = target, MethodName = methodName, Due = Time.time + time, Repeat = repeat });
+            s_invokes.Add(new Invocation { Target = target, MethodName = methodName, Due = Time.time + time });
         }
 
-        internal static void CancelInvokes(MonoBehaviour target, string methodName)
+        internal static void CancelInvokes(MonoBehaviour target)
         {
-            s_invokes.RemoveAll(i => i.Target == target && (methodName == null || i.MethodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string methodName)
-        {
-            return s_invokes.Exists(i => i.Target == target && i.MethodName == methodName);
+            s_invokes.RemoveAll(i => i.Target == target);
         }
 
         private static void RunInvokes()
@@ -250,14 +224,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (invocation.Repeat > 0.0f)
-                {
-                    invocation.Due += invocation.Repeat;
-                }
-                else
-                {
-                    s_invokes.Remove(invocation);
-                }
+                s_invokes.Remove(invocation);
                 if (invocation.Target != null && invocation.Target.isActiveAndEnabled)
                 {
                     Messages.Send(invocation.Target, invocation.MethodName, null);

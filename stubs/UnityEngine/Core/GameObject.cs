@@ -4,7 +4,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -70,11 +69,6 @@ namespace UnityEngine
                 Transform parent = m_transform.parent;
                 return m_activeSelf && (parent == null || parent.gameObject.activeInHierarchy);
             }
-        }
-
-        public bool CompareTag(string tagName)
-        {
-            return tag == tagName;
         }
 
         public void SetActive(bool value)
@@ -158,36 +152,11 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in ComponentList)
-            {
-                if (!c.m_destroyed && c.GetType().Name == type)
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> found = new List<T>();
             CollectComponents(typeof(T), found, false, false);
             return found.ToArray();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> found = new List<Component>();
-            CollectComponents(type, found, false, false);
-            return found.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            CollectComponents(typeof(T), results, false, false);
         }
 
         public T GetComponentInChildren<T>()
@@ -198,11 +167,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
         }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -224,19 +188,6 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            CollectComponents(typeof(T), results, true, includeInactive);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> found = new List<Component>();
-            CollectComponents(type, found, true, includeInactive);
-            return found.ToArray();
-        }
-
         public T GetComponentInParent<T>()
         {
             for (Transform t = m_transform; t != null; t = t.parent)
@@ -251,19 +202,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> found = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    t.gameObject.CollectComponents(typeof(T), found, false, true);
-                }
-            }
-            return found.ToArray();
         }
 
         private void CollectComponents<T>(Type type, List<T> found, bool children, bool includeInactive)
@@ -337,16 +275,6 @@ namespace UnityEngine
             SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -361,16 +289,6 @@ namespace UnityEngine
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
         }
 
         public void BroadcastMessage(string methodName, SendMessageOptions options)

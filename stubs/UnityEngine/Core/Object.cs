@@ -35,12 +35,6 @@ namespace UnityEngine
             }
         }
 
-
-        public int GetInstanceID()
-        {
-            return m_id;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -98,11 +92,6 @@ namespace UnityEngine
             }
         }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
-        }
-
         internal virtual void DestroyNow()
         {
             m_destroyed = true;
@@ -132,26 +121,9 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, null, true, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, true, position, rotation);
-        }
-
         public static Object Instantiate(Object original)
         {
             return Cloner.Clone(original, null, true, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Clone(original, null, true, position, rotation);
-        }
-
-        internal Object ShallowCopy()
-        {
-            Object copy = (Object)MemberwiseClone();
-            typeof(Object).GetField("m_id", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(copy, s_nextId++);
-            return copy;
         }
 
         public static T FindObjectOfType<T>() where T : Object

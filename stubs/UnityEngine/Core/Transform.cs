@@ -39,11 +39,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get { return m_parent == null ? this : m_parent.root; }
-        }
-
         public int childCount
         {
             get { return Children.Count; }
@@ -183,49 +178,6 @@ namespace UnityEngine
             return rotation * direction;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            return TransformPoint(vector) - TransformPoint(Vector3.zero);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion delta = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = localRotation * delta;
-            }
-            else
-            {
-                rotation = delta * rotation;
-            }
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z), Space.Self);
-        }
-
         public void LookAt(Vector3 worldPosition)
         {
             LookAt(worldPosition, Vector3.up);
@@ -238,11 +190,6 @@ namespace UnityEngine
             {
                 rotation = Quaternion.LookRotation(direction, worldUp);
             }
-        }
-
-        public void LookAt(Transform target)
-        {
-            LookAt(target.position, Vector3.up);
         }
 
         public Transform Find(string path)
@@ -266,56 +213,6 @@ namespace UnityEngine
                 current = next;
             }
             return current;
-        }
-
-        public Transform FindChild(string path)
-        {
-            return Find(path);
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.m_parent)
-            {
-                if (t == other)
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return m_parent == null ? 0 : m_parent.Children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_parent == null)
-            {
-                return;
-            }
-            m_parent.Children.Remove(this);
-            m_parent.Children.Insert(Mathf.Clamp(index, 0, m_parent.Children.Count), this);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in Children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
         }
     }
 }

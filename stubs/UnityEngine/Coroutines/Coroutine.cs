@@ -11,8 +11,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Routine;
-        internal readonly string MethodName;
         internal bool Finished;
         private readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         private object m_waitingOn;
@@ -22,13 +20,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             Owner = owner;
-            Routine = routine;
-            MethodName = routine.GetType().Name;
-            int end = MethodName.IndexOf('>');
-            if (MethodName.StartsWith("<") && end > 0)
-            {
-                MethodName = MethodName.Substring(1, end - 1);
-            }
             m_stack.Push(routine);
         }
 

@@ -5,10 +5,5 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
-
-        public int pointerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
     }
 }

@@ -14,15 +14,7 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        protected virtual void Start()
-        {
-        }
-
         protected virtual void OnDisable()
-        {
-        }
-
-        protected virtual void OnDestroy()
         {
         }
 

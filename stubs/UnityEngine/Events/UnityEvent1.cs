@@ -1,5 +1,5 @@
 /*
- * Engine stand-in: an event with one argument with real AddListener, RemoveListener and Invoke.
+ * Engine stand-in: an event with one argument with real AddListener and Invoke.
  */
 using System;
 
@@ -11,11 +11,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             AddDelegate(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveDelegate(call);
         }
 
         public void Invoke(T0 arg0)

@@ -34,10 +34,5 @@ namespace UnityEngine.Events
         {
             return m_listeners.ToArray();
         }
-
-        public void RemoveAllListeners()
-        {
-            m_listeners.Clear();
-        }
     }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         internal class Frame
         {
             public readonly List<KeyCode> Down = new List<KeyCode>();
-            public readonly List<KeyCode> Up = new List<KeyCode>();
             public readonly List<Touch> Touches = new List<Touch>();
         }
 
@@ -32,7 +31,6 @@ namespace UnityEngine
         internal static void PressKey(KeyCode key)
         {
             Pending(0).Down.Add(key);
-            Pending(1).Up.Add(key);
         }
 
         /// <summary>Queues one finger's path, a point a frame, from the first frame with no touch.</summary>
@@ -43,9 +41,6 @@ namespace UnityEngine
             {
                 Touch touch = new Touch();
                 touch.position = points[i];
-                touch.deltaPosition = i == 0 ? Vector2.zero : points[i] - points[i - 1];
-                touch.deltaTime = i == 0 ? 0.0f : EngineLoop.FrameStep;
-                touch.tapCount = 1;
                 touch.phase = i == 0 ? TouchPhase.Began : i == points.Length - 1 ? TouchPhase.Ended : TouchPhase.Moved;
                 Pending(first + i).Touches.Add(touch);
             }
@@ -85,7 +80,7 @@ namespace UnityEngine
                 Current = s_pending[0];
                 s_pending.RemoveAt(0);
             }
-            else if (Current.Down.Count > 0 || Current.Up.Count > 0 || Current.Touches.Count > 0)
+            else if (Current.Down.Count > 0 || Current.Touches.Count > 0)
             {
                 Current = new Frame();
             }

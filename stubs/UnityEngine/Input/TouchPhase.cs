@@ -4,8 +4,7 @@ namespace UnityEngine
     {
         Began,
         Moved,
-        Stationary,
-        Ended,
+        Ended = 3,
         Canceled
     }
 }

@@ -34,22 +34,11 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key)
-        {
-            return Current.Ints.ContainsKey(key) || Current.Floats.ContainsKey(key) || Current.Strings.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             Current.Ints.Remove(key);
             Current.Floats.Remove(key);
             Current.Strings.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            s_path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
-            s_store = new Store();
         }
 
         public static int GetInt(string key, int defaultValue = 0)
@@ -62,18 +51,6 @@ namespace UnityEngine
         {
             DeleteKey(key);
             Current.Ints[key] = value;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0.0f)
-        {
-            float value;
-            return Current.Floats.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            DeleteKey(key);
-            Current.Floats[key] = value;
         }
 
         public static string GetString(string key, string defaultValue = "")

@@ -1,15 +1,12 @@
 /*
- * Engine stand-in: the legacy animation component, a plain state holder.
+ * Engine stand-in: the legacy animation component; no clip is played.
  */
 namespace UnityEngine
 {
     public sealed class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
         public bool Play()
         {
-            isPlaying = true;
             return true;
         }
     }

@@ -1,15 +1,12 @@
 /*
- * Engine stand-in: particles, a plain state holder.
+ * Engine stand-in: particles; nothing is shown.
  */
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
         }
     }
 }

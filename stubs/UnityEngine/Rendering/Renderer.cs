@@ -10,12 +10,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        public Material sharedMaterial
-        {
-            get { return m_material; }
-            set { m_material = value; }
-        }
-
         public Material material
         {
             get

@@ -9,8 +9,5 @@ namespace UnityEngine.UI
             get { return m_text; }
             set { m_text = value ?? ""; }
         }
-
-        public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
     }
 }

@@ -32,9 +32,20 @@ namespace SonicDash.UI.Content
             EventButton[] buttons = GetComponentsInChildren<EventButton>(true);
             for (int i = 0; i < buttons.Length; ++i)
             {
-                buttons[i].Index = i;
+                buttons[i].Index = i < m_visibleEvents.Count ? EventIndex(m_visibleEvents[i]) : i;
                 buttons[i].gameObject.SetActive(i < m_visibleEvents.Count);
             }
+        }
+
+        // The event's place in the controller's list, which a button hands back to EventsController.GetEvent.
+        private static int EventIndex(SonicDash.Events.Event theEvent)
+        {
+            int index = 0;
+            while (MonoSingleton<EventsController>.Instance.GetEvent(index) != theEvent)
+            {
+                ++index;
+            }
+            return index;
         }
     }
 }
