@@ -13,30 +13,13 @@ using SonicDash.UI;
 using SonicDash.UI.Content;
 using UnityEngine;
 using Xunit;
+using static Game;
 
 public class EventsTests
 {
     private static EventsController Controller
     {
         get { return MonoSingleton<EventsController>.Instance; }
-    }
-
-    private static ServerCommands Server
-    {
-        get { return GameServer.Current.Commands; }
-    }
-
-    private static ServerPlayer Me
-    {
-        get { return OnServer(() => Server.Players.Find(p => p.PlayerId == ServerDispatch.LocalPlayerID)); }
-    }
-
-    private static T OnServer<T>(Func<T> read)
-    {
-        lock (Server)
-        {
-            return read();
-        }
     }
 
     private static void BootOnline()

@@ -61,6 +61,31 @@ public static class Game
         Frames(1);
     }
 
+    public static ServerCommands Server
+    {
+        get { return GameServer.Current.Commands; }
+    }
+
+    // The server's record of this device's player.
+    public static ServerPlayer Me
+    {
+        get { return OnServer(() => Server.Players.Find(p => p.PlayerId == ServerDispatch.LocalPlayerID)); }
+    }
+
+    // Reads or changes the server's state while it isn't answering a command.
+    public static T OnServer<T>(Func<T> read)
+    {
+        lock (Server)
+        {
+            return read();
+        }
+    }
+
+    public static void OnServer(Action change)
+    {
+        OnServer(() => { change(); return 0; });
+    }
+
     public static bool Logged(string text)
     {
         return Scene.Log.Exists(line => line.Contains(text));

@@ -17,6 +17,7 @@ using SonicDash.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game;
 
 // Area A: the server session, cloud save, friends, events, live strings, A/B file, other server
 // commands, native plug-ins, tracking, asset bundles and the debug helpers.
@@ -45,30 +46,6 @@ public class NetTests
     private static ServerDispatch Dispatch
     {
         get { return MonoSingleton<ServerDispatch>.Instance; }
-    }
-
-    private static ServerCommands Server
-    {
-        get { return GameServer.Current.Commands; }
-    }
-
-    // The server's record of this device's player.
-    private static ServerPlayer Me
-    {
-        get { return OnServer(() => Server.Players.Find(p => p.PlayerId == ServerDispatch.LocalPlayerID)); }
-    }
-
-    private static T OnServer<T>(Func<T> read)
-    {
-        lock (Server)
-        {
-            return read();
-        }
-    }
-
-    private static void OnServer(Action change)
-    {
-        OnServer(() => { change(); return 0; });
     }
 
     private static void BootOnline()
