@@ -1,3 +1,4 @@
+// Engine stand-in: StateMachineBehaviour, a plain state holder or declaration the game's scripts use.
 namespace UnityEngine
 {
     public abstract class StateMachineBehaviour : ScriptableObject

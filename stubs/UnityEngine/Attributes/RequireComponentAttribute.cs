@@ -1,3 +1,4 @@
+// Engine stand-in: RequireComponentAttribute, a plain state holder or declaration the game's scripts use.
 using System;
 
 namespace UnityEngine

@@ -1,3 +1,4 @@
+// Engine stand-in: AsyncOperation, a plain state holder or declaration the game's scripts use.
 namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction

@@ -1,3 +1,4 @@
+// Engine stand-in: PointerEventData, a plain state holder or declaration the game's scripts use.
 namespace UnityEngine.EventSystems
 {
     public class PointerEventData : BaseEventData

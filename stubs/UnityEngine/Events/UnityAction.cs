@@ -1,3 +1,4 @@
+// Engine stand-in: UnityAction, a plain state holder or declaration the game's scripts use.
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();

@@ -1,3 +1,4 @@
+// Engine stand-in: Texture2D, a plain state holder or declaration the game's scripts use.
 namespace UnityEngine
 {
     public class Texture2D : Texture

@@ -1,3 +1,4 @@
+// Engine stand-in: Image, a plain state holder or declaration the game's scripts use.
 namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic

@@ -1,3 +1,4 @@
+// Engine stand-in: LayoutGroup, a plain state holder or declaration the game's scripts use.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
