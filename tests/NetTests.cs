@@ -80,7 +80,7 @@ public class NetTests
 
     private static void WaitForSaveUploaded()
     {
-        Game.Until(() => Me.StateVersion > 1 && !MonoSingleton<PlayerStateManager>.Instance.HasTransactionsPending
+        Game.Until(() => Me.StateVersion > 0 && !MonoSingleton<PlayerStateManager>.Instance.HasTransactionsPending
             && Dispatch.GetSynchState() == ServerDispatch.SynchState.Idle, 600);
     }
 
@@ -170,7 +170,11 @@ public class NetTests
         BootOnline();
         WaitForSaveUploaded();
         Assert.Equal(PlayerState.Instance.RedStarRingsFree.ToString(), OnServer(() => (string)Me.State["redStarRingsFree"]));
+        MonoSingleton<AgeLimitManager>.Instance.SetPlayersAge(30);
+        Game.Until(() => OnServer(() => (string)Me.State["playersAge"]) == "30", 600);
+        WaitForSaveUploaded();
 
+        // Loading a player whose age is known changes nothing, so the newer save is fetched without a conflict.
         OnServer(() =>
         {
             Me.State["rings"] = "4321";
@@ -180,6 +184,7 @@ public class NetTests
         });
         Game.Boot(Game.SaveFolder);
         Game.Until(() => PlayerState.Instance.Rings == 4321, 300);
+        Assert.NotEqual((int)DialogPageIdentifier.cloud_conflict, DialogSystem.Instance.CurrentPageID);
     }
 
     [Fact]

@@ -18,6 +18,7 @@ namespace SonicDash
         private const string SaveFileName = "PlayerState.json";
 
         private List<PlayerStateDataTransaction> m_transactions = new List<PlayerStateDataTransaction>();
+        private PlayerStateDictionary m_lastState;
         private int m_initialStateVersion;
         private bool m_dirty;
 
@@ -88,9 +89,16 @@ namespace SonicDash
 
         public void PostTransaction(PlayerStateWriter writer)
         {
+            // A transaction that changes nothing and carries nothing is not sent.
+            PlayerStateDictionary state = PlayerStateDictionary.FromPlayerState(PlayerState.Instance);
+            if (state.Matches(m_lastState) && writer.IapData == null && writer.HiScoreData == null && writer.EventScoreData == null && writer.MessageClaim == null)
+            {
+                return;
+            }
+            m_lastState = state;
             PlayerStateDataTransaction transaction = new PlayerStateDataTransaction();
             transaction.Description = writer.TransactionDescription;
-            transaction.State = PlayerStateDictionary.FromPlayerState(PlayerState.Instance).ToPlayerStateDataDictionary();
+            transaction.State = state.ToPlayerStateDataDictionary();
             transaction.IapData = writer.IapData;
             transaction.HiScoreData = writer.HiScoreData;
             transaction.EventScoreData = writer.EventScoreData;
@@ -198,6 +206,7 @@ namespace SonicDash
         private void QueueWholeState(string description)
         {
             m_transactions.Clear();
+            m_lastState = null;
             using (PlayerStateWriter writer = new PlayerStateWriter(description))
             {
             }
@@ -220,6 +229,7 @@ namespace SonicDash
 
         private void RaiseLoadComplete()
         {
+            m_lastState = PlayerStateDictionary.FromPlayerState(PlayerState.Instance);
             HLEventDispatch.GenerateEvent("PlayerStatePreLoadCompleteCheck", PlayerState.Instance);
             HLEventDispatch.GenerateEvent("PlayerStateLoadComplete", PlayerState.Instance);
         }
