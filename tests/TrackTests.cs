@@ -175,10 +175,13 @@ public class TrackTests
         {
             Game.Frames(1);
             Assert.True(boss.transform.position.z > Runner.CurrentPosition.z);
-            BossMine target = Object.FindObjectsOfType<BossMine>().Where(mine => mine.Type == BossMine.MineType.Interactable && mine.GetComponent<TrackObject>() != null && mine.transform.position.z > Runner.CurrentPosition.z).OrderBy(mine => mine.transform.position.z).FirstOrDefault();
-            if (target != null && !Runner.TrackRunner.ChangingLanes && target.GetComponent<TrackObject>().m_lane != Runner.CurrentLane)
+            // Into the lane of the next interactable mine, out of the lane of the next permanent one.
+            BossMine next = Object.FindObjectsOfType<BossMine>().Where(mine => mine.GetComponent<TrackObject>() != null && mine.transform.position.z > Runner.CurrentPosition.z).OrderBy(mine => mine.transform.position.z).FirstOrDefault();
+            TrackPiece.Lane? lane = next == null ? null : next.GetComponent<TrackObject>().m_lane;
+            if (next != null && !Runner.TrackRunner.ChangingLanes && (next.Type == BossMine.MineType.Interactable) != (lane == Runner.CurrentLane))
             {
-                EngineLoop.Swipe(target.GetComponent<TrackObject>().m_lane < Runner.CurrentLane ? "left" : "right");
+                EngineLoop.Swipe(next.Type == BossMine.MineType.Interactable ? (lane < Runner.CurrentLane ? "left" : "right") : (lane == TrackPiece.Lane.Left ? "right" : "left"));
+                Game.Frames(6);
             }
         }
 
@@ -187,6 +190,26 @@ public class TrackTests
         float height = boss.transform.position.y;
         Game.Frames(10);
         Assert.True(boss.transform.position.y > height);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void APermanentBossMineInTheRunnersLaneKillsTheRunnerUnlessAShieldTakesIt(bool shielded)
+    {
+        StartRun(new[] { CharacterDefines.Type.None, CharacterDefines.Type.Sonic, CharacterDefines.Type.None }, () => new GameObject("EditorLoader").AddComponent<EditorLoader>().m_forceBoss = true, "Plain1");
+        BossEggmanWeaponController weapon = BossLoader.Instance.CurrentBoss.GetComponent<BossEggmanWeaponController>();
+        Scene.Set(weapon, "m_fireInterval", 1000.0f);
+        Scene.Set(weapon, "m_primedMine", weapon.transform.Find("PermanentMine").GetComponent<BossMine>());
+        Scene.Set(weapon, "m_primedLane", Runner.CurrentLane.Value);
+        Scene.Set(Runner, "m_shieldTimeLeft", shielded ? 60.0f : 0.0f);
+        weapon.FirePrimedMine();
+        TrackObject mine = Object.FindObjectsOfType<BossMine>().Single(spawned => spawned.GetComponent<TrackObject>() != null).GetComponent<TrackObject>();
+
+        Game.Until(() => Runner.MainTrackMovementController.IsDeadState || mine.IsBanished, 600);
+
+        Assert.Equal(!shielded, Runner.MainTrackMovementController.IsDeadState);
+        Assert.Equal(shielded, mine.IsBanished);
     }
 
     [Fact]

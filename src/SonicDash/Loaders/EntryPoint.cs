@@ -823,6 +823,7 @@ namespace SonicDash.Loaders
             objects.Add(AreaDTrigger(holder, "TutorialBossDone", UI.OverlayPageIdentifier.eggman_ftue_01, false, 3));
             Objects.BossMine bossMine = AreaDBossMine(holder, "BossMine", Objects.BossMine.MineType.Permanent);
             new GameObject("Knock", typeof(BoxCollider), typeof(Boss.BossInteractableMineController)).transform.SetParent(bossMine.transform, false);
+            new GameObject("Mine", typeof(BoxCollider), typeof(Boss.BossPermanentMineController)).transform.SetParent(bossMine.transform, false);
             objects.Add(bossMine.gameObject);
             foreach (GameObject prefab in objects)
             {

@@ -34,16 +34,6 @@ namespace SonicDash.Objects
             }
         }
 
-        // The runner knocks an interactable mine off the track; the boss's weapon controller counts that as a hit.
-        void OnTriggerEnter(Collider collider)
-        {
-            if (m_type == MineType.Interactable && Team.Instance.CurrentCharacter != null && collider.gameObject == Team.Instance.CurrentCharacter.gameObject)
-            {
-                Gameplay.Scoring.Instance.AddScore(Gameplay.Scoring.ScoreCriteria.BossMine, 1.0f);
-                GetComponent<Track.TrackObject>().Banish();
-            }
-        }
-
         public static BossMine Spawn(BossMine source, nwPrefabPool prefabPool, Transform parent)
         {
             s_bossMinePool = s_bossMinePool ?? prefabPool.GetPool("BossMine");

@@ -93,6 +93,7 @@ namespace SonicDash.Player
             m_collisionVisitor.AddVisitor(typeof(ObstacleCollision), OnHitObstacle);
             m_collisionVisitor.AddVisitor(typeof(Enemy), OnHitEnemy);
             m_collisionVisitor.AddVisitor(typeof(EnemyAttack), OnHitEnemyAttack);
+            m_collisionVisitor.AddVisitor(typeof(Boss.BossPermanentMineController), OnHitBossMine);
             m_collisionVisitor.AddVisitor(typeof(PowerUp), OnHitPowerUp);
             m_collisionVisitor.AddVisitor(typeof(Dashpad), OnHitDashpad);
             m_collisionVisitor.AddVisitor(typeof(Hoop), OnHitHoop);
@@ -403,6 +404,24 @@ namespace SonicDash.Player
             if (IsProtected() || UseShield())
             {
                 attack.Kill();
+                return;
+            }
+
+            m_MainTrackMovementController.Die(true);
+        }
+
+        // A permanent boss mine is an obstacle: a protected or shielded runner knocks it off the track.
+        private void OnHitBossMine(Visitable element, Visitor visitor)
+        {
+            BossMine mine = ((Boss.BossPermanentMineController)element).GetComponentInParent<BossMine>();
+            if (mine.Type != BossMine.MineType.Permanent)
+            {
+                return;
+            }
+
+            if (IsProtected() || UseShield())
+            {
+                mine.GetComponent<TrackObject>().Banish();
                 return;
             }
 
