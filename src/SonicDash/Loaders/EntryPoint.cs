@@ -562,7 +562,11 @@ namespace SonicDash.Loaders
             Wire(ingameEvent.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(ingameEvent.ShowEvents));
 
             UI.Content.NextScoreHud nextScore = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingame_friend_score).GetComponentInChildren<UI.Content.NextScoreHud>(true);
-            Wire(nextScore, "m_hudAnimator", nextScore.gameObject.AddComponent<Animator>());
+            // Its animator sits on a child whose helper hands the end of the closing clip to the HUD.
+            GameObject nextScoreAnimation = AreaHChild(nextScore.transform, "Animation", typeof(Animator), typeof(UI.Content.NextScoreHudAnimHelper));
+            Wire(nextScoreAnimation.GetComponent<UI.Content.NextScoreHudAnimHelper>(), "m_nextScoreHud", nextScore);
+            nextScoreAnimation.GetComponent<Animator>().runtimeAnimatorController = AnimationWithEvent("close", 0.5f, "FinishedClosing");
+            Wire(nextScore, "m_hudAnimator", nextScoreAnimation.GetComponent<Animator>());
             Wire(nextScore, "m_friendImage", AreaHChild(nextScore.transform, "Picture", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>());
             Wire(nextScore, "m_friendScore", AreaHChild(nextScore.transform, "Difference", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
             Wire(nextScore, "m_friendScoreBoundary", AreaHChild(nextScore.transform, "Boundary", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
@@ -609,6 +613,19 @@ namespace SonicDash.Loaders
                 info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
             }
             info.SetValue(target, value);
+        }
+
+        // An animator controller with one clip, named as its state and the trigger leading to it, that
+        // calls the given function on the animator's object at the given time, its end.
+        private static RuntimeAnimatorController AnimationWithEvent(string clipName, float time, string function)
+        {
+            AnimationClip clip = new AnimationClip();
+            clip.name = clipName;
+            clip.length = time;
+            clip.events = new[] { new AnimationEvent { functionName = function, time = time } };
+            RuntimeAnimatorController controller = new RuntimeAnimatorController();
+            controller.animationClips = new[] { clip };
+            return controller;
         }
 
         // B: the intro cutscene prefab, with one camera shot and the Eggman animator.
@@ -791,9 +808,10 @@ namespace SonicDash.Loaders
                 model.transform.SetParent(enemy.transform, false);
                 if (kind == Objects.Enemy.Kind.MotoBug)
                 {
-                    AreaDSpeed(enemy.gameObject, 1, 8.0f, 0.0f, 1.0f);
+                    AreaDSpeed(enemy.gameObject, 1, 4.0f, 0.0f, 1.0f);
                     Wire(enemy.gameObject.AddComponent<Track.TrackMovable>(), "m_activationDistance", 40.0f);
                     model.AddComponent<Track.TrackMovableAnimatorHelper>();
+                    model.GetComponent<Animator>().runtimeAnimatorController = AnimationWithEvent("On_Activate_Distance", 0.0f, "StartMoving");
                 }
                 if (kind == Objects.Enemy.Kind.BeeWithAttack)
                 {

@@ -1,6 +1,9 @@
 /*
  * Engine stand-in: the animation state machine as a plain state holder. It keeps its parameters
- * (bools, floats, integers, triggers) by name hash and the state last played. No clip is evaluated.
+ * (bools, floats, integers, triggers) by name hash and the state last played. No clip is evaluated,
+ * but playing a state (Play, or SetTrigger of the trigger leading to it) runs the events of its clip
+ * in the controller: each is sent to the scripts on the Animator's GameObject at its time, after
+ * Update (EngineLoop calls RunEvents). Switching the Animator off drops the clip playing.
  */
 using System.Collections.Generic;
 
@@ -13,8 +16,13 @@ namespace UnityEngine
         private readonly Dictionary<int, int> m_integers = new Dictionary<int, int>();
         private readonly HashSet<int> m_triggers = new HashSet<int>();
         private int m_stateHash;
+        private static readonly List<Animator> s_playing = new List<Animator>();
+        private AnimationClip m_clip;
+        private float m_clipStart;
+        private int m_eventsSent;
 
         public bool logWarnings { get; set; } = true;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public static int StringToHash(string name)
         {
@@ -50,6 +58,7 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             m_triggers.Add(id);
+            PlayClip(id);
         }
 
         public void Play(string stateName)
@@ -65,6 +74,39 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             m_stateHash = stateNameHash;
+            PlayClip(stateNameHash);
+        }
+
+        private void PlayClip(int stateNameHash)
+        {
+            AnimationClip[] clips = runtimeAnimatorController != null ? runtimeAnimatorController.animationClips : new AnimationClip[0];
+            foreach (AnimationClip clip in clips)
+            {
+                if (StringToHash(clip.name) == stateNameHash)
+                {
+                    m_clip = clip;
+                    m_clipStart = Time.time;
+                    m_eventsSent = 0;
+                    s_playing.Remove(this);
+                    s_playing.Add(this);
+                }
+            }
+        }
+
+        internal static void RunEvents()
+        {
+            foreach (Animator animator in s_playing.ToArray())
+            {
+                while (animator != null && animator.isActiveAndEnabled && animator.m_eventsSent < animator.m_clip.events.Length &&
+                    animator.m_clip.events[animator.m_eventsSent].time <= Time.time - animator.m_clipStart)
+                {
+                    animator.gameObject.SendMessage(animator.m_clip.events[animator.m_eventsSent++].functionName, null, SendMessageOptions.RequireReceiver);
+                }
+                if (animator == null || !animator.isActiveAndEnabled || animator.m_eventsSent == animator.m_clip.events.Length)
+                {
+                    s_playing.Remove(animator);
+                }
+            }
         }
     }
 }

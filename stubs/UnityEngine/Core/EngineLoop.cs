@@ -1,8 +1,8 @@
 /*
  * Engine stand-in: THE HOST'S HOOK. The host (host/) and the tests call RunFrame to run one frame
  * as the engine would: Start for new scripts, FixedUpdate, Update, due Invokes, coroutines,
- * LateUpdate, end-of-frame coroutines, then the deferred Destroys. Time moves on by a fixed step
- * each frame, so runs repeat exactly. They also feed the device's input here (PressKey, Tap,
+ * animation events, LateUpdate, end-of-frame coroutines, then the deferred Destroys. Time moves
+ * on by a fixed step each frame, so runs repeat exactly. They also feed the device's input here (PressKey, Tap,
  * Swipe); each frame takes its share before any script runs. Nothing in the
  * game's scripts calls this class.
  */
@@ -65,6 +65,7 @@ namespace UnityEngine
             Broadcast("Update");
             RunInvokes();
             RunCoroutines(false);
+            Animator.RunEvents();
             Broadcast("LateUpdate");
             RunCoroutines(true);
             RunDestroys();
