@@ -84,7 +84,8 @@ namespace SonicDash.Inventory
         }
 
         /// <summary>
-        /// Buys the character's next level; on success the level goes up through the purchase's writer.
+        /// Buys the character's next level; on success the level goes up through the purchase's writer,
+        /// with the XP the info panel shows for the level reached.
         /// </summary>
         public void Upgrade(CharacterDefines.Type character)
         {
@@ -99,6 +100,7 @@ namespace SonicDash.Inventory
                     CharacterState state = PlayerState.Instance.GetCharacterState(character);
                     state.IncreaseUpgradeLevel();
                     writer.PlayerState.SetCharacterState(character, state);
+                    writer.PlayerState.AddXP(int.Parse(MonoSingleton<UI.Content.CharacterSelectedInfo>.Instance.XPvalue(state.UpgradableLevel)));
                 }
                 return true;
             });

@@ -485,6 +485,28 @@ namespace SonicDash.Loaders
             Wire(display, "m_rsrBalanceInfo", balance);
             Wire(display, "m_rsrBalanceAmount", AreaHChild(balance.transform, "Amount", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
             Wire(display, "m_scroll", AreaHChild(infoDialog.transform, "Levels", typeof(UnityEngine.UI.ScrollRect)).GetComponent<UnityEngine.UI.ScrollRect>());
+            // Its labels: name, ability, score bonus, level, costs and the next level's bonus; a row per
+            // ability level (its bonus and the XP it gives); the button that puts the character in the team.
+            foreach (string property in new[] { "NameString", "AbilityShortDescription", "ScoreBonusShortDescription", "SelectedCharacterLevel" })
+            {
+                AreaHBoundLabel(infoDialog.transform, property, display);
+            }
+            AreaHBoundLabel(infoDialog.transform.Find("PurchaseCharacter"), "PurchaseCharacterCost", display);
+            AreaHBoundLabel(infoDialog.transform.Find("UpgradeAbility"), "UpgradeAbilityCost", display);
+            AreaHBoundLabel(infoDialog.transform.Find("NextLevelInfo"), "NextLevelScoreBonusValue", display);
+            // The special levels are those bought with red star rings (the info shows the balance).
+            Wire(UI.Content.CharacterSelectedInfo.Instance, "m_specialLevels", new[] { 6, 11 });
+            Transform levelRows = AreaHChild(infoDialog.transform.Find("Levels"), "Content", typeof(UnityEngine.UI.VerticalLayoutGroup)).transform;
+            for (int level = 0; level < Inventory.CharacterAbilityLevels.Instance.GetNumUpgradeLevels(Constants.CharacterDefines.Type.Sonic); ++level)
+            {
+                UI.Content.CharacterSelectedInfoAbilityLevel row = AreaHChild(levelRows, "Level" + (level + 1), typeof(UI.Content.CharacterSelectedInfoAbilityLevel)).GetComponent<UI.Content.CharacterSelectedInfoAbilityLevel>();
+                Wire(row, "m_level", level);
+                foreach (string property in new[] { "Level", "ScoreBonusValue", "XPBonusValue" })
+                {
+                    AreaHBoundLabel(row.transform, property, row);
+                }
+            }
+            AreaHChild(infoDialog.transform, "PutInTeam", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => UI.Content.CharacterSelectPage.Instance.PutInTeam());
 
             // The event info page: labels, run button, event containers, prize boxes, leaderboards and
             // tutorial; it fills itself in as it comes up.
@@ -1300,6 +1322,15 @@ namespace SonicDash.Loaders
             UnityEngine.Events.UnityEvent call = new UnityEngine.Events.UnityEvent();
             call.AddListener(action);
             return call;
+        }
+
+        // H: a label named after the source's property, bound to show it.
+        private static void AreaHBoundLabel(Transform parent, string property, Component source)
+        {
+            GameObject label = AreaHChild(parent, property, typeof(UnityEngine.UI.Text));
+            UI.PropertyBinding binding = label.AddComponent<UI.PropertyBinding>();
+            Wire(binding, "m_source", AreaHReference(source, property));
+            Wire(binding, "m_target", AreaHReference(label.GetComponent<UnityEngine.UI.Text>(), "text"));
         }
 
         // H: the XP bar's level label, bar and "xp/next" label.

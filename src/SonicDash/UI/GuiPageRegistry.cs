@@ -10,7 +10,9 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Lorsalio.Localisation;
+using SonicDash.Constants;
 using SonicDash.DebugMenu;
+using SonicDash.Inventory;
 using SonicDash.UI.Content;
 using UnityEngine;
 using UnityEngine.Events;
@@ -98,6 +100,22 @@ namespace SonicDash.UI
                     // The turbo charger button opens its dialog; its helper tells of the boost.
                     OpenDialogPage turbo = AddChild(page, "turbo_charger", typeof(Gameplay.TurboChargerHelper)).gameObject.AddComponent<OpenDialogPage>();
                     SetField(turbo, "m_pageToOpen", DialogPageIdentifier.turbo_charger);
+                } },
+            { (int)MenuPageIdentifier.characterselect, page =>
+                {
+                    // One entry per character, named after it: the level it unlocks at, an owned mark,
+                    // and a button that selects it and opens its info dialog.
+                    for (CharacterDefines.Type character = CharacterDefines.Type.Sonic; character <= CharacterDefines.Type.Shadow; ++character)
+                    {
+                        GameObject entry = AddChild(page, character.ToString(), typeof(Button)).gameObject;
+                        SetField(entry.AddComponent<CharacterSelectButton>(), "m_character", character);
+                        CharacterUnlockCostsBinding costs = entry.AddComponent<CharacterUnlockCostsBinding>();
+                        SetField(costs, "m_character", character);
+                        SetField(costs, "m_unlocksText", AddLabel(entry, "UnlocksAt", LanguageStringIdentifier.None));
+                        CharacterOwnershipHelper ownership = entry.AddComponent<CharacterOwnershipHelper>();
+                        SetField(ownership, "m_character", character);
+                        Bind(AddChild(entry, "Owned", typeof(Image)), "enabled", ownership, "IsCharacterOwned");
+                    }
                 } },
             { (int)DialogPageIdentifier.turbo_charger, page =>
                 {
@@ -318,6 +336,14 @@ namespace SonicDash.UI
                 SetField(text.gameObject.AddComponent<HLLocalisedString>(), "m_stringId", stringId);
             }
             return text;
+        }
+
+        // A binding that keeps the target's property at the source's property.
+        private static void Bind(Component target, string targetProperty, Component source, string sourceProperty)
+        {
+            PropertyBinding binding = target.gameObject.AddComponent<PropertyBinding>();
+            SetField(binding, "m_source", Reference(source, sourceProperty));
+            SetField(binding, "m_target", Reference(target, targetProperty));
         }
 
         private static PropertyReference Reference(Component target, string property)

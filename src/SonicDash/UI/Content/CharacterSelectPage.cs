@@ -1,6 +1,7 @@
 /*
  * The character select page: the team as saved, and the info panel of the character selected on
- * it (CharacterSelectedInfo), refreshed when the page shows and after a purchase or upgrade.
+ * it (CharacterSelectedInfo), refreshed when the page shows and after a purchase or upgrade. An
+ * owned character selected can be put in the team.
  */
 using SonicDash.Constants;
 using SonicDash.Inventory;
@@ -43,6 +44,44 @@ namespace SonicDash.UI.Content
         {
             CharacterAbilityLevels.Instance.Upgrade(CharacterSelectedInfo.Instance.Type);
             UpdateCharacterSelected();
+        }
+
+        /// <summary>
+        /// Puts the selected character in the team: in the first empty slot, else in place of the
+        /// last one. A character not owned stays out.
+        /// </summary>
+        public void PutInTeam()
+        {
+            CharacterDefines.Type selected = CharacterSelectedInfo.Instance.Type;
+            if (!CharacterUnLocks.Instance.GetIsUnlocked(selected))
+            {
+                UnityEngine.Debug.Log("CharacterSelectPage: " + selected + " is locked");
+                return;
+            }
+            CharacterDefines.Type[] team = new CharacterDefines.Type[PlayerState.NumCharacterSlots];
+            int target = team.Length - 1;
+            for (int slot = team.Length - 1; slot >= 0; --slot)
+            {
+                team[slot] = PlayerState.Instance.GetCharacterSlot(slot);
+                if (team[slot] == selected)
+                {
+                    return;
+                }
+                if (team[slot] == CharacterDefines.Type.None)
+                {
+                    target = slot;
+                }
+            }
+            team[target] = selected;
+            using (PlayerStateWriter writer = new PlayerStateWriter("Team " + selected))
+            {
+                writer.PlayerState.SetCharacterSlots(team);
+            }
+            TeamSwapInformation.UpdateTeam(target, selected);
+            foreach (CharacterSlotSpecificContent slot in GetComponentsInChildren<CharacterSlotSpecificContent>(true))
+            {
+                slot.Refresh();
+            }
         }
     }
 }
