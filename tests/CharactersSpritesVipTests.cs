@@ -7,6 +7,7 @@ using System.Linq;
 using SonicDash;
 using SonicDash.Constants;
 using SonicDash.Inventory;
+using SonicDash.Sprites;
 using SonicDash.UI;
 using SonicDash.UI.Content;
 using UnityEngine;
@@ -88,6 +89,65 @@ public class CharactersSpritesVipTests
         Assert.Equal(new[] { CharacterDefines.Type.None, CharacterDefines.Type.Sonic, CharacterDefines.Type.None },
             Enumerable.Range(0, 3).Select(slot => PlayerState.Instance.GetCharacterSlot(slot)));
         Assert.Equal(0, PlayerState.Instance.GetCharacterState(CharacterDefines.Type.Knuckles).UpgradableLevel);
+        Assert.Equal(5000, PlayerState.Instance.Rings);
+    }
+
+    // From the sprite page to the sprite store, where a durable sprite is bought, and back.
+    private static DurableSpriteInstance BuySprite()
+    {
+        Tap<OpenMenuPage>("sprite_drop", button => button.OpenPage());
+        Game.Until(() => PagesTests.OnPage(MenuPageIdentifier.sprite_drop), 200);
+        Tap<ProductPurchaseHelper>("SpriteRingBuddy", item => item.AttemptPurchase());
+        Game.Tap<OpenPreviousMenuPage>(back => back.OpenPage());
+        Game.Until(() => PagesTests.OnPage(MenuPageIdentifier.sprite_select), 200);
+        Tap<SpriteGridItem>("sprite0", item => item.Select());
+        return (DurableSpriteInstance)SpriteSelectPage.Instance.SelectedSprite;
+    }
+
+    [Fact]
+    public void ASpriteIsBoughtEquippedUpgradedAndEvolvedAndItsAbilityActsInARun()
+    {
+        OpenFromLanding(MenuPageIdentifier.sprite_select);
+        Give(5000, 0);
+        DurableSpriteInstance sprite = BuySprite();
+        Assert.Equal(0, PlayerState.Instance.RedStarRings);
+        Tap<OpenDialogPage>("sprite_slot", button => button.OpenPage());
+        Tap<SpriteSlotImageSelector>("slot1", slot => slot.Equip());
+        Assert.Equal(0, PlayerState.Instance.GetSpriteInventoryIndexInSlot(1));
+        Game.Until(() => DialogSystem.Instance.Empty, 100);
+        Assert.Equal("250", Label(SpriteSelectPage.Instance, "SpriteUpgrade"));
+
+        for (int i = 0; i < 4; i++)
+        {
+            Game.Tap<SpriteSelectPage>(page => page.Upgrade());
+        }
+        Game.Tap<SpriteSelectPage>(page => page.Evolve());
+        Assert.Equal(DurableSprite.Level.Level6, sprite.GetLevel());
+        Assert.Equal(50, PlayerState.Instance.XP);
+        Assert.Equal(0, PlayerState.Instance.Rings);
+        Game.Until(() => DialogSystem.Instance.CurrentPageID == (int)DialogPageIdentifier.sprite_evolve_results, 100);
+
+        DialogSystem.Instance.CloseCurrentPage();
+        Game.Tap<OpenPreviousMenuPage>(back => back.OpenPage());
+        Game.Until(() => PagesTests.OnPage(MenuPageIdentifier.landing), 200);
+        Game.Tap<LandingPage>(landing => landing.StartGame());
+        Game.Until(() => GameFlow.Instance.RunInProgress, 600);
+        int held = SonicDash.Gameplay.Scoring.Instance.CurrentHeldRings;
+        SonicDash.Gameplay.Scoring.Instance.AddScore(SonicDash.Gameplay.Scoring.ScoreCriteria.RingsCollected, 10);
+        Assert.Equal(held + 13, SonicDash.Gameplay.Scoring.Instance.CurrentHeldRings);
+        Assert.False(Game.ExceptionLogged());
+    }
+
+    [Fact]
+    public void ASpriteShortOfRingsKeepsItsLevelAndEvolvesOnlyAtAnEvolveLevel()
+    {
+        OpenFromLanding(MenuPageIdentifier.sprite_select);
+        DurableSpriteInstance sprite = BuySprite();
+        Game.Tap<SpriteSelectPage>(page => page.Upgrade());
+        Assert.Equal(DurableSprite.Level.Level1, sprite.GetLevel());
+        Give(5000, 0);
+        Game.Tap<SpriteSelectPage>(page => page.Evolve());
+        Assert.Equal(DurableSprite.Level.Level1, sprite.GetLevel());
         Assert.Equal(5000, PlayerState.Instance.Rings);
     }
 }

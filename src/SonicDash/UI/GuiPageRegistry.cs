@@ -74,6 +74,10 @@ namespace SonicDash.UI
             { (int)OverlayPageIdentifier.ftue_text_box, new[] { new[] { typeof(GenericTextBox) }, new[] { typeof(Text) } } },
             { (int)OverlayPageIdentifier.event_pop_up, new[] { new[] { typeof(EventPopUp) } } },
             { (int)DialogPageIdentifier.character_select_info, new[] { new[] { typeof(DialogPage), typeof(CharacterSelectedInfoDisplay) } } },
+            { (int)MenuPageIdentifier.sprite_select, new[] { new[] { typeof(SpriteSelectPage) } } },
+            { (int)DialogPageIdentifier.sprite_slot, new[] { new[] { typeof(DialogPage) },
+                new[] { typeof(SpriteSlotImageSelector), typeof(Image) }, new[] { typeof(SpriteSlotImageSelector), typeof(Image) }, new[] { typeof(SpriteSlotImageSelector), typeof(Image) } } },
+            { (int)DialogPageIdentifier.sprite_evolve_results, new[] { new[] { typeof(DialogPage) }, new[] { typeof(Image) } } },
             { (int)DialogPageIdentifier.event_enter, new[] { new[] { typeof(EventEnterDialog) } } },
             { (int)DialogPageIdentifier.event_advert, new[] { new[] { typeof(DialogContentController) }, new[] { typeof(EventDialogUIButton), typeof(Button) } } },
             { (int)DialogPageIdentifier.event_teaser, new[] { new[] { typeof(DialogContentController) }, new[] { typeof(EventDialogUIButton), typeof(Button) } } },
@@ -93,7 +97,7 @@ namespace SonicDash.UI
                 {
                     // The buttons to the pages a player goes to from the landing page.
                     foreach (MenuPageIdentifier target in new[] { MenuPageIdentifier.settings, MenuPageIdentifier.characterselect, MenuPageIdentifier.events,
-                        MenuPageIdentifier.leaderboards, MenuPageIdentifier.progressLadder, MenuPageIdentifier.ringstore })
+                        MenuPageIdentifier.leaderboards, MenuPageIdentifier.progressLadder, MenuPageIdentifier.ringstore, MenuPageIdentifier.sprite_select })
                     {
                         AddPageButton(page, target.ToString(), target, false);
                     }
@@ -117,6 +121,41 @@ namespace SonicDash.UI
                         Bind(AddChild(entry, "Owned", typeof(Image)), "enabled", ownership, "IsCharacterOwned");
                     }
                 } },
+            { (int)MenuPageIdentifier.sprite_select, page =>
+                {
+                    // The grid of owned sprites and its item prefab (kept switched off), the buttons to the
+                    // sprite store and the slot dialog, and the price of the selected sprite's next upgrade.
+                    SpriteSelectPage sprites = page.GetComponent<SpriteSelectPage>();
+                    SetField(sprites, "m_grid", AddChild(page, "Grid", typeof(RectTransform)));
+                    GameObject prefabs = AddChild(page, "Prefabs", typeof(RectTransform)).gameObject;
+                    prefabs.SetActive(false);
+                    Component item = AddChild(prefabs, "SpriteItem", typeof(SpriteGridItem));
+                    item.gameObject.AddComponent<SpriteGridItemEvents>();
+                    item.gameObject.AddComponent<Image>();
+                    SetField(sprites, "m_itemPrefab", item);
+                    AddPageButton(page, MenuPageIdentifier.sprite_drop.ToString(), MenuPageIdentifier.sprite_drop, false);
+                    SetField(AddChild(page, DialogPageIdentifier.sprite_slot.ToString(), typeof(Button)).gameObject.AddComponent<OpenDialogPage>(), "m_pageToOpen", DialogPageIdentifier.sprite_slot);
+                    ProductPriceHelper upgradePrice = AddStoreItem(page, "SpriteUpgrade", false).GetComponent<ProductPriceHelper>();
+                    SetField(upgradePrice, "m_costIndexSource", ProductPriceHelper.CostIndexSource.Property);
+                    SetField(upgradePrice, "m_costIndexReference", Reference(sprites, "SelectedSpriteLevel"));
+                    SetField(upgradePrice, "m_liveUpdate", true);
+                } },
+            // The sprite store: a price and a buy button per sprite.
+            { (int)MenuPageIdentifier.sprite_drop, page =>
+                {
+                    AddStoreItem(page, "SpriteMagnetPup", true);
+                    AddStoreItem(page, "SpriteRingBuddy", true);
+                } },
+            { (int)DialogPageIdentifier.sprite_slot, page =>
+                {
+                    SpriteSlotImageSelector[] slots = page.GetComponentsInChildren<SpriteSlotImageSelector>(true);
+                    for (int slot = 0; slot < slots.Length; ++slot)
+                    {
+                        slots[slot].name = "slot" + slot;
+                        SetField(slots[slot], "m_slot", slot);
+                    }
+                } },
+            { (int)DialogPageIdentifier.sprite_evolve_results, page => AddLabel(page, "Evolved", LanguageStringIdentifier.LABEL_SPRITE_EVOLVED) },
             { (int)DialogPageIdentifier.turbo_charger, page =>
                 {
                     SetField(page.GetComponent<TurboChargerDialog>(), "m_onNoBoosterActive", new UnityEvent());
@@ -325,6 +364,22 @@ namespace SonicDash.UI
             SetField(button, "m_pageToOpen", target);
             SetField(button, "m_replaceCurrent", replaceCurrent);
             return button;
+        }
+
+        // A store item: the product's price (with the gold or red star ring icon), and a buy button.
+        private static Component AddStoreItem(GameObject page, string productId, bool buy)
+        {
+            Component price = AddLabel(page, productId, LanguageStringIdentifier.None);
+            ProductPriceHelper priceHelper = price.gameObject.AddComponent<ProductPriceHelper>();
+            SetField(priceHelper, "m_productID", productId);
+            SetField(priceHelper, "m_priceLable", price);
+            SetField(priceHelper, "m_goldRingIcon", AddChild(price.gameObject, "GoldRingIcon", typeof(Image)).gameObject);
+            SetField(priceHelper, "m_redStarRingIcon", AddChild(price.gameObject, "RedStarRingIcon", typeof(Image)).gameObject);
+            if (buy)
+            {
+                SetField(price.gameObject.AddComponent<ProductPurchaseHelper>(), "m_productID", productId);
+            }
+            return price;
         }
 
         // A label; with a string id it shows that localised string.

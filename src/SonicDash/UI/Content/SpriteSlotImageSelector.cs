@@ -1,6 +1,7 @@
 /*
  * The picture of one sprite slot of the team (landing page): shows the sprite equipped in the
- * slot, by its button image or its full display image.
+ * slot, by its button image or its full display image. In the sprite slot dialog, tapping it puts
+ * the sprite selected on the sprite page in its slot.
  */
 using SonicDash.Sprites;
 using UnityEngine;
@@ -22,6 +23,11 @@ namespace SonicDash.UI.Content
         public void SetSprite(SpriteInstance sprite, bool buttonImage)
         {
             GetComponent<Image>().sprite = buttonImage ? sprite.ButtonImage : sprite.DisplayImage;
+        }
+
+        public void Equip()
+        {
+            SpriteSelectPage.Instance.EquipInSlot(m_slot);
         }
     }
 }
