@@ -7,9 +7,11 @@ using System.Linq;
 using SonicDash;
 using SonicDash.Constants;
 using SonicDash.Inventory;
+using SonicDash.Player;
 using SonicDash.Sprites;
 using SonicDash.UI;
 using SonicDash.UI.Content;
+using SonicDash.Vip;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -149,5 +151,67 @@ public class CharactersSpritesVipTests
         Game.Tap<SpriteSelectPage>(page => page.Evolve());
         Assert.Equal(DurableSprite.Level.Level1, sprite.GetLevel());
         Assert.Equal(5000, PlayerState.Instance.Rings);
+    }
+
+    private static bool OnDialog(DialogPageIdentifier dialog)
+    {
+        return DialogSystem.Instance.CurrentPageID == (int)dialog && DialogSystem.Instance.CanLeaveCurrentPage();
+    }
+
+    private static void Die()
+    {
+        Team.Instance.CurrentCharacter.MainTrackMovementController.Die(true);
+    }
+
+    [Fact]
+    public void VipIsOfferedByTheTicketsDialogAwardedWithItsDialogAndRevivesOnceInARun()
+    {
+        PagesTests.BootToLanding();
+        Game.Tap<MenuHud>(hud => hud.BuyTickets());
+        Game.Until(() => OnDialog(DialogPageIdentifier.tickets), 100);
+        Tap<OpenDialogPage>("VipMode", button => button.OpenPage());
+        Game.Until(() => OnDialog(DialogPageIdentifier.vip_main), 100);
+        DialogPage offer = DialogSystem.Instance.CurrentPage;
+        Assert.True(offer.transform.Find("BecomeVip").GetComponent<Text>().enabled);
+        Tap<ProductPurchaseHelper>("VIPModeSubscription", item => item.AttemptPurchase());
+        Assert.False(VipManager.Instance.IsVip);
+        DialogSystem.Instance.CloseAllPages();
+        Game.Until(() => DialogSystem.Instance.Empty, 100);
+
+        Tap<OpenMenuPage>("settings", button => button.OpenPage());
+        Game.Until(() => PagesTests.OnPage(MenuPageIdentifier.settings), 100);
+        Tap<OpenMenuPage>("OpenMenuPage", button => button.OpenPage());
+        Game.Until(() => PagesTests.OnPage(MenuPageIdentifier.debug), 100);
+        Tap<SonicDash.DebugMenu.DebugGainRingsHandler>("GainRingsAndVip", button => button.Click());
+        Game.Until(() => OnDialog(DialogPageIdentifier.won_VIP), 100);
+        Assert.Equal("You won 720 hours of VIP!", Label(DialogSystem.Instance.CurrentPage, "Description"));
+        Assert.True(VipManager.Instance.IsVip);
+
+        DialogSystem.Instance.CloseAllPages();
+        MenuSystem.Instance.MoveToPage(MenuPageIdentifier.landing);
+        Game.Until(() => PagesTests.OnPage(MenuPageIdentifier.landing), 200);
+        Game.Tap<LandingPage>(landing => landing.StartGame());
+        Game.Until(() => GameFlow.Instance.RunInProgress && Team.Instance.CurrentCharacter.EnableInput, 600);
+        Die();
+        Game.Until(() => PlayerStats.Instance.GetStat(PlayerStats.Stat.FreeVIPRevive_Run) == 1, 300);
+        Game.Until(() => !Team.Instance.CurrentCharacter.MainTrackMovementController.IsResurrecting() && Team.Instance.CurrentCharacter.EnableInput, 300);
+        Assert.True(GameFlow.Instance.RunInProgress);
+        Die();
+        Game.Until(() => !GameFlow.Instance.RunInProgress, 300);
+        Assert.False(Game.ExceptionLogged());
+    }
+
+    [Fact]
+    public void TheDailyVipOfferComesBackWithTheLandingPageAfterEnoughRuns()
+    {
+        PagesTests.BootToLanding();
+        SonicDash.FTUE.FTUEManager.Instance.CompletePhase(SonicDash.FTUE.FTUEManager.Phase.FTUE_Events, true);
+        PlayerStats.Instance.IncreaseStatBy(PlayerStats.GenericStat.NumberOfRuns, 6);
+        Game.Tap<LandingPage>(landing => landing.StartGame());
+        Game.Until(() => GameFlow.Instance.RunInProgress && Team.Instance.CurrentCharacter.EnableInput, 600);
+        Die();
+        Game.Until(() => PagesTests.OnPage(MenuPageIdentifier.results), 300);
+        Tap<OpenMenuPage>("landing", button => button.OpenPage());
+        Game.Until(() => OnDialog(DialogPageIdentifier.vip_main), 200);
     }
 }

@@ -180,7 +180,17 @@ public class Vendor : MonoSingleton<Vendor>
                 writer.PlayerState.AddTickets(amount);
                 break;
             case VendorProduct.ProductCategory.VIP:
+                bool extension = MonoSingleton<VipManager>.Instance.IsVip;
                 MonoSingleton<VipManager>.Instance.PurchaseVipMode(amount, writer);
+                // VIP given rather than bought: the won-VIP dialog tells of the hours won.
+                if (source != "AppStore")
+                {
+                    SonicDash.UI.DialogSystem.Instance.EnqueuePage(SonicDash.UI.DialogPageIdentifier.won_VIP, null, page =>
+                    {
+                        page.GetComponent<SonicDash.UI.WonVipDialog>().VipHours = amount;
+                        page.GetComponent<SonicDash.UI.WonVipDialog>().VipExtension = extension;
+                    });
+                }
                 break;
             case VendorProduct.ProductCategory.Character:
                 MonoSingleton<CharacterUnLocks>.Instance.UnLock((CharacterDefines.Type)System.Enum.Parse(typeof(CharacterDefines.Type), product.ContentId), writer);

@@ -241,12 +241,19 @@ namespace SonicDash.Player
             }
         }
 
-        // The death animation is over: revive with the character's bonus revive, or end the run.
+        // The death animation is over: revive with the character's bonus revive, or a VIP's free
+        // revives of the run, or end the run.
         public void OnDeathFinished(bool fell)
         {
             if (BonusReviveController.Instance != null && BonusReviveController.Instance.UseCharacterBonusRevive(GetCharacterType()))
             {
                 MonoSingleton<PlayerStats>.Instance.IncreaseStatBy(PlayerStats.GenericStat.FreeCharacterAbilityRevive, 1);
+                Revive();
+                return;
+            }
+            if (MonoSingleton<Vip.VipManager>.Instance.CurrentVipFreeRevives > MonoSingleton<PlayerStats>.Instance.GetStat(PlayerStats.Stat.FreeVIPRevive_Run))
+            {
+                MonoSingleton<PlayerStats>.Instance.IncreaseStatBy(PlayerStats.GenericStat.FreeVIPRevive, 1);
                 Revive();
                 return;
             }

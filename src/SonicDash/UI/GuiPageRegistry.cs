@@ -63,6 +63,7 @@ namespace SonicDash.UI
             { (int)DialogPageIdentifier.league_ranking, new[] { new[] { typeof(LeagueRankingDialog) } } },
             { (int)DialogPageIdentifier.level_up_interstitial, new[] { new[] { typeof(LevelUpInterstitialDialog) } } },
             { (int)DialogPageIdentifier.won_VIP, new[] { new[] { typeof(DialogPage), typeof(WonVipDialog) } } },
+            { (int)DialogPageIdentifier.vip_main, new[] { new[] { typeof(DialogPage), typeof(Vip.VipChecker) } } },
             { (int)OverlayPageIdentifier.ingameHUD, new[] { new[] { typeof(GameplayHud) }, new[] { typeof(PauseButton), typeof(Button) }, new[] { typeof(DistanceRunLabel), typeof(Text) },
                 new[] { typeof(TeamSwapInformation) }, new[] { typeof(OpenOverlayPage), typeof(MonoBehaviourEvents) } } },
             { (int)OverlayPageIdentifier.event_nav, new[] { new[] { typeof(MenuHud) }, new[] { typeof(OpenPreviousMenuPage), typeof(Button) }, new[] { typeof(InboxNotification) }, new[] { typeof(XPProgress) } } },
@@ -156,6 +157,16 @@ namespace SonicDash.UI
                     }
                 } },
             { (int)DialogPageIdentifier.sprite_evolve_results, page => AddLabel(page, "Evolved", LanguageStringIdentifier.LABEL_SPRITE_EVOLVED) },
+            { (int)DialogPageIdentifier.vip_main, page =>
+                {
+                    // Whether the player is VIP and for how long, and the VIP subscription's price and buy button.
+                    Vip.VipChecker vip = page.GetComponent<Vip.VipChecker>();
+                    Bind(AddLabel(page, "VipTime", LanguageStringIdentifier.None), "text", vip, "VipTime");
+                    Bind(AddLabel(page, "VipActive", LanguageStringIdentifier.LABEL_VIP_ACTIVE), "enabled", vip, "IsVip");
+                    Bind(AddLabel(page, "BecomeVip", LanguageStringIdentifier.LABEL_BECOME_VIP), "enabled", vip, "IsNotVip");
+                    AddStoreItem(page, "VIPModeSubscription", true);
+                } },
+            { (int)DialogPageIdentifier.won_VIP, page => Bind(AddLabel(page, "Description", LanguageStringIdentifier.None), "text", page.GetComponent<WonVipDialog>(), "VipDescription") },
             { (int)DialogPageIdentifier.turbo_charger, page =>
                 {
                     SetField(page.GetComponent<TurboChargerDialog>(), "m_onNoBoosterActive", new UnityEvent());
@@ -195,6 +206,8 @@ namespace SonicDash.UI
                     OpenMenuPage[] links = page.GetComponentsInChildren<OpenMenuPage>(true);
                     SetField(links[0], "m_pageToOpen", MenuPageIdentifier.debug_abilities);
                     SetField(links[1], "m_pageToOpen", MenuPageIdentifier.debug_popups);
+                    // A second rings button that also gives VIP.
+                    AddChild(page, "GainRingsAndVip", typeof(Button)).gameObject.AddComponent<DebugGainRingsHandler>().m_addBoomBoost = true;
                     GameObject crasher = new GameObject("Crasher");
                     crasher.SetActive(false);
                     crasher.transform.SetParent(page.transform, false);
@@ -239,6 +252,7 @@ namespace SonicDash.UI
                     SetField(tickets, "m_buyTicketsText", Reference(AddLabel(page, "BuyTickets", LanguageStringIdentifier.LABEL_TICKET_BUY_TICKETS), "enabled"));
                     SetField(tickets, "m_advertButton", Reference(AddChild(page, "WatchAdvert", typeof(Button)), "interactable"));
                     SetField(tickets, "m_vipModeButton", Reference(AddChild(page, "VipMode", typeof(Button)), "interactable"));
+                    SetField(page.transform.Find("VipMode").gameObject.AddComponent<OpenDialogPage>(), "m_pageToOpen", DialogPageIdentifier.vip_main);
                 } },
             { (int)DialogPageIdentifier.ticketsconfirm, page =>
                 {
