@@ -1,6 +1,6 @@
 /*
- * Engine stand-in: an event in an animation clip; the Animator sends functionName to the scripts
- * on its GameObject when the clip playing reaches time (seconds).
+ * Engine stand-in: an event in an animation clip; the Animator sends functionName (with the
+ * stringParameter) to the scripts on its GameObject when the clip playing reaches time (seconds).
  */
 namespace UnityEngine
 {
@@ -8,5 +8,6 @@ namespace UnityEngine
     {
         public string functionName { get; set; }
         public float time { get; set; }
+        public string stringParameter { get; set; }
     }
 }

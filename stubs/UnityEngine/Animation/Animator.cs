@@ -100,7 +100,8 @@ namespace UnityEngine
                 while (animator != null && animator.isActiveAndEnabled && animator.m_eventsSent < animator.m_clip.events.Length &&
                     animator.m_clip.events[animator.m_eventsSent].time <= Time.time - animator.m_clipStart)
                 {
-                    animator.gameObject.SendMessage(animator.m_clip.events[animator.m_eventsSent++].functionName, null, SendMessageOptions.RequireReceiver);
+                    AnimationEvent clipEvent = animator.m_clip.events[animator.m_eventsSent++];
+                    animator.gameObject.SendMessage(clipEvent.functionName, clipEvent.stringParameter, SendMessageOptions.RequireReceiver);
                 }
                 if (animator == null || !animator.isActiveAndEnabled || animator.m_eventsSent == animator.m_clip.events.Length)
                 {

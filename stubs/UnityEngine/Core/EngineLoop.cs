@@ -67,6 +67,7 @@ namespace UnityEngine
             RunCoroutines(false);
             Animator.RunEvents();
             Broadcast("LateUpdate");
+            UI.CanvasUpdateRegistry.PerformUpdate();
             RunCoroutines(true);
             RunDestroys();
         }
@@ -141,6 +142,7 @@ namespace UnityEngine
             s_destroys.Clear();
             Time.Reset();
             InputFeed.Reset();
+            UI.CanvasUpdateRegistry.Reset();
         }
 
         private static void RunStarts()

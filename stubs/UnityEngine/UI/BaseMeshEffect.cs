@@ -1,6 +1,7 @@
 /*
  * Engine stand-in: the base of the UI mesh effects. It finds the graphic on its object; the
- * effect's ModifyMesh changes a VertexHelper's vertices.
+ * effect's ModifyMesh changes a VertexHelper's vertices when the graphic is rebuilt, which
+ * switching the effect on or off brings about.
  */
 using UnityEngine.EventSystems;
 
@@ -20,6 +21,24 @@ namespace UnityEngine.UI
                 }
                 return m_graphic;
             }
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (graphic != null)
+            {
+                graphic.SetVerticesDirty();
+            }
+        }
+
+        protected override void OnDisable()
+        {
+            if (graphic != null)
+            {
+                graphic.SetVerticesDirty();
+            }
+            base.OnDisable();
         }
 
         public abstract void ModifyMesh(VertexHelper vh);

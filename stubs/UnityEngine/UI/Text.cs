@@ -1,4 +1,4 @@
-// Engine stand-in: Text, a plain state holder or declaration the game's scripts use.
+// Engine stand-in: Text, a plain state holder; a new text has the graphic rebuilt.
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic
@@ -8,7 +8,14 @@ namespace UnityEngine.UI
         public virtual string text
         {
             get { return m_text; }
-            set { m_text = value ?? ""; }
+            set
+            {
+                if (m_text != (value ?? ""))
+                {
+                    m_text = value ?? "";
+                    SetVerticesDirty();
+                }
+            }
         }
     }
 }
