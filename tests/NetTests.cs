@@ -299,8 +299,8 @@ public class NetTests
 
     [Theory]
     [InlineData("Runner", true, "Runner")]
-    [InlineData("Bea", true, null)]
-    [InlineData("Runner", false, null)]
+    [InlineData("Bea", true, "-")]
+    [InlineData("Runner", false, "-")]
     public void NameChangeIsKeptOnlyWhenTheServerAcceptsIt(string name, bool serverUp, string expected)
     {
         BootOnline();

@@ -309,8 +309,8 @@ public class ScreensTests
         Dictionary<string, ProgressLadderFriendItem> markers = ladder.GetComponentsInChildren<ProgressLadderFriendItem>(true).ToDictionary(marker => marker.UserLabel ?? "");
         Assert.Equal(300, markers["Pal"].XP);
         Assert.Equal("Level4", markers["Pal"].transform.parent.parent.name);
-        Assert.Equal("Level2", markers[""].transform.parent.parent.name);
-        Assert.True(markers["Pal"].transform.position.y > markers[""].transform.position.y);
+        Assert.Equal("Level2", markers["Your score"].transform.parent.parent.name);
+        Assert.True(markers["Pal"].transform.position.y > markers["Your score"].transform.position.y);
     }
 
     [Fact]

@@ -214,7 +214,7 @@ public class ServerCommands
         reply["UrlBundle"] = m_baseUrl + BundlePath;
         reply["AccountOptionsCount"] = accounts;
         reply["FriendCode"] = player.FriendCode;
-        reply["PlayerName"] = player.Name;
+        reply["PlayerName"] = player.Name ?? "-";
         reply["PlayerStateVersion"] = player.StateVersion;
         reply["PlayerStateMarker"] = player.StateMarker;
         reply["CohortData"] = player.Cohort;

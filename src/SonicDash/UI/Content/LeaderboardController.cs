@@ -165,7 +165,7 @@ namespace SonicDash.UI.Content
 						{
 							notification.Message = string.Format(HLLanguage.Strings.GetString( LanguageStringIdentifier.NOTIFICATION_FRIEND_LEADERBOARD_OVERTAKE ), ServerDispatch.CustomName );
 						}
-						notification.RecipientIds = notifyIds;
+						notification.RecipientIds = ids;
 						notificationList.Add(notification);
 					});
 
