@@ -24,6 +24,11 @@ public static class Program
     {
         Application.persistentDataPath = args.Length > 0 ? args[0] : Path.Combine(Directory.GetCurrentDirectory(), "save");
         Directory.CreateDirectory(Application.persistentDataPath);
+        // A second argument is the device's memory in megabytes: under 1024 the game runs as on a low-end device.
+        if (args.Length > 1)
+        {
+            SystemInfo.systemMemorySize = int.Parse(args[1]);
+        }
         CTNet.BaseURL = GameServer.Start(0, Path.Combine(Application.persistentDataPath, "server.json"));
         new GameObject("EntryPoint", typeof(EntryPoint));
         string line;

@@ -378,8 +378,7 @@ public class StateTests
     [InlineData(SupportedDevices.Type.AndroidUltraLo, SupportedFeatures.FeatureType.Ads, true)]
     public void ObjectNeedingAFeatureIsRemovedOnDevicesWithoutIt(SupportedDevices.Type device, SupportedFeatures.FeatureType feature, bool kept)
     {
-        FieldInfo deviceType = typeof(SupportedDevices).GetField("s_currentDeviceType", BindingFlags.Static | BindingFlags.NonPublic);
-        deviceType.SetValue(null, device);
+        SystemInfo.systemMemorySize = device == SupportedDevices.Type.AndroidUltraLo ? 512 : 4096;
         try
         {
             GameObject gated = new GameObject("Gated");
@@ -391,7 +390,7 @@ public class StateTests
         }
         finally
         {
-            deviceType.SetValue(null, null);
+            SystemInfo.systemMemorySize = 4096;
         }
     }
 

@@ -1,8 +1,8 @@
 /*
- * The classes of device the game tells apart, and the class of the device it runs on, found once
- * from the memory the device has (this is an Android build).
+ * The classes of device the game tells apart, and the class of the device it runs on, found from
+ * the memory the device has (this is an Android build).
  */
-using System;
+using UnityEngine;
 
 namespace SonicDash
 {
@@ -18,18 +18,10 @@ namespace SonicDash
             iPad,
         }
 
-        private const long MegaByte = 1024L * 1024L;
-
-        private static Type? s_currentDeviceType;
-
         public static Type getCurrentDeviceType()
         {
-            if (!s_currentDeviceType.HasValue)
-            {
-                long memory = GC.GetGCMemoryInfo().TotalAvailableMemoryBytes;
-                s_currentDeviceType = memory < 1024L * MegaByte ? Type.AndroidUltraLo : memory < 2048L * MegaByte ? Type.AndroidLo : Type.AndroidHi;
-            }
-            return s_currentDeviceType.Value;
+            int megaBytes = SystemInfo.systemMemorySize;
+            return megaBytes < 1024 ? Type.AndroidUltraLo : megaBytes < 2048 ? Type.AndroidLo : Type.AndroidHi;
         }
     }
 }

@@ -434,6 +434,7 @@ namespace SonicDash.Loaders
             selectedInfo.SetActive(false);
             selectedInfo.AddComponent<UI.Content.CharacterSelectedInfo>();
             Wire(selectedInfo.AddComponent<Player.Components.TeamSwapCharacterInformation>(), "m_usedInGame", false);
+            AreaHCharacterPortrait(selectedInfo);
             selectedInfo.SetActive(true);
 
             GameObject infoBar = new GameObject("InfoBar");
@@ -458,6 +459,8 @@ namespace SonicDash.Loaders
             }
             Wire(ladder, "m_displayItems", levels);
             AreaHXPProgress(ladder.GetComponentInChildren<UI.Content.XPProgress>(true));
+            // The ladder's XP bar is drawn as a row of chevrons across its width.
+            ladder.GetComponentInChildren<UI.Content.XPProgress>(true).transform.Find("Bar").gameObject.AddComponent<Lorsalio.UI.ProgressLadderChevronBar>();
             UI.Content.ProgressLadderFriendsListManager friends = new GameObject("ProgressLadderFriendsListManager").AddComponent<UI.Content.ProgressLadderFriendsListManager>();
             Wire(friends, "m_progressLadder", ladder);
             Wire(friends, "m_friendListItemPrefab", AreaHChild(prefabs, "FriendMarker", typeof(UI.Content.ProgressLadderFriendItem)));
@@ -471,6 +474,14 @@ namespace SonicDash.Loaders
             {
                 Wire(spriteSlots[slot], "m_slot", slot);
             }
+            // The events button tells the level at which events unlock.
+            GameObject eventsUnlock = AreaHChild(landing.transform.Find(UI.MenuPageIdentifier.events.ToString()), "Unlock", typeof(UnityEngine.UI.Text));
+            eventsUnlock.SetActive(false);
+            FormatFeatureUnlockString unlockString = eventsUnlock.AddComponent<FormatFeatureUnlockString>();
+            Wire(unlockString, "m_targetString", eventsUnlock.GetComponent<UnityEngine.UI.Text>());
+            Wire(unlockString, "m_sourceStringID", Lorsalio.Localisation.LanguageStringIdentifier.FEATURE_UNLOCK_EVENTS);
+            Wire(unlockString, "m_featureName", "Events");
+            eventsUnlock.SetActive(true);
             AreaHCharacterSlots(UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.characterselect).transform, true);
 
             // The character info dialog: per-character backgrounds, buy and upgrade buttons, the
@@ -485,6 +496,10 @@ namespace SonicDash.Loaders
             Wire(display, "m_rsrBalanceInfo", balance);
             Wire(display, "m_rsrBalanceAmount", AreaHChild(balance.transform, "Amount", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
             Wire(display, "m_scroll", AreaHChild(infoDialog.transform, "Levels", typeof(UnityEngine.UI.ScrollRect)).GetComponent<UnityEngine.UI.ScrollRect>());
+            // The levels' rows, each switched off while out of view.
+            UnityEngine.UI.ScrollRect levelsScroll = infoDialog.transform.Find("Levels").GetComponent<UnityEngine.UI.ScrollRect>();
+            levelsScroll.content = (RectTransform)AreaHChild(levelsScroll.transform, "List").transform;
+            levelsScroll.gameObject.AddComponent<ScrollRectOptimiser>();
 
             // The event info page: labels, run button, event containers, prize boxes, leaderboards and
             // tutorial; it fills itself in as it comes up.
@@ -498,6 +513,10 @@ namespace SonicDash.Loaders
             Wire(eventInfo, "m_run", run);
             Wire(eventInfo, "m_progressScrollPanel", AreaHChild(AreaHChild(eventPage, "ProgressArea").transform, "ProgressScroll", typeof(UnityEngine.UI.ScrollRect)));
             Wire(eventInfo, "m_progress", AreaHChild(eventPage, "Progress"));
+            // The progress scroll shows the progress panel; the items out of view have their canvases switched off.
+            UnityEngine.UI.ScrollRect progressScroll = eventInfo.ProgressScrollPanel.GetComponent<UnityEngine.UI.ScrollRect>();
+            progressScroll.content = (RectTransform)eventInfo.Progress.transform;
+            progressScroll.gameObject.AddComponent<ScrollRectCanvasOptimiser>();
             Wire(eventInfo, "m_daily", AreaHChild(eventPage, "Daily"));
             Wire(eventInfo, "m_global", AreaHChild(eventPage, "Global", typeof(UI.Content.EventProgress)));
             Wire(eventInfo, "m_eventRewardParent", AreaHChild(eventPage, "Rewards").transform);
@@ -543,6 +562,10 @@ namespace SonicDash.Loaders
             // The in-run HUD: the distance label, and the mission panels opened with it.
             UI.OverlayPage hud = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingameHUD);
             Wire(hud, "m_distanceLabel", hud.GetComponentInChildren<UI.Content.DistanceRunLabel>(true));
+            // The distance is slanted and, where the device is up to it, drop-shadowed.
+            GameObject distanceLabel = hud.GetComponentInChildren<UI.Content.DistanceRunLabel>(true).gameObject;
+            Wire(distanceLabel.AddComponent<Lorsalio.UI.Shear>(), "m_horizontal", 0.2f);
+            distanceLabel.AddComponent<Lorsalio.UI.BetterShadow>();
             UI.OpenOverlayPage openMissions = hud.GetComponentInChildren<UI.OpenOverlayPage>(true);
             Wire(openMissions, "m_pageToOpen", UI.OverlayPageIdentifier.ingame_mission);
             Wire(openMissions.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(openMissions.OpenPage));
@@ -580,6 +603,30 @@ namespace SonicDash.Loaders
 
             UI.OverlayPage textBox = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ftue_text_box);
             Wire(textBox, "m_textProperty", AreaHReference(textBox.GetComponentInChildren<UnityEngine.UI.Text>(true), "text"));
+
+            // Rings banked: the overlay's animation plays as it comes up; its events name the moments
+            // the multiplier label changes and the cap shows.
+            UI.Content.RingsBanked banked = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.RingsBanked>((int)UI.OverlayPageIdentifier.ingame_ringsbanked);
+            AnimationClip bankedClip = new AnimationClip();
+            bankedClip.name = "RingsBanked";
+            bankedClip.length = 1.5f;
+            bankedClip.events = new[] { new AnimationEvent { functionName = "TriggerEvent", time = 0.5f, stringParameter = "MultiplierIncreased" },
+                new AnimationEvent { functionName = "TriggerEvent", time = 1.0f, stringParameter = "MultiplierCapped" } };
+            Animator bankedAnimator = banked.gameObject.AddComponent<Animator>();
+            bankedAnimator.runtimeAnimatorController = new RuntimeAnimatorController();
+            bankedAnimator.runtimeAnimatorController.animationClips = new[] { bankedClip };
+            Wire(banked.gameObject.AddComponent<UI.AnimatableEvent>(), "m_namedEvents", new[]
+            {
+                new UI.NamedUnityEvent { m_eventName = "MultiplierIncreased", m_event = AreaHCall(banked.UpdateMultiplierLabelIfNeeded) },
+                new UI.NamedUnityEvent { m_eventName = "MultiplierCapped", m_event = AreaHCall(banked.ShowMaxedMultiplierIfNeeded) },
+            });
+            Wire(banked.gameObject.AddComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(() => bankedAnimator.Play("RingsBanked")));
+
+            // Settings: the privacy policy link opens its page in the browser.
+            UI.MenuPage settings = UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.settings);
+            GameObject privacy = AreaHChild(settings.transform, "Privacy", typeof(UI.ExtendedButton), typeof(OpenURL));
+            Wire(privacy.GetComponent<OpenURL>(), "url", "https://example.com/privacy");
+            privacy.GetComponent<UI.ExtendedButton>().onClick.AddListener(privacy.GetComponent<OpenURL>().LaunchLink);
         }
 
         // Loads the saved player, the language strings and the resources, in that order.
@@ -644,18 +691,28 @@ namespace SonicDash.Loaders
             return cutscene;
         }
 
-        // B: a lighting prefab with one set of lighting values for every device.
+        // B: a lighting prefab with two sets of lighting values: the weakest devices draw less, so
+        // their fog comes nearer; every other device takes the second set.
         private static ZoneLighting AreaBZoneLightingPrefab(Transform prefabs, string name, Color light)
         {
             GameObject lightingObject = new GameObject(name);
             lightingObject.transform.SetParent(prefabs, false);
             ZoneLighting lighting = lightingObject.AddComponent<ZoneLighting>();
             System.Type dataType = typeof(ZoneLighting).GetNestedType("LightingData", System.Reflection.BindingFlags.NonPublic);
-            object data = System.Activator.CreateInstance(dataType, true);
-            Wire(data, "m_ambientLightColor", light);
-            Wire(data, "m_fogLightColor", light);
-            System.Array lightingData = System.Array.CreateInstance(dataType, 1);
-            lightingData.SetValue(data, 0);
+            System.Array lightingData = System.Array.CreateInstance(dataType, 2);
+            for (int i = 0; i < lightingData.Length; ++i)
+            {
+                object data = System.Activator.CreateInstance(dataType, true);
+                Wire(data, "m_ambientLightColor", light);
+                Wire(data, "m_fogLightColor", light);
+                lightingData.SetValue(data, i);
+            }
+            Utils.BitFlags32 weakest = new Utils.BitFlags32(0);
+            weakest.setIndex((int)SupportedDevices.Type.AndroidUltraLo, true);
+            weakest.setIndex((int)SupportedDevices.Type.iPhone4, true);
+            Wire(lightingData.GetValue(0), "m_supportedDevices", weakest);
+            Wire(lightingData.GetValue(0), "m_fogStartDistance", 30.0f);
+            Wire(lightingData.GetValue(0), "m_fogFadeDistance", 70.0f);
             Wire(lighting, "m_lightingData", lightingData);
             return lighting;
         }
@@ -756,6 +813,10 @@ namespace SonicDash.Loaders
             Wire(spline, "m_totalLength", 30.0f);
             Wire(piece, "m_type", type);
             Wire(piece, "m_spline", spline);
+            // Trackside detail, which the weakest devices leave out.
+            GameObject detail = new GameObject("Detail");
+            detail.transform.SetParent(piece.transform, false);
+            Wire(detail.AddComponent<GameObjectDestroyer>(), "m_requiredFeature", SupportedFeatures.FeatureType.DetailedUI);
             return piece;
         }
 
@@ -1321,6 +1382,44 @@ namespace SonicDash.Loaders
             return perCharacter;
         }
 
+        // H: the selected character's portrait: its picture bound to the character's, with the
+        // per-character picture, placement and emblem (none differ from the defaults).
+        private static void AreaHCharacterPortrait(GameObject selectedInfo)
+        {
+            GameObject portrait = AreaHChild(selectedInfo.transform, "Portrait");
+            portrait.SetActive(false);
+            UI.PropertyBinding binding = portrait.AddComponent<UI.PropertyBinding>();
+            Wire(binding, "m_source", AreaHReference(selectedInfo.GetComponent<Player.Components.TeamSwapCharacterInformation>(), "m_characterImage"));
+            Wire(binding, "m_target", AreaHReference(portrait.AddComponent<UnityEngine.UI.Image>(), "sprite"));
+            GameObject[] emblems = AreaHPerCharacter(portrait.transform, "Emblem");
+            Wire(portrait.AddComponent<UI.BoundImageReplacement>(), "m_replacementImages", AreaHPerCharacterEntries(typeof(UI.BoundImageReplacement), "ImageReplacement", (entry, character) => { }));
+            // The placement's defaults are the portrait's own: full scale, centred, 100 by 100.
+            object defaults = System.Activator.CreateInstance(typeof(UI.BoundImageOffsets).GetNestedType("PropertyOffset", System.Reflection.BindingFlags.NonPublic), true);
+            foreach (string field in new[] { "m_xScale", "m_yScale", "m_xAnchorMin", "m_xAnchorMax", "m_yAnchorMin", "m_yAnchorMax", "m_xPivot", "m_yPivot", "m_width", "m_height" })
+            {
+                Wire(defaults, field, field.Contains("Scale") ? 1.0f : field.StartsWith("m_x") || field.StartsWith("m_y") ? 0.5f : 100.0f);
+            }
+            Wire(portrait.AddComponent<UI.BoundImageOffsets>(), "m_defaultValues", defaults);
+            Wire(portrait.GetComponent<UI.BoundImageOffsets>(), "m_offsets", AreaHPerCharacterEntries(typeof(UI.BoundImageOffsets), "PropertyOffset", (entry, character) => { }));
+            Wire(portrait.AddComponent<UI.PerCharacterObject>(), "m_characterChildObjects", AreaHPerCharacterEntries(typeof(UI.PerCharacterObject), "CharacterChildObjects", (entry, character) => Wire(entry, "m_children", new[] { emblems[character] })));
+            portrait.SetActive(true);
+        }
+
+        // H: a widget's per-character entries (of its own nested class), one per character id, in id order.
+        private static System.Array AreaHPerCharacterEntries(System.Type owner, string entryClass, System.Action<object, int> fill)
+        {
+            System.Type entryType = owner.GetNestedType(entryClass, System.Reflection.BindingFlags.NonPublic);
+            System.Array entries = System.Array.CreateInstance(entryType, Constants.CharacterDefines.NumCharacterIDs);
+            for (int id = 0; id < entries.Length; ++id)
+            {
+                object entry = System.Activator.CreateInstance(entryType, true);
+                Wire(entry, "m_character", (Constants.CharacterDefines.Type)id);
+                fill(entry, id);
+                entries.SetValue(entry, id);
+            }
+            return entries;
+        }
+
         // H: the character slots of a page, in order: each shows its character's picture, or a lock.
         private static UI.Content.CharacterSlotSpecificContent[] AreaHCharacterSlots(Transform page, bool characterSelect)
         {
@@ -1380,6 +1479,18 @@ namespace SonicDash.Loaders
             Wire(controller, "m_pullDownRefresh", pull);
             Wire(controller, "m_onFinishedReloadingLeaderboard", AreaHCall(controller.RefreshAnimationFinihed));
             Wire(pull, "m_onRefresh", AreaHCall(controller.RefreshLeaderbaord));
+
+            // A viewport five rows high with the list hanging from its top; the rows out of view are not drawn.
+            ((RectTransform)scroll.transform).sizeDelta = new Vector2(600.0f, 500.0f);
+            ((RectTransform)list.transform).pivot = new Vector2(0.5f, 1.0f);
+            list.transform.localPosition = new Vector3(0.0f, 250.0f, 0.0f);
+            Wire(controller, "m_optimiser", scroll.gameObject.AddComponent<ScrollRectRendererOptimiser>());
+            // The player's row and the three row prefabs just made.
+            foreach (Transform row in new[] { scroll.transform.Find("PlayerEntry"), prefabs.GetChild(prefabs.childCount - 3), prefabs.GetChild(prefabs.childCount - 2), prefabs.GetChild(prefabs.childCount - 1) })
+            {
+                row.gameObject.AddComponent<UnityEngine.UI.Image>();
+                row.gameObject.AddComponent<ScrollRectRendererOptimiserHelper>();
+            }
             return controller;
         }
     }

@@ -75,7 +75,8 @@ namespace SonicDash.UI
             { (int)DialogPageIdentifier.event_enter, new[] { new[] { typeof(EventEnterDialog) } } },
             { (int)DialogPageIdentifier.event_advert, new[] { new[] { typeof(DialogContentController) }, new[] { typeof(EventDialogUIButton), typeof(Button) } } },
             { (int)DialogPageIdentifier.event_teaser, new[] { new[] { typeof(DialogContentController) }, new[] { typeof(EventDialogUIButton), typeof(Button) } } },
-            { (int)OverlayPageIdentifier.debug_status, new[] { new[] { typeof(OverlayPage) }, new[] { typeof(FPSText), typeof(Text) }, new[] { typeof(HLTimeText), typeof(Text) } } },
+            { (int)OverlayPageIdentifier.debug_status, new[] { new[] { typeof(OverlayPage) }, new[] { typeof(FPSText), typeof(Text) }, new[] { typeof(HLTimeText), typeof(Text) },
+                new[] { typeof(AssetBundleDebugHelper), typeof(Text) } } },
         };
 
         // What a page scene would have set up beyond its components: serialized values and event wiring.
@@ -86,6 +87,10 @@ namespace SonicDash.UI
                     OpenMenuPage openLanding = page.GetComponentInChildren<OpenMenuPage>(true);
                     SetField(openLanding, "m_pageToOpen", MenuPageIdentifier.landing);
                     SetField(openLanding, "m_replaceCurrent", true);
+                    // The title, bent along an arc and outlined.
+                    Component title = AddLabel(page, "Title", LanguageStringIdentifier.None);
+                    SetField(title.gameObject.AddComponent<Lorsalio.UI.Arc>(), "m_angle", 30.0f);
+                    title.gameObject.AddComponent<Lorsalio.UI.BetterOutline>();
                 } },
             { (int)MenuPageIdentifier.landing, page =>
                 {
@@ -134,14 +139,22 @@ namespace SonicDash.UI
                 } },
             { (int)MenuPageIdentifier.debug, page =>
                 {
-                    // Buttons to the other debug pages, and the object the crash test switches on.
+                    // Buttons to the other debug pages, named after them, and the object the crash test switches on.
                     OpenMenuPage[] links = page.GetComponentsInChildren<OpenMenuPage>(true);
                     SetField(links[0], "m_pageToOpen", MenuPageIdentifier.debug_abilities);
                     SetField(links[1], "m_pageToOpen", MenuPageIdentifier.debug_popups);
+                    links[0].name = MenuPageIdentifier.debug_abilities.ToString();
+                    links[1].name = MenuPageIdentifier.debug_popups.ToString();
                     GameObject crasher = new GameObject("Crasher");
                     crasher.SetActive(false);
                     crasher.transform.SetParent(page.transform, false);
+                    crasher.AddComponent<DebugCrasher>();
                     page.GetComponentInChildren<DebugCrash>(true).m_crasher = crasher;
+                    // The buttons that send a test push notification to two players and schedule a local notification.
+                    SetField(AddChild(page, "TriggerPushNotification", typeof(Button)).gameObject.AddComponent<TriggerPushNotificationDebugHandler>(), "m_message", "Test push notification");
+                    AddChild(page, "TriggerNotification", typeof(Button)).gameObject.AddComponent<TriggerNotificationDebugHandler>();
+                    // The Google Play sign-in button is there on Android alone.
+                    page.GetComponentInChildren<GooglePlayButtonHandler>(true).gameObject.AddComponent<PlatformSpecificEnabler>();
                 } },
             { (int)MenuPageIdentifier.results, page =>
                 {

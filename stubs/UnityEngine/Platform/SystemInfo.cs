@@ -1,6 +1,7 @@
 /*
  * Engine stand-in: facts about the device. The device id is made from the data folder, so it is
- * the same on every run that uses the same folder.
+ * the same on every run that uses the same folder. The memory (in megabytes) is a setting the host
+ * makes; by default a device with 4 GB.
  */
 using System.Security.Cryptography;
 using System.Text;
@@ -22,6 +23,8 @@ namespace UnityEngine
         {
             get { return "Android OS 8.0.0 / API-26"; }
         }
+
+        public static int systemMemorySize { get; set; } = 4096;
 
         public static bool supportsGyroscope
         {
