@@ -501,7 +501,7 @@ namespace SonicDash.Loaders
             Wire(eventInfo, "m_daily", AreaHChild(eventPage, "Daily"));
             Wire(eventInfo, "m_global", AreaHChild(eventPage, "Global", typeof(UI.Content.EventProgress)));
             Wire(eventInfo, "m_eventRewardParent", AreaHChild(eventPage, "Rewards").transform);
-            Wire(eventInfo, "m_eventRewardPrefab", AreaHChild(prefabs, "EventPrizebox", typeof(UI.Content.EventPrizebox)));
+            Wire(eventInfo, "m_eventRewardPrefab", AreaFPrizebox(AreaHChild(prefabs, "EventPrizebox", typeof(UI.Content.EventPrizebox))));
             Wire(eventInfo, "m_leaderboardPanel", AreaHLeaderboard(eventPage, prefabs, "Leaderboard", false).gameObject);
             Wire(eventInfo, "m_tabUILeaderboard", AreaHLeaderboard(eventPage, prefabs, "TabLeaderboard", false));
             GameObject tutorial = AreaHChild(eventPage, "Tutorial");
@@ -509,6 +509,26 @@ namespace SonicDash.Loaders
             Wire(eventInfo, "m_topTutorialText", AreaHChild(tutorial.transform, "Top", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
             Wire(eventInfo, "m_bottomTutorialText", AreaHChild(tutorial.transform, "Bottom", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
             Wire(eventInfo.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(eventInfo.Setup));
+            // Its theme: the header's backgrounds, logo, prize and texts (the title is the event's label), and the page's background.
+            EventInfoThemeUpdater theme = eventInfo.GetComponent<EventInfoThemeUpdater>();
+            GameObject header = AreaHChild(eventPage, "Header", typeof(UnityEngine.UI.Image), typeof(Gradient));
+            GameObject specialBackground = AreaHChild(header.transform, "SpecialBackground", typeof(UnityEngine.UI.Image), typeof(Gradient));
+            Wire(theme, "m_header_backgroundGradient", header.GetComponent<Gradient>());
+            Wire(theme, "m_header_specialBackgroundImage", specialBackground.GetComponent<UnityEngine.UI.Image>());
+            Wire(theme, "m_header_specialBackgroundGradient", specialBackground.GetComponent<Gradient>());
+            Wire(theme, "m_header_customPrefabContainerObject", AreaHChild(header.transform, "CustomBackground").transform);
+            Wire(theme, "m_header_prizeContainer", AreaHChild(header.transform, "Prize"));
+            Wire(theme, "m_header_specialImage", AreaHChild(header.transform, "Logo", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>());
+            Wire(theme, "m_header_titleText", eventInfo.Label.GetComponent<UnityEngine.UI.Text>());
+            Wire(theme, "m_header_percentCompleteText", AreaHChild(header.transform, "PercentComplete", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(theme, "m_header_rewardText", AreaHChild(header.transform, "Reward", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(theme, "m_page_backgroundGradient", AreaHChild(eventPage, "Background", typeof(UnityEngine.UI.Image), typeof(Gradient)).GetComponent<Gradient>());
+
+            // The pause page's event prize boxes have the same parts.
+            foreach (UI.Content.EventPrizebox box in UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.pause).GetComponentsInChildren<UI.Content.EventPrizebox>(true))
+            {
+                AreaFPrizebox(box.gameObject);
+            }
 
             UI.Content.LeaderboardsMenu leaderboards = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.LeaderboardsMenu>((int)UI.MenuPageIdentifier.leaderboards);
             leaderboards.m_leaderboardUIController = AreaHLeaderboard(leaderboards.transform, prefabs, "Leaderboard", true);
@@ -1165,6 +1185,33 @@ namespace SonicDash.Loaders
             Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0.0f, 0.0f, 1.0f, 1.0f), Vector2.zero);
             sprite.name = name;
             return sprite;
+        }
+
+        // F: a prize box's parts: the locked graphic with the reward's number, the unlocked one with
+        // its number, the prize's picture and name, the multiplier tag, the progress labels (a
+        // percentage of the last reward, and progress/threshold) and the reward's number.
+        private static GameObject AreaFPrizebox(GameObject box)
+        {
+            UI.Content.EventPrizebox prizebox = box.GetComponent<UI.Content.EventPrizebox>();
+            GameObject locked = AreaHChild(box.transform, "Locked");
+            GameObject unlocked = AreaHChild(box.transform, "Unlocked");
+            Wire(prizebox, "m_locked", locked);
+            Wire(prizebox, "m_unlocked", unlocked);
+            Wire(prizebox, "m_inProgressNumber", AreaHChild(locked.transform, "Number", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(prizebox, "m_completedNumber", AreaHChild(unlocked.transform, "Number", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(prizebox, "m_prizeImage", AreaHReference(AreaHChild(box.transform, "PrizeImage", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>(), "sprite"));
+            Wire(prizebox, "m_prizeText", AreaHReference(AreaHChild(box.transform, "PrizeText", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
+            GameObject tag = AreaHChild(box.transform, "BoxTag");
+            AreaHChild(tag.transform, "Multiplier", typeof(UnityEngine.UI.Text));
+            Wire(prizebox, "m_boxTag", tag);
+            GameObject percentage = AreaHChild(box.transform, "Percentage", typeof(UnityEngine.UI.Text), typeof(Lorsalio.Localisation.HLLocalisedString));
+            Wire(percentage.GetComponent<Lorsalio.Localisation.HLLocalisedString>(), "m_stringId", Lorsalio.Localisation.LanguageStringIdentifier.LABEL_PROGRESS_PERCENTAGE);
+            Wire(prizebox, "m_percentage", percentage.GetComponent<Lorsalio.Localisation.HLLocalisedString>());
+            GameObject progress = AreaHChild(box.transform, "Progress", typeof(UnityEngine.UI.Text), typeof(Lorsalio.Localisation.HLLocalisedString));
+            Wire(progress.GetComponent<Lorsalio.Localisation.HLLocalisedString>(), "m_stringId", Lorsalio.Localisation.LanguageStringIdentifier.LABEL_PROGRESS);
+            Wire(prizebox, "m_progress", progress.GetComponent<Lorsalio.Localisation.HLLocalisedString>());
+            Wire(prizebox, "m_rewardNumber", AreaHChild(box.transform, "RewardNumber", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            return box;
         }
 
         // F: the tutorial chain from pairs of phases: when the first completes the second becomes active.

@@ -32,7 +32,7 @@ namespace SonicDash.UI
             { (int)MenuPageIdentifier.characterselect, new[] { new[] { typeof(CharacterSelectPage) },
                 new[] { typeof(CharacterSlotSpecificContent) }, new[] { typeof(CharacterSlotSpecificContent) }, new[] { typeof(CharacterSlotSpecificContent) } } },
             { (int)MenuPageIdentifier.settings, new[] { new[] { typeof(MenuPage), typeof(GlobalSettingsHelper) }, new[] { typeof(OpenMenuPage), typeof(Button) } } },
-            { (int)MenuPageIdentifier.Events_Info, new[] { new[] { typeof(Content.EventInfo), typeof(MonoBehaviourEvents) } } },
+            { (int)MenuPageIdentifier.Events_Info, new[] { new[] { typeof(Content.EventInfo), typeof(MonoBehaviourEvents), typeof(EventInfoThemeUpdater) } } },
             { (int)MenuPageIdentifier.progressLadder, new[] { new[] { typeof(ProgressLadder) }, new[] { typeof(XPProgress) } } },
             { (int)MenuPageIdentifier.events, new[] { new[] { typeof(EventsMenu) } } },
             { (int)MenuPageIdentifier.leaderboards, new[] { new[] { typeof(LeaderboardsMenu) } } },

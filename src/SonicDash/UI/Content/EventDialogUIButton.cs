@@ -30,6 +30,7 @@ namespace SonicDash.UI.Content
             }
             if (ServerDispatch.EnsureConnectionNotifyUser(null) && (m_event != null))
             {
+                DialogSystem.Instance.CloseCurrentPage();
                 EventInfo.SetEvent(m_event);
                 MonoSingleton<SonicDash.Events.EventsController>.Instance.DelayedRefreshEventData(m_event.EventId, 0f, false);
                 MenuSystem.Instance.MoveToPage(MenuPageIdentifier.Events_Info, null);

@@ -2,7 +2,9 @@
  * The dialog shown while the server enters the player into an event for the first time. When the
  * entry is confirmed the event's run commences (the event keeps itself as entered when the run
  * ends); a failed entry just closes the dialog. Commencing an event run spends its tickets, enrols
- * the player and asks the game flow for an event run.
+ * the player and asks the game flow for an event run. The dialog hears the server's answer from
+ * the moment the event is set, as it may come before the dialog is up (while another dialog
+ * closes); it is then acted on once the dialog shows.
  */
 using SonicDash.Constants;
 using SonicDash.Events;
@@ -14,10 +16,13 @@ namespace SonicDash.UI.Content
     public class EventEnterDialog : DialogPage
     {
         private static Event s_event;
+        private static CTNet.EventEnterResult? s_result;
 
         public static void SetEvent(Event theEvent)
         {
             s_event = theEvent;
+            s_result = null;
+            HLEventDispatch.RegisterInterest("EnterEventResponse", GuiPageRegistry.Instance.LoadPage<EventEnterDialog>((int)DialogPageIdentifier.event_enter));
         }
 
         public static void EventCommence(Event theEvent)
@@ -33,7 +38,10 @@ namespace SonicDash.UI.Content
         public override void Show(object parameters)
         {
             base.Show(parameters);
-            HLEventDispatch.RegisterInterest("EnterEventResponse", this);
+            if (s_result != null)
+            {
+                Answer();
+            }
         }
 
         public override void Hide()
@@ -44,6 +52,17 @@ namespace SonicDash.UI.Content
 
         private void Event_EnterEventResponse(CTNet.EventEnterResult result)
         {
+            s_result = result;
+            if (gameObject.activeSelf)
+            {
+                Answer();
+            }
+        }
+
+        private void Answer()
+        {
+            CTNet.EventEnterResult result = s_result.Value;
+            s_result = null;
             Close();
             if (result == CTNet.EventEnterResult.Ok && s_event != null)
             {

@@ -1,6 +1,6 @@
 /*
- * The progress bar of a progress, daily or global event: how far the player's progress is towards
- * the event's last progress reward. It shows the event of the events page when that page is there,
+ * The progress bar of a progress, daily or global event: how far the progress (a global event's
+ * is everyone's total) is towards the event's last progress reward. It shows the event of the events page when that page is there,
  * else the last event run or the active one. Refresh reads it again; the bar and label are bound
  * to ProgressValue and ProgressText.
  */
@@ -41,8 +41,9 @@ namespace SonicDash.UI.Content
             }
 
             int target = theEvent.GetProgressReward(theEvent.GetNumProgressRewards() - 1).Threshold;
-            ProgressValue = target > 0 ? Mathf.Clamp01((float)theEvent.Progress / target) : 1.0f;
-            ProgressText = string.Format("{0}/{1}", theEvent.Progress, target);
+            long progress = theEvent.EventClassification == EventDefinition.Classification.Global ? theEvent.GlobalProgress : theEvent.Progress;
+            ProgressValue = target > 0 ? Mathf.Clamp01((float)progress / target) : 1.0f;
+            ProgressText = string.Format("{0}/{1}", progress, target);
         }
     }
 }
