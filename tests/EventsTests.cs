@@ -171,9 +171,9 @@ public class EventsTests
         Assert.Equal(1, MonoSingleton<ServerDispatchEvents>.Instance.PlayerRank);
         Assert.Single(Scene.Log, line => line.Contains("A15_RankingEvent eventID=2 action=Event End"));
 
-        // The reward waits in the inbox until collected; the claim goes to the server with the prize.
+        // The reward (with the promotion) waits in the inbox until collected; the claim goes to the server with the prize.
         int redStarRings = PlayerState.Instance.RedStarRings;
-        Assert.Equal(1, MonoSingleton<InboxManager>.Instance.NumItems);
+        Assert.Equal(2, MonoSingleton<InboxManager>.Instance.NumItems);
         MonoSingleton<InboxManager>.Instance.ClaimAllItems();
         Assert.Equal(redStarRings + 5, PlayerState.Instance.RedStarRings);
         Assert.Equal(0, MonoSingleton<InboxManager>.Instance.NumItems);

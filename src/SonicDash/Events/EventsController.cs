@@ -312,6 +312,7 @@ namespace SonicDash.Events
             HLEventDispatch.RegisterInterest("CutsceneFinished", this);
             HLEventDispatch.RegisterInterest("OnPropertyStoreSave", this);
             HLEventDispatch.RegisterInterest("OnPropertyStoreLoad", this);
+            HLEventDispatch.RegisterInterest("EventPlayerRankChanged", this);
         }
 
         // An event enrolled in a run that never ended stops listening with its controller.
@@ -1047,6 +1048,15 @@ namespace SonicDash.Events
             }
         }
 
+        // The rank icons of the ranking events follow the player's league rank.
+        private void Event_EventPlayerRankChanged()
+        {
+            foreach (Event theEvent in m_events)
+            {
+                LoadEventBannerImage(theEvent);
+            }
+        }
+
         private void Event_OnInboxMessagesHasNewMessage()
         {
             ProcessServerDispatchMessages((int)ServerDispatchMessages.LastFetchedMessageId);
@@ -1083,6 +1093,11 @@ namespace SonicDash.Events
                     if (theEvent != null)
                     {
                         theEvent.SetPromotionConfirmed();
+                        // The promotion reaches the player as an inbox item with the league rank reached.
+                        using (PlayerStateWriter writer = new PlayerStateWriter("League promotion"))
+                        {
+                            MonoSingleton<Inventory.InboxManager>.Instance.AddItem(LanguageStringIdentifier.EVENT_RANK_PROMOTED, HLLanguage.Strings.GetString(LanguageStringIdentifier.EVENT_RANK_PROMOTED_BODY), null, 0, writer).NewRank = MonoSingleton<ServerDispatchEvents>.Instance.PlayerRank;
+                        }
 
                         if (!theEvent.IsOpen && !string.IsNullOrEmpty(theEvent.LatestReward))
                         {

@@ -1,7 +1,8 @@
 /*
  * The player's inbox: prizes waiting to be collected (mission and distance rewards kept in the
  * player state, and the server's gift messages such as event rewards). Collecting an item gives its
- * product; a gift message is claimed with the transaction that gives it, so the server drops it.
+ * product (a league promotion instead shows its new rank); a gift message is claimed with the
+ * transaction that gives it, so the server drops it.
  */
 using System.Collections.Generic;
 using Lorsalio.Localisation;
@@ -81,7 +82,15 @@ namespace SonicDash.Inventory
                 List<InboxItem> items = new List<InboxItem>(PlayerState.Instance.LocalInboxItems);
                 foreach (InboxItem item in items)
                 {
-                    MonoSingleton<PrizeManager>.Instance.AwardPrize(item.ProductID, item.Quantity, true, writer);
+                    if (item.NewRank > 0)
+                    {
+                        // A league promotion: its dialog shows the new rank.
+                        SonicDash.UI.DialogSystem.Instance.ShowPage(SonicDash.UI.DialogPageIdentifier.league_ranking, null, page => ((SonicDash.UI.LeagueRankingDialog)page).Setup(item));
+                    }
+                    else
+                    {
+                        MonoSingleton<PrizeManager>.Instance.AwardPrize(item.ProductID, item.Quantity, true, writer);
+                    }
                     writer.PlayerState.RemoveInboxItem(item.Id);
                 }
             }

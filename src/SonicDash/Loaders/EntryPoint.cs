@@ -567,6 +567,16 @@ namespace SonicDash.Loaders
             Wire(openMissions, "m_pageToOpen", UI.OverlayPageIdentifier.ingame_mission);
             Wire(openMissions.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(openMissions.OpenPage));
 
+            // A mission completed in the run brings up the mission-complete overlay (which reads the
+            // chain last completed as it comes up) until the HUD goes.
+            GameObject missionComplete = AreaHChild(hud.transform, "MissionComplete", typeof(UI.OpenOverlayPage), typeof(UI.CloseOverlayPage), typeof(MonoBehaviourEvents));
+            Wire(missionComplete.GetComponent<UI.OpenOverlayPage>(), "m_pageToOpen", UI.OverlayPageIdentifier.info_results);
+            Wire(missionComplete.GetComponent<UI.CloseOverlayPage>(), "m_pageToClose", UI.OverlayPageIdentifier.info_results);
+            Wire(hud, "m_onMissionCompleted", AreaHCall(missionComplete.GetComponent<UI.OpenOverlayPage>().OpenPage));
+            Wire(missionComplete.GetComponent<MonoBehaviourEvents>(), "m_onDisable", AreaHCall(missionComplete.GetComponent<UI.CloseOverlayPage>().ClosePage));
+            UI.Content.MissionComplete missionCompletePage = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.MissionComplete>((int)UI.OverlayPageIdentifier.info_results);
+            Wire(missionCompletePage.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(missionCompletePage.Refresh));
+
             UI.Content.IngameMission missions = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingame_mission).GetComponentInChildren<UI.Content.IngameMission>(true);
             missions.m_singleMission = AreaHMission(missions.transform, "SingleMission", true, true);
             missions.m_leftMission = AreaHMission(missions.transform, "LeftMission", true, true);

@@ -64,6 +64,7 @@ namespace SonicDash.UI
             { (int)OverlayPageIdentifier.ingameHUD, new[] { new[] { typeof(GameplayHud) }, new[] { typeof(PauseButton), typeof(Button) }, new[] { typeof(DistanceRunLabel), typeof(Text) },
                 new[] { typeof(TeamSwapInformation) }, new[] { typeof(OpenOverlayPage), typeof(MonoBehaviourEvents) } } },
             { (int)OverlayPageIdentifier.event_nav, new[] { new[] { typeof(MenuHud) }, new[] { typeof(OpenPreviousMenuPage), typeof(Button) }, new[] { typeof(InboxNotification) }, new[] { typeof(XPProgress) } } },
+            { (int)OverlayPageIdentifier.info_results, new[] { new[] { typeof(MissionComplete), typeof(MonoBehaviourEvents) } } },
             { (int)OverlayPageIdentifier.ingame_mission, new[] { new[] { typeof(OverlayPage) }, new[] { typeof(IngameMission), typeof(MonoBehaviourEvents) } } },
             { (int)OverlayPageIdentifier.ingame_event, new[] { new[] { typeof(OverlayPage) }, new[] { typeof(IngameEvent), typeof(MonoBehaviourEvents) } } },
             { (int)OverlayPageIdentifier.ingame_friend_score, new[] { new[] { typeof(OverlayPage) }, new[] { typeof(NextScoreHud) } } },
@@ -112,6 +113,12 @@ namespace SonicDash.UI
                     {
                         AddPageButton(page, "event" + i, MenuPageIdentifier.Events_Info, false).gameObject.AddComponent<EventButton>();
                     }
+                } },
+            { (int)DialogPageIdentifier.league_ranking, page =>
+                {
+                    // The new league rank's icon and the promotion's text.
+                    SetField(page.GetComponent<LeagueRankingDialog>(), "m_rankIcon", AddChild(page, "RankIcon", typeof(Image)));
+                    SetField(page.GetComponent<LeagueRankingDialog>(), "m_infoText", AddChild(page, "Info", typeof(Text)));
                 } },
             { (int)MenuPageIdentifier.settings, page => SetField(page.GetComponentInChildren<OpenMenuPage>(true), "m_pageToOpen", MenuPageIdentifier.debug) },
             { (int)MenuPageIdentifier.pause, page =>
