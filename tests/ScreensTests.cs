@@ -175,6 +175,9 @@ public class ScreensTests
         Assert.False(XPProgressManager.Instance.LevelUpPending);
         Assert.Equal("2", Page<ProgressLadder>((int)MenuPageIdentifier.progressLadder).GetComponentsInChildren<Text>().First(t => t.name == "Level").text);
 
+        // The level's interstitial goes first.
+        Back();
+        Game.Until(() => DialogSystem.Instance.Empty, 100);
         Back();
         Assert.Equal((int)MenuPageIdentifier.landing, MenuSystem.Instance.CurrentPageID);
     }

@@ -1,6 +1,7 @@
 /*
  * The progress ladder page: one display item per XP level, from the first level up. Friends'
- * markers are placed on it by the level their XP reaches. Showing it completes pending level-ups.
+ * markers are placed on it by the level their XP reaches. Showing it completes pending level-ups
+ * and brings up their rewards' interstitials.
  */
 using SonicDash.Progress;
 using UnityEngine;
@@ -14,8 +15,8 @@ namespace SonicDash.UI.Content
 
         /// <summary>
         /// Levels reached since the ladder was last shown are taken on as it shows: the player's
-        /// marker moves up to the XP, the global multiplier rises to the new level's and the
-        /// features of each new level (counted from 1) unlock.
+        /// marker moves up to the XP, the global multiplier rises to the new level's, the
+        /// features of each new level (counted from 1) unlock and its rewards are given.
         /// </summary>
         public override void Show(object parameters)
         {
@@ -31,8 +32,10 @@ namespace SonicDash.UI.Content
                     for (int reached = shownLevel + 1; reached <= level; ++reached)
                     {
                         FeatureUnlockManager.Instance.TriggerUnlockForLevel(writer, reached + 1);
+                        ProgressLadderManager.Instance.AwardLevelRewards(reached, writer);
                     }
                 }
+                ProgressLadderManager.Instance.ShowRewardInterstitials();
             }
         }
 
