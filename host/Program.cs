@@ -8,6 +8,7 @@
  *                             call a button handler on the active component of that type (on the
  *                             object of that name, where a page has several such buttons)
  *   swipe left|right|up|down  swipe a finger across the screen
+ *   touch                     tap the middle of the screen (two in a row are a double tap)
  *   key Escape                press a key for one frame
  *   quit                      send OnApplicationQuit and stop
  */
@@ -46,6 +47,10 @@ public static class Program
                 case "swipe":
                     EngineLoop.Swipe(words[1]);
                     RunFrames(5);
+                    break;
+                case "touch":
+                    EngineLoop.Tap(new Vector2(Screen.width * 0.5f, Screen.height * 0.5f));
+                    RunFrames(3);
                     break;
                 case "key":
                     EngineLoop.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));

@@ -183,8 +183,9 @@ public class FlowTests
 
         HLEventDispatch.GenerateEvent("EnterTunnel");
         Game.Until(() => Near(RenderSettings.ambientLight, new Color(0.4f, 0.4f, 0.45f)), 60);
+        // The tunnel has loaded the next zone, whose lighting comes in after the swap.
         HLEventDispatch.GenerateEvent("TeamSwapCharacterSelected");
-        Game.Until(() => Near(RenderSettings.ambientLight, zone), 60);
+        Game.Until(() => Near(RenderSettings.ambientLight, new Color(1.0f, 0.85f, 0.7f)), 60);
     }
 
     private static bool Near(Color a, Color b)

@@ -106,7 +106,7 @@ public class TrackTests
         EngineLoop.Swipe("left");
         Game.Until(() => listener.Raised.Contains("ExitTunnel"), 600);
 
-        Assert.Equal(new[] { "ResetToOrigin", "EnterTunnel", "StartTeamSwap", "EndTeamSwap", "ExitTunnel" }, listener.Raised);
+        Assert.Equal(new[] { "ResetToOrigin", "EnterTunnel", "ResetToOrigin", "StartTeamSwap", "EndTeamSwap", "ExitTunnel" }, listener.Raised);
         Assert.Equal(CharacterDefines.Type.Tails, Runner.GetCharacterType());
         Assert.Equal(TrackSegment.Type.Normal, Runner.CurrentSegment.SegmentType);
         Assert.DoesNotContain(Main.m_segments, segment => segment.SegmentType == TrackSegment.Type.Tunnel && segment.SegmentNumber > Runner.CurrentSegment.SegmentNumber);

@@ -816,7 +816,11 @@ namespace SonicDash.Loaders
                 if (kind == Objects.Enemy.Kind.BeeWithAttack)
                 {
                     Objects.EnemyAttack attack = AreaDPrefab<Objects.EnemyAttack>(enemy.transform, "Attack");
-                    GameObject beam = new GameObject("Beam", typeof(BoxCollider));
+                    // The runner meets the beam, fired back along the lane, on the attack's own collider.
+                    BoxCollider beamBox = attack.gameObject.AddComponent<BoxCollider>();
+                    beamBox.center = new Vector3(0.0f, 0.0f, -2.0f);
+                    beamBox.size = new Vector3(1.0f, 1.0f, 3.0f);
+                    GameObject beam = new GameObject("Beam");
                     beam.transform.SetParent(attack.transform, false);
                     Wire(attack, "m_attackRepresentation", beam);
                     Wire(attack, "m_attackPreLoadTime", 1.5f);
@@ -1018,6 +1022,9 @@ namespace SonicDash.Loaders
             model.transform.SetParent(characterObject.transform, false);
             Animator animator = model.AddComponent<Animator>();
             CharacterAnimationEvents animationEvents = model.AddComponent<CharacterAnimationEvents>();
+            // Its tunnel clip, the team swap's, asks for the next zone.
+            model.AddComponent<CharacterSwitchEvents>();
+            animator.runtimeAnimatorController = AnimationWithEvent("On_EnterTunnel", 0.0f, "StartLoadingNextZone");
             GameObject ball = new GameObject("Ball");
             ball.transform.SetParent(model.transform, false);
             GameObject body = new GameObject("Body");

@@ -74,12 +74,27 @@ namespace SonicDash.Player
             }
         }
 
-        // Stops the runner while the next zone loads; the end of the team swap lets it go again.
+        // Stops the runner while the next zone loads (asked by the team swap's animation); the
+        // runner goes on once it is in.
         public void FreezeGame()
         {
             if (CurrentCharacter != null)
             {
                 CurrentCharacter.MainTrackMovementController.Enabled = false;
+            }
+            HLEventDispatch.GenerateEvent(EventNames.ChangeZone);
+            StartCoroutine(UnfreezeGameWhenLoaded());
+        }
+
+        private System.Collections.IEnumerator UnfreezeGameWhenLoaded()
+        {
+            while (TracksManager.Instance.IsLoading)
+            {
+                yield return null;
+            }
+            if (CurrentCharacter != null)
+            {
+                CurrentCharacter.MainTrackMovementController.Enabled = true;
             }
         }
 
@@ -88,6 +103,7 @@ namespace SonicDash.Player
             HLEventDispatch.RegisterInterest("StartRunning", this, HLEventDispatch.Priority.Highest);
             HLEventDispatch.RegisterInterest("EndRunning", this);
             HLEventDispatch.RegisterInterest("StartTeamSwap", this);
+            HLEventDispatch.RegisterInterest("EnterTunnel", this);
             HLEventDispatch.RegisterInterest("ExitTunnel", this);
         }
 
@@ -159,6 +175,12 @@ namespace SonicDash.Player
                     m_lineUp[slot].EnableInput = false;
                 }
             }
+        }
+
+        // The runner plays its tunnel animation, the team swap's, which loads the next zone.
+        private void Event_EnterTunnel()
+        {
+            CurrentCharacter.AnimationController.EnterTunnel();
         }
 
         // The team-mates join the runner, who is moved to the middle lane.
