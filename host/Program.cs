@@ -6,7 +6,9 @@
  *   frames N                  run N frames
  *   tap <Component>.<Method> [object]
  *                             call a button handler on the active component of that type (on the
- *                             object of that name, where a page has several such buttons)
+ *                             object of that name, where a page has several such buttons; a menu
+ *                             page's or dialog's before an overlay's)
+ *   slide <object> <value>    move the active slider on the object of that name to the value
  *   swipe left|right|up|down  swipe a finger across the screen
  *   key Escape                press a key for one frame
  *   quit                      send OnApplicationQuit and stop
@@ -41,6 +43,10 @@ public static class Program
                     break;
                 case "tap":
                     Tap(words[1], words.Length > 2 ? words[2] : null);
+                    RunFrames(1);
+                    break;
+                case "slide":
+                    Slide(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
                     RunFrames(1);
                     break;
                 case "swipe":
@@ -78,18 +84,37 @@ public static class Program
         return 0;
     }
 
+    // Moves a slider's handle: its value changes and its listeners hear the new value.
+    private static void Slide(string objectName, float value)
+    {
+        foreach (UnityEngine.UI.Slider slider in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Slider>())
+        {
+            if (slider.name == objectName)
+            {
+                slider.value = value;
+                return;
+            }
+        }
+        Console.WriteLine("host: no slider " + objectName);
+    }
+
     private static void Tap(string target, string objectName)
     {
         string[] parts = target.Split('.');
-        foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+        // The open menu page's and dialogs' buttons come before the overlays' (the menu HUD's).
+        foreach (bool onOverlay in new[] { false, true })
         {
-            if (behaviour.GetType().Name == parts[0] && (objectName == null || behaviour.name == objectName))
+            foreach (MonoBehaviour behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
             {
-                MethodInfo method = behaviour.GetType().GetMethod(parts[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-                if (method != null)
+                if (behaviour.GetType().Name == parts[0] && (objectName == null || behaviour.name == objectName)
+                    && (behaviour.GetComponentInParent<SonicDash.UI.OverlayPage>() != null) == onOverlay)
                 {
-                    method.Invoke(behaviour, null);
-                    return;
+                    MethodInfo method = behaviour.GetType().GetMethod(parts[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                    if (method != null)
+                    {
+                        method.Invoke(behaviour, null);
+                        return;
+                    }
                 }
             }
         }

@@ -19,8 +19,9 @@ public static class Game
         Boot(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
     }
 
-    // Boots on the given save folder; booting twice on one folder is a restart.
-    public static void Boot(string saveFolder)
+    // Boots on the given save folder; booting twice on one folder is a restart. A fresh install's
+    // age gate is left unanswered (its close button is tapped) unless kept open.
+    public static void Boot(string saveFolder, bool keepAgeGate = false)
     {
         Scene.Reset();
         GameServer.Stop();
@@ -30,6 +31,10 @@ public static class Game
         CTNet.BaseURL = GameServer.Start(0, Path.Combine(saveFolder, "server.json"));
         new GameObject("EntryPoint", typeof(EntryPoint));
         Until(() => EntryPoint.LoadingComplete && MenuSystem.Instance.CurrentPage != null && MenuSystem.Instance.CanLeaveCurrentPage(), 600);
+        if (!keepAgeGate && DialogSystem.Instance.IsPageOpen(DialogPageIdentifier.age_gate))
+        {
+            UnityEngine.Object.FindObjectOfType<CloseDialogPage>().ClosePage();
+        }
     }
 
     public static void Frames(int count)
@@ -54,10 +59,11 @@ public static class Game
         }
     }
 
-    // Calls a button handler on the active component of that type, as the host's tap does.
+    // Calls a button handler on the active component of that type, as the host's tap does (a menu
+    // page's or dialog's before an overlay's).
     public static void Tap<T>(Action<T> handler) where T : MonoBehaviour
     {
-        handler(UnityEngine.Object.FindObjectOfType<T>());
+        handler(Array.Find(UnityEngine.Object.FindObjectsOfType<T>(), button => button.GetComponentInParent<OverlayPage>() == null) ?? UnityEngine.Object.FindObjectOfType<T>());
         Frames(1);
     }
 

@@ -39,6 +39,18 @@ namespace SonicDash
             HLEventDispatch.RegisterInterest("PlayerStateCreated", this);
             HLEventDispatch.RegisterInterest("PlayerStateLoadComplete", this);
             HLEventDispatch.RegisterInterest("PlayersAgeSet", this);
+            HLEventDispatch.RegisterInterest("AdActive", this);
+            HLEventDispatch.RegisterInterest("AdInactive", this);
+        }
+
+        private void Event_AdActive(string adProvider)
+        {
+            TemporarilyMuteAudio();
+        }
+
+        private void Event_AdInactive(string adProvider)
+        {
+            RestoreMutedAudio();
         }
 
         private void Event_PlayerStateCreated(PlayerStateWriter writer)

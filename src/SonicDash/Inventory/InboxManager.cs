@@ -40,6 +40,32 @@ namespace SonicDash.Inventory
             get { return (PlayerState.Instance != null ? PlayerState.Instance.LocalInboxItems.Count : 0) + GiftMessages().Count; }
         }
 
+        /// <summary>
+        /// The waiting items, for the inbox page to list: the player state's, then each gift message as an item.
+        /// </summary>
+        public List<InboxItem> Items
+        {
+            get
+            {
+                List<InboxItem> items = new List<InboxItem>();
+                if (PlayerState.Instance != null)
+                {
+                    items.AddRange(PlayerState.Instance.LocalInboxItems);
+                }
+                foreach (ServerDispatchMessages.MessageEntry gift in GiftMessages())
+                {
+                    InboxItem item = new InboxItem();
+                    item.Id = gift.MessageID;
+                    item.Title = LanguageStringIdentifier.INBOX_DEFAULT_TITLE;
+                    item.DescriptionId = LanguageStringIdentifier.INBOX_DEFAULT_MESSAGE;
+                    item.ProductID = gift.GiftProductId;
+                    item.Quantity = gift.GiftQuantity;
+                    items.Add(item);
+                }
+                return items;
+            }
+        }
+
         private static List<ServerDispatchMessages.MessageEntry> GiftMessages()
         {
             List<ServerDispatchMessages.MessageEntry> gifts = new List<ServerDispatchMessages.MessageEntry>();

@@ -537,7 +537,9 @@ namespace SonicDash.Loaders
             UI.OverlayPage menuHud = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.event_nav);
             UI.Content.InboxNotification inbox = menuHud.GetComponentInChildren<UI.Content.InboxNotification>(true);
             Wire(inbox, "m_notificationElement", AreaHChild(inbox.transform, "Badge"));
-            Wire(inbox, "m_inboxButtonCallout", AreaHChild(inbox.transform, "Callout"));
+            GameObject callout = AreaHChild(inbox.transform, "Callout");
+            callout.SetActive(false);
+            Wire(inbox, "m_inboxButtonCallout", callout);
             AreaHXPProgress(menuHud.GetComponentInChildren<UI.Content.XPProgress>(true));
 
             // The in-run HUD: the distance label, and the mission panels opened with it.
@@ -598,6 +600,11 @@ namespace SonicDash.Loaders
         private void OpenFirstPage()
         {
             SonicDash.UI.MenuSystem.Instance.MoveToPage(SonicDash.UI.MenuPageIdentifier.splash);
+            // A fresh install asks the player's age on the age gate dialog.
+            if (MonoSingleton<AgeLimit.AgeLimitManager>.Instance.AgeNotSet)
+            {
+                SonicDash.UI.DialogSystem.Instance.ShowPage(SonicDash.UI.DialogPageIdentifier.age_gate);
+            }
 #if DEVELOPMENT_BUILD
             SonicDash.UI.OverlaySystem.Instance.ShowPage(SonicDash.UI.OverlayPageIdentifier.debug_status);
 #endif

@@ -4,7 +4,8 @@
  * under the root tagged for its kind ("Menu Root", "Dialog Root", "Overlay Root"), and kept for
  * later use. Its content comes from the table below: the components of the page object (the page
  * component first), then one child object for each further list, as a scene holds its buttons and
- * widgets. A page missing from the table is a plain MenuPage, DialogPage or OverlayPage.
+ * widgets. A page missing from the table is a plain MenuPage, DialogPage or OverlayPage. Each
+ * dialog also holds a close button.
  */
 using System;
 using System.Collections.Generic;
@@ -61,6 +62,8 @@ namespace SonicDash.UI
             { (int)DialogPageIdentifier.league_ranking, new[] { new[] { typeof(LeagueRankingDialog) } } },
             { (int)DialogPageIdentifier.level_up_interstitial, new[] { new[] { typeof(LevelUpInterstitialDialog) } } },
             { (int)DialogPageIdentifier.won_VIP, new[] { new[] { typeof(DialogPage), typeof(WonVipDialog) } } },
+            { (int)DialogPageIdentifier.age_gate, new[] { new[] { typeof(DialogPage), typeof(AgeLimit.AgeGateDialog) } } },
+            { (int)MenuPageIdentifier.inbox, new[] { new[] { typeof(MenuPage), typeof(InboxList) }, new[] { typeof(InboxLevelUp) }, new[] { typeof(MissionRewardIcon), typeof(Image) } } },
             { (int)OverlayPageIdentifier.ingameHUD, new[] { new[] { typeof(GameplayHud) }, new[] { typeof(PauseButton), typeof(Button) }, new[] { typeof(DistanceRunLabel), typeof(Text) },
                 new[] { typeof(TeamSwapInformation) }, new[] { typeof(OpenOverlayPage), typeof(MonoBehaviourEvents) } } },
             { (int)OverlayPageIdentifier.event_nav, new[] { new[] { typeof(MenuHud) }, new[] { typeof(OpenPreviousMenuPage), typeof(Button) }, new[] { typeof(InboxNotification) }, new[] { typeof(XPProgress) } } },
@@ -113,7 +116,66 @@ namespace SonicDash.UI
                         AddPageButton(page, "event" + i, MenuPageIdentifier.Events_Info, false).gameObject.AddComponent<EventButton>();
                     }
                 } },
-            { (int)MenuPageIdentifier.settings, page => SetField(page.GetComponentInChildren<OpenMenuPage>(true), "m_pageToOpen", MenuPageIdentifier.debug) },
+            { (int)MenuPageIdentifier.settings, page =>
+                {
+                    SetField(page.GetComponentInChildren<OpenMenuPage>(true), "m_pageToOpen", MenuPageIdentifier.debug);
+                    // The volume sliders start at the volumes in force and hand their value to the helper.
+                    GlobalSettingsHelper helper = page.GetComponent<GlobalSettingsHelper>();
+                    Slider music = (Slider)AddChild(page, "music", typeof(Slider));
+                    music.value = MonoSingleton<GlobalSettings>.Instance.MusicVolume;
+                    music.onValueChanged.AddListener(helper.ChangeMusicVolume);
+                    Slider sfx = (Slider)AddChild(page, "sfx", typeof(Slider));
+                    sfx.value = MonoSingleton<GlobalSettings>.Instance.SfxVolume;
+                    sfx.onValueChanged.AddListener(helper.ChangeSfxVolume);
+                } },
+            { (int)DialogPageIdentifier.age_gate, page =>
+                {
+                    // The title, the years slider with its value shown, and the answer (AgeGateDialog.Confirm).
+                    AddLabel(page, "Title", LanguageStringIdentifier.LABEL_AGE_GATE_TITLE);
+                    Slider years = (Slider)AddChild(page, "age", typeof(Slider));
+                    years.maxValue = 100.0f;
+                    years.wholeNumbers = true;
+                    Bind(years, "value", AddLabel(years.gameObject, "Years", LanguageStringIdentifier.None), "text");
+                    AddLabel(page, "YearsLabel", LanguageStringIdentifier.LABEL_AGE_GATE_YEARS);
+                    SetField(page.GetComponent<AgeLimit.AgeGateDialog>(), "m_years", years);
+                } },
+            { (int)MenuPageIdentifier.inbox, page =>
+                {
+                    // The list of waiting items, cloned from a switched-off row: title, description, the prize
+                    // icon with its amount and the prize's kind; the label shown when there is none.
+                    InboxList list = page.GetComponent<InboxList>();
+                    SetField(list, "m_list", AddChild(page, "List", typeof(VerticalLayoutGroup)).transform);
+                    GameObject row = AddChild(page, "Item", typeof(InboxPrizeIcon)).gameObject;
+                    row.SetActive(false);
+                    AddLabel(row, "Title", LanguageStringIdentifier.None);
+                    AddLabel(row, "Description", LanguageStringIdentifier.None);
+                    InboxPrizeIcon icon = row.GetComponent<InboxPrizeIcon>();
+                    foreach (string field in new[] { "m_goldRingIcon", "m_redRingIcon", "m_customIcon", "m_xpIcon", "m_vipIcon" })
+                    {
+                        SetField(icon, field, AddChild(row, field.Substring(2), typeof(Image)).gameObject);
+                    }
+                    SetField(icon, "m_customImage", row.transform.Find("customIcon").GetComponent<Image>());
+                    SetField(icon, "m_prizeLabel", AddLabel(row, "Prize", LanguageStringIdentifier.None));
+                    GameObject kind = AddChild(row, "Kind", typeof(RectTransform)).gameObject;
+                    PrizeIconController kindIcons = row.AddComponent<PrizeIconController>();
+                    foreach (string field in new[] { "m_goldRingIcon", "m_redRingIcon", "m_xpIcon", "m_vipIcon" })
+                    {
+                        SetField(kindIcons, field, AddChild(kind, field.Substring(2), typeof(Image)).gameObject);
+                    }
+                    SetField(list, "m_itemPrefab", row);
+                    SetField(list, "m_emptyLabel", AddLabel(page, "Empty", LanguageStringIdentifier.INBOX_EMPTY).gameObject);
+
+                    // The player's level and multiplier, and the prize of the mission under way.
+                    InboxLevelUp levelUp = page.GetComponentInChildren<InboxLevelUp>(true);
+                    Bind(levelUp, "LevelString", AddLabel(levelUp.gameObject, "Level", LanguageStringIdentifier.None), "text");
+                    Bind(levelUp, "GlobalMultiplierString", AddLabel(levelUp.gameObject, "Multiplier", LanguageStringIdentifier.None), "text");
+                    SetField(list, "m_levelUp", levelUp);
+                    MissionRewardIcon missionPrize = page.GetComponentInChildren<MissionRewardIcon>(true);
+                    Bind(missionPrize, "PrizeImage", missionPrize.GetComponent<Image>(), "sprite");
+                    GameObject boxTag = AddLabel(missionPrize.gameObject, "BoxTag", LanguageStringIdentifier.None).gameObject;
+                    boxTag.SetActive(false);
+                    SetField(missionPrize, "m_boxTag", boxTag);
+                } },
             { (int)MenuPageIdentifier.pause, page =>
                 {
                     // The event panel: title and time left; the progress bar with the last won and the next
@@ -197,6 +259,28 @@ namespace SonicDash.UI
                     OpenPreviousMenuPage backButton = page.GetComponentInChildren<OpenPreviousMenuPage>(true);
                     SetField(backButton, "m_defaultPage", MenuPageIdentifier.landing);
                     SetField(page.GetComponent<MenuHud>(), "m_backButton", backButton.gameObject);
+
+                    // The currencies, each a label following the HUD's property. The tickets (the slot's
+                    // button buys more: MenuHud.BuyTickets) share their place with the inbox button, which
+                    // holds the badge and opens the inbox page; while a dialog is up it takes no taps.
+                    MenuHud hud = page.GetComponent<MenuHud>();
+                    Bind(hud, "Rings", AddLabel(page, "Rings", LanguageStringIdentifier.None), "text");
+                    Bind(hud, "RedStarRings", AddLabel(page, "RedStarRings", LanguageStringIdentifier.None), "text");
+                    GameObject tickets = AddChild(page, "Tickets", typeof(Button)).gameObject;
+                    tickets.SetActive(false);
+                    Bind(hud, "Tickets", AddLabel(tickets, "Count", LanguageStringIdentifier.None), "text");
+                    GameObject inbox = page.GetComponentInChildren<InboxNotification>(true).gameObject;
+                    inbox.name = MenuPageIdentifier.inbox.ToString();
+                    Button inboxButton = inbox.AddComponent<Button>();
+                    SetField(inbox.AddComponent<OpenMenuPage>(), "m_pageToOpen", MenuPageIdentifier.inbox);
+                    SetField(hud, "m_showTickets", Call(() => { tickets.SetActive(true); inbox.SetActive(false); }));
+                    SetField(hud, "m_hideTickets", Call(() => { tickets.SetActive(false); inbox.SetActive(true); }));
+                    SetField(hud, "m_hideInbox", Call(() => inbox.SetActive(false)));
+                    SetField(hud, "m_disableInbox", Call(() => inboxButton.interactable = false));
+                    SetField(hud, "m_enableInbox", Call(() => inboxButton.interactable = true));
+                    DialogSystemListener dialogs = page.AddComponent<DialogSystemListener>();
+                    SetField(dialogs, "m_onDialogSystemOpened", Call(hud.DisableInbox));
+                    SetField(dialogs, "m_onDialogSystemClosed", Call(hud.EnableInbox));
                 } },
         };
 
@@ -281,6 +365,12 @@ namespace SonicDash.UI
                 }
             }
 
+            // Every dialog can be left by its close button.
+            if (pageType == typeof(DialogPage))
+            {
+                AddChild(pageObject, "close", typeof(Button)).gameObject.AddComponent<CloseDialogPage>();
+            }
+
             Action<GameObject> setup;
             if (s_pageSetups.TryGetValue(id, out setup))
             {
@@ -318,6 +408,22 @@ namespace SonicDash.UI
                 SetField(text.gameObject.AddComponent<HLLocalisedString>(), "m_stringId", stringId);
             }
             return text;
+        }
+
+        // A binding on the target that makes its property follow the source's.
+        private static void Bind(Component source, string property, Component target, string targetProperty)
+        {
+            PropertyBinding binding = target.gameObject.AddComponent<PropertyBinding>();
+            SetField(binding, "m_source", Reference(source, property));
+            SetField(binding, "m_target", Reference(target, targetProperty));
+        }
+
+        // An event that calls the action.
+        private static UnityEvent Call(UnityAction action)
+        {
+            UnityEvent call = new UnityEvent();
+            call.AddListener(action);
+            return call;
         }
 
         private static PropertyReference Reference(Component target, string property)
