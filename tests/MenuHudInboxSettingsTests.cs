@@ -8,7 +8,6 @@ using System.Linq;
 using Lorsalio;
 using SonicDash;
 using SonicDash.AgeLimit;
-using SonicDash.Events;
 using SonicDash.FTUE;
 using SonicDash.UI;
 using SonicDash.UI.Content;
@@ -90,9 +89,10 @@ public class MenuHudInboxSettingsTests
         Assert.False(Child(Hud, "Callout").activeSelf);
         Assert.False(Child(Hud, "Tickets").activeSelf);
 
+        // The server's events have come, so the events page lists them.
+        System.Collections.Generic.List<SonicDash.Events.Event> events = new System.Collections.Generic.List<SonicDash.Events.Event>();
+        Game.Until(() => { events.Clear(); MonoSingleton<SonicDash.Events.EventsController>.Instance.GetVisibleEvents(events); return events.Count > 1; }, 300);
         OpenByButton("events", MenuPageIdentifier.events);
-        System.Collections.Generic.List<Event> events = new System.Collections.Generic.List<Event>();
-        Game.Until(() => { events.Clear(); MonoSingleton<EventsController>.Instance.GetVisibleEvents(events); return events.Count > 1; }, 300);
         On<EventButton>("event1").OnClick();
         OpenByButton("event1", MenuPageIdentifier.Events_Info);
         Assert.True(Child(Hud, "Tickets").activeSelf);
