@@ -168,11 +168,10 @@ public class NetTests
     public void SaveIsPostedAndAnotherDevicesNewerSaveIsFetchedOnRestart()
     {
         BootOnline();
+        MonoSingleton<AgeLimitManager>.Instance.SetPlayersAge(30);
+        Game.Until(() => OnServer(() => (string)Me.State?["playersAge"]) == "30", 600);
         WaitForSaveUploaded();
         Assert.Equal(PlayerState.Instance.RedStarRingsFree.ToString(), OnServer(() => (string)Me.State["redStarRingsFree"]));
-        MonoSingleton<AgeLimitManager>.Instance.SetPlayersAge(30);
-        Game.Until(() => OnServer(() => (string)Me.State["playersAge"]) == "30", 600);
-        WaitForSaveUploaded();
 
         // Loading a player whose age is known changes nothing, so the newer save is fetched without a conflict.
         OnServer(() =>
@@ -191,6 +190,7 @@ public class NetTests
     public void ConflictWithTheServersSaveShowsTheDialogAndDebugKeepsTheDevicesSave()
     {
         BootOnline();
+        MonoSingleton<AgeLimitManager>.Instance.SetPlayersAge(20);
         WaitForSaveUploaded();
         OnServer(() =>
         {
@@ -237,6 +237,7 @@ public class NetTests
     public void SigningInToAnotherPlayersAccountSwitchesToItsSave()
     {
         BootOnline();
+        MonoSingleton<AgeLimitManager>.Instance.SetPlayersAge(30);
         Game.Until(() => Me.State != null, 300);
         ServerPlayer bea = AddPlayer(5001, "Bea", "fb-bea");
         OnServer(() =>

@@ -172,6 +172,19 @@ namespace SonicDash
         }
 
         /// <summary>
+        /// Takes the server's state held by the conflict in place of ours.
+        /// </summary>
+        public void ResolveConflictAcceptServerVersion()
+        {
+            if (m_conflictState == null)
+            {
+                return;
+            }
+            Debug.Log("PlayerStateManager: conflict resolved with the server's state");
+            OnDownloadedNewState(m_conflictState, m_conflictVersion);
+        }
+
+        /// <summary>
         /// Starts a new profile (a new account without a saved state on the server).
         /// </summary>
         public void ResetPlayerState()
@@ -201,6 +214,10 @@ namespace SonicDash
             {
                 HLEventDispatch.GenerateEvent("PlayerStateCreated", writer);
             }
+            // A new player is where this install starts, not a change for the server: on a reinstall
+            // the account's saved state is fetched in its place, and a new account gets the state
+            // with its first change.
+            m_transactions.Clear();
         }
 
         private void QueueWholeState(string description)
