@@ -7,6 +7,8 @@
  *   tap <Component>.<Method> [object]
  *                             call a button handler on the active component of that type (on the
  *                             object of that name, where a page has several such buttons)
+ *   type <object> [text]      type the text (the rest of the line, maybe empty) into the active
+ *                             input field on the object of that name
  *   swipe left|right|up|down  swipe a finger across the screen
  *   key Escape                press a key for one frame
  *   quit                      send OnApplicationQuit and stop
@@ -43,6 +45,10 @@ public static class Program
                     Tap(words[1], words.Length > 2 ? words[2] : null);
                     RunFrames(1);
                     break;
+                case "type":
+                    TypeText(words[1], string.Join(" ", words, 2, words.Length - 2));
+                    RunFrames(1);
+                    break;
                 case "swipe":
                     EngineLoop.Swipe(words[1]);
                     RunFrames(5);
@@ -76,6 +82,19 @@ public static class Program
         EngineLoop.SendApplicationMessage("OnApplicationQuit", null);
         GameServer.Stop();
         return 0;
+    }
+
+    private static void TypeText(string objectName, string text)
+    {
+        foreach (UnityEngine.UI.InputField field in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.InputField>())
+        {
+            if (field.name == objectName)
+            {
+                field.text = text;
+                return;
+            }
+        }
+        Console.WriteLine("host: no input field " + objectName);
     }
 
     private static void Tap(string target, string objectName)

@@ -34,5 +34,13 @@ namespace SonicDash.UI.Content
             Score = leaderboard.GetUserScore(index);
             Position = index + 1;
         }
+
+        /// <summary>
+        /// A friend's row opens the friend's info, where the friend can be removed.
+        /// </summary>
+        public void ShowFriendInfo()
+        {
+            DialogSystem.Instance.ShowPage(DialogPageIdentifier.friend_info, this);
+        }
     }
 }
