@@ -1,14 +1,17 @@
 /*
  * Sells and gives products. A purchase in game currency is checked against the player's rings,
- * paid and given in one transaction; an app-store product goes through the store, and a product
+ * paid and given in one transaction (short of funds, the currency shortfall dialog follows when the
+ * purchase asks for it); an app-store product goes through the store, and a product
  * paid by watching an advert waits for the advert to complete. The catalogue is the data file
  * Resources/VendorProducts.json. The completion callback gets the transaction's writer.
  */
 using System.Collections.Generic;
 using Lorsalio;
+using Lorsalio.Localisation;
 using SonicDash;
 using SonicDash.Constants;
 using SonicDash.Inventory;
+using SonicDash.UI;
 using SonicDash.Vip;
 using UnityEngine;
 
@@ -128,6 +131,13 @@ public class Vendor : MonoSingleton<Vendor>
         if (balance < cost)
         {
             Debug.Log("Vendor: not enough " + costType + " for " + product.ID + " (" + balance + " of " + cost + ")");
+            if (context.PromptWhenShortOfFunds)
+            {
+                // Shown once the dialog that asked for the purchase has closed.
+                DialogGeneralInformation.DisplayProperties shortfall = new DialogGeneralInformation.DisplayProperties();
+                shortfall.m_titleID = costType == VendorProduct.ProductCost.Type.GoldRings ? LanguageStringIdentifier.LABEL_NOT_ENOUGH_RINGS : LanguageStringIdentifier.LABEL_NOT_ENOUGH_RED_STAR_RINGS;
+                DialogSystem.Instance.EnqueuePageAfterCurrent(DialogPageIdentifier.currency_shortfall, shortfall);
+            }
             Fail(context, callback);
             return;
         }

@@ -75,6 +75,11 @@ namespace SonicDash.UI
             { (int)DialogPageIdentifier.event_enter, new[] { new[] { typeof(EventEnterDialog) } } },
             { (int)DialogPageIdentifier.event_advert, new[] { new[] { typeof(DialogContentController) }, new[] { typeof(EventDialogUIButton), typeof(Button) } } },
             { (int)DialogPageIdentifier.event_teaser, new[] { new[] { typeof(DialogContentController) }, new[] { typeof(EventDialogUIButton), typeof(Button) } } },
+            { (int)DialogPageIdentifier.cloud_conflict, new[] { new[] { typeof(CloudConflictDialog) } } },
+            { (int)DialogPageIdentifier.player_code, new[] { new[] { typeof(PlayerCodeDialog) } } },
+            { (int)DialogPageIdentifier.change_name, new[] { new[] { typeof(ChangeNameDialog) } } },
+            { (int)DialogPageIdentifier.friend_info, new[] { new[] { typeof(FriendInfoDialog) } } },
+            { (int)DialogPageIdentifier.currency_shortfall, new[] { new[] { typeof(DialogGeneralInformation) } } },
             { (int)OverlayPageIdentifier.debug_status, new[] { new[] { typeof(OverlayPage) }, new[] { typeof(FPSText), typeof(Text) }, new[] { typeof(HLTimeText), typeof(Text) } } },
         };
 
@@ -191,6 +196,43 @@ namespace SonicDash.UI
                     UnityEvent onEnable = new UnityEvent();
                     onEnable.AddListener(confirm.ShowInfo);
                     SetField(page.GetComponent<MonoBehaviourEvents>(), "m_onEnable", onEnable);
+                } },
+            { (int)DialogPageIdentifier.cloud_conflict, page =>
+                {
+                    AddLabel(page, "Title", LanguageStringIdentifier.LABEL_CLOUD_CONFLICT_TITLE);
+                    AddLabel(page, "Info", LanguageStringIdentifier.LABEL_CLOUD_CONFLICT_INFO);
+                } },
+            { (int)DialogPageIdentifier.account_found, page =>
+                {
+                    AddLabel(page, "Title", LanguageStringIdentifier.DIALOG_SERVER_ERROR_ACCOUNT_FOUND_TITLE);
+                    AddLabel(page, "Info", LanguageStringIdentifier.DIALOG_SERVER_ERROR_ACCOUNT_FOUND);
+                } },
+            { (int)MenuPageIdentifier.leaderboards, page =>
+                {
+                    // Add a friend by code (while the server takes friend requests), and change the player's name.
+                    Component addFriend = AddChild(page, "addfriend", typeof(Button));
+                    SetField(addFriend.gameObject.AddComponent<OpenDialogPage>(), "m_pageToOpen", DialogPageIdentifier.player_code);
+                    PropertyBinding available = addFriend.gameObject.AddComponent<PropertyBinding>();
+                    SetField(available, "m_source", Reference(page.GetComponent<LeaderboardsMenu>(), "IsAddFriendAvailable"));
+                    SetField(available, "m_target", Reference(addFriend, "interactable"));
+                    SetField(AddChild(page, "changename", typeof(Button)).gameObject.AddComponent<OpenDialogPage>(), "m_pageToOpen", DialogPageIdentifier.change_name);
+                } },
+            { (int)DialogPageIdentifier.player_code, page =>
+                {
+                    AddLabel(page, "Title", LanguageStringIdentifier.LABEL_ENTER_FRIEND_CODE);
+                    SetField(page.GetComponent<PlayerCodeDialog>(), "m_code", AddChild(page, "code", typeof(InputField)));
+                    SetField(page.GetComponent<PlayerCodeDialog>(), "m_result", AddLabel(page, "Result", LanguageStringIdentifier.None));
+                } },
+            { (int)DialogPageIdentifier.change_name, page =>
+                {
+                    AddLabel(page, "Title", LanguageStringIdentifier.LABEL_CHANGE_YOUR_NAME);
+                    SetField(page.GetComponent<ChangeNameDialog>(), "m_name", AddChild(page, "name", typeof(InputField)));
+                    SetField(page.GetComponent<ChangeNameDialog>(), "m_result", AddLabel(page, "Result", LanguageStringIdentifier.None));
+                } },
+            { (int)DialogPageIdentifier.friend_info, page =>
+                {
+                    SetField(page.GetComponent<FriendInfoDialog>(), "m_name", AddLabel(page, "Name", LanguageStringIdentifier.None));
+                    SetField(page.GetComponent<FriendInfoDialog>(), "m_result", AddLabel(page, "Result", LanguageStringIdentifier.None));
                 } },
             { (int)OverlayPageIdentifier.event_nav, page =>
                 {
