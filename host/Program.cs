@@ -9,6 +9,8 @@
  *                             object of that name, where a page has several such buttons; a menu
  *                             page's or dialog's before an overlay's)
  *   slide <object> <value>    move the active slider on the object of that name to the value
+ *   type <object> [text]      type the text (the rest of the line, maybe empty) into the active
+ *                             input field on the object of that name
  *   swipe left|right|up|down  swipe a finger across the screen
  *   touch                     tap the middle of the screen (two in a row are a double tap)
  *   key Escape                press a key for one frame
@@ -53,6 +55,10 @@ public static class Program
                     break;
                 case "slide":
                     Slide(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
+                    RunFrames(1);
+                    break;
+                case "type":
+                    TypeText(words[1], string.Join(" ", words, 2, words.Length - 2));
                     RunFrames(1);
                     break;
                 case "swipe":
@@ -106,6 +112,20 @@ public static class Program
             }
         }
         Console.WriteLine("host: no slider " + objectName);
+    }
+
+    // Types into an input field: its text becomes the one given.
+    private static void TypeText(string objectName, string text)
+    {
+        foreach (UnityEngine.UI.InputField field in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.InputField>())
+        {
+            if (field.name == objectName)
+            {
+                field.text = text;
+                return;
+            }
+        }
+        Console.WriteLine("host: no input field " + objectName);
     }
 
     private static void Tap(string target, string objectName)
