@@ -1096,13 +1096,13 @@ namespace SonicDash.Loaders
             GameObject machineObject = new GameObject("CameraStateMachine");
             machineObject.SetActive(false);
             Cameras.CameraStateMachine machine = machineObject.AddComponent<Cameras.CameraStateMachine>();
-            Wire(machine, "m_followCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("FollowCamera", 8.0f, -15.0f) });
+            Wire(machine, "m_followCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEBlend<Cameras.SimpleCameraTransition>(AreaEFollowProxy("FollowCamera", 8.0f, -15.0f), 0.5f) });
             Wire(machine, "m_highRailsFollowCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("HighRailsCamera", 10.0f, -25.0f) });
             Wire(machine, "m_followUnderObstaclesCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("RollUnderCamera", 6.0f, -5.0f) });
             Wire(machine, "m_followUnderLerpCurve", AreaECurve(0.0f, 0.0f, 10.0f, 1.0f));
-            Wire(machine, "m_teamSwapCamera", AreaEFollowProxy("TeamSwapCamera", 12.0f, -20.0f));
-            Wire(machine, "m_dashCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("DashCamera", 11.0f, -12.0f) });
-            Cameras.CameraProxy enerbeamProxy = AreaEProxy("EnerbeamCamera");
+            Wire(machine, "m_teamSwapCamera", AreaEOrbit(AreaEFollowProxy("TeamSwapCamera", 12.0f, -20.0f), 1.0f));
+            Wire(machine, "m_dashCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEBlend<Cameras.ShakeCameraTransition>(AreaEFollowProxy("DashCamera", 11.0f, -12.0f), 0.5f) });
+            Cameras.CameraProxy enerbeamProxy = AreaEBlend<Cameras.SimpleCameraTransition>(AreaEProxy("EnerbeamCamera"), 1.0f);
             enerbeamProxy.gameObject.AddComponent<Cameras.CameraEnerbeam>();
             Wire(machine, "m_enerBeamCamera", enerbeamProxy);
             Wire(machine, "m_springJumpCamera", AreaEFollowProxy("SpringJumpCamera", 14.0f, -30.0f));
@@ -1128,6 +1128,38 @@ namespace SonicDash.Loaders
             Wire(follow, "m_longditudinalRotationAngle", pitch);
             Wire(follow, "m_lookAheadOffset", new Vector3(0.0f, 1.0f, 5.0f));
             Wire(follow, "m_middleLaneWeight", 0.5f);
+            return proxy;
+        }
+
+        // E: the proxy's blend from the view before over the time (place, turn and field of view); a
+        // shaking blend also shakes the view as it settles.
+        private static Cameras.CameraProxy AreaEBlend<T>(Cameras.CameraProxy proxy, float time) where T : Cameras.SimpleCameraTransition
+        {
+            Cameras.SimpleCameraTransition.CameraTransitionData data = new Cameras.SimpleCameraTransition.CameraTransitionData();
+            data.m_movementSmoothing = data.m_rotationSmoothing = data.m_fovSmoothing = AreaECurve(0.0f, 0.0f, 1.0f, 1.0f);
+            data.m_movementTime = data.m_rotationTime = data.m_fovTime = time;
+            T transition = proxy.gameObject.AddComponent<T>();
+            Wire(transition, "m_transitionData", data);
+            if (transition is Cameras.ShakeCameraTransition)
+            {
+                Cameras.ShakeCameraTransition.CameraShakeTransitionData shake = new Cameras.ShakeCameraTransition.CameraShakeTransitionData();
+                shake.m_shakeCurve = AreaECurve(0.0f, 1.0f, 1.0f, 0.0f);
+                shake.m_amplitude = new Vector2(0.3f, 0.2f);
+                shake.m_frequency = new Vector2(6.0f, 4.0f);
+                Wire(transition, "m_shakeData", shake);
+            }
+            return proxy;
+        }
+
+        // E: the proxy's blend that swings the view around the runner over the time.
+        private static Cameras.CameraProxy AreaEOrbit(Cameras.CameraProxy proxy, float time)
+        {
+            Cameras.RotateAroundPlayerCameraTransition transition = proxy.gameObject.AddComponent<Cameras.RotateAroundPlayerCameraTransition>();
+            foreach (string curve in new[] { "m_smoothingRotation", "m_smoothingDistance", "m_smoothingFOV" })
+            {
+                Wire(transition, curve, AreaECurve(0.0f, 0.0f, 1.0f, 1.0f));
+            }
+            Wire(transition, "m_duration", time);
             return proxy;
         }
 
