@@ -6,7 +6,8 @@
  *   frames N                  run N frames
  *   tap <Component>.<Method> [object]
  *                             call a button handler on the active component of that type (on the
- *                             object of that name, where a page has several such buttons)
+ *                             object of that name, where a page has several such buttons); a
+ *                             button whose click makes that call is clicked
  *   swipe left|right|up|down  swipe a finger across the screen
  *   key Escape                press a key for one frame
  *   quit                      send OnApplicationQuit and stop
@@ -88,11 +89,32 @@ public static class Program
                 MethodInfo method = behaviour.GetType().GetMethod(parts[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
                 if (method != null)
                 {
-                    method.Invoke(behaviour, null);
+                    // A button whose click makes this call is clicked, as the UI event system does.
+                    UnityEngine.UI.Button button = behaviour.GetComponent<UnityEngine.UI.Button>();
+                    if (button != null && ClickCalls(button, behaviour, parts[1]))
+                    {
+                        button.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                    }
+                    else
+                    {
+                        method.Invoke(behaviour, null);
+                    }
                     return;
                 }
             }
         }
         Console.WriteLine("host: nothing to tap for " + target);
+    }
+
+    private static bool ClickCalls(UnityEngine.UI.Button button, MonoBehaviour behaviour, string method)
+    {
+        for (int i = 0; i < button.onClick.GetPersistentEventCount(); i++)
+        {
+            if (button.onClick.GetPersistentTarget(i) == behaviour && button.onClick.GetPersistentMethodName(i) == method)
+            {
+                return true;
+            }
+        }
+        return false;
     }
 }

@@ -317,6 +317,7 @@ namespace SonicDash.Loaders
             Wire(commonAudio, "m_audio", new[] { new AudioClip(), new AudioClip() });
 
             AreaECameras();
+            AreaEBeamSound();
 
             Audio.MusicManager music = MonoSingleton<Audio.MusicManager>.Instance;
             Wire(music, "m_menuMusic", new AudioClip());
@@ -1169,6 +1170,39 @@ namespace SonicDash.Loaders
             yield return null;
             AreaEMusicOnEnable(UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.landing).gameObject, false);
             AreaEMusicOnEnable(UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingameHUD).gameObject, true);
+
+            // The tunnel's lighting (the LightingManager's copy) is on from the tunnel at a junction
+            // until a team-mate is picked: the junction music plays meanwhile, the zone music after.
+            GameObject tunnel = LightingManager.Instance.transform.Find("TunnelLighting(Clone)").gameObject;
+            Audio.MusicChangeController junction = tunnel.AddComponent<Audio.MusicChangeController>();
+            Wire(junction, "targetVolume", 1.0f);
+            Wire(junction, "fadeOutTime", 0.5f);
+            Wire(junction, "fadeInTime", 0.5f);
+            MonoBehaviourEvents tunnelEvents = tunnel.AddComponent<MonoBehaviourEvents>();
+            Wire(tunnelEvents, "m_onEnable", AreaHCall(junction.TransitionCurrentMusicToJunctionMusic));
+            Wire(tunnelEvents, "m_onDisable", AreaHCall(junction.TransitionCurrentMusicToZoneMusic));
+
+            // A mission done in a run lowers the music for a while.
+            UI.Content.GameplayHud hud = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.GameplayHud>((int)UI.OverlayPageIdentifier.ingameHUD);
+            Audio.MusicVolumeController dip = hud.gameObject.AddComponent<Audio.MusicVolumeController>();
+            Wire(dip, "targetVolume", 0.3f);
+            Wire(dip, "fadeTime", 0.25f);
+            Wire(dip, "changeDuration", 2.0f);
+            Wire(dip, "fadeTimeAfterDuration", 0.5f);
+            Wire(hud, "m_onMissionCompleted", AreaHCall(dip.ChangeVolumeOfMusic));
+        }
+
+        // E: the bee's beam hums while it is on (paused with the game); its sound stops with it.
+        private static void AreaEBeamSound()
+        {
+            GameObject bee = Track.TrackResourcesManager.ObjectPools.GetPrefab("EnemyBeeWithAttack");
+            AudioSource hum = bee.AddComponent<AudioSource>();
+            hum.clip = new AudioClip();
+            hum.loop = true;
+            Audio.AudioActivation activation = bee.AddComponent<Audio.AudioActivation>();
+            Wire(activation, "m_triggerObject", bee.transform.Find("Attack/Beam").gameObject);
+            Wire(activation, "m_stopOnDisable", true);
+            Wire(activation, "m_reactToPause", true);
         }
 
         private static void AreaEMusicOnEnable(GameObject page, bool zone)

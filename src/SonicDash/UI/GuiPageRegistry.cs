@@ -286,6 +286,7 @@ namespace SonicDash.UI
             {
                 setup(pageObject);
             }
+            AddClickSounds(pageObject);
 
             page = pageObject.GetComponent<T>();
             page.Identifier = identifier;
@@ -307,6 +308,28 @@ namespace SonicDash.UI
             SetField(button, "m_pageToOpen", target);
             SetField(button, "m_replaceCurrent", replaceCurrent);
             return button;
+        }
+
+        // The page's buttons to other pages: a click opens the page and sounds (going back, the other sound).
+        private static void AddClickSounds(GameObject page)
+        {
+            foreach (OpenMenuPage open in page.GetComponentsInChildren<OpenMenuPage>(true))
+            {
+                AddClick(open.GetComponent<Button>(), open.OpenPage, Audio.CommonAudio.AudioType.ButtonPositive);
+            }
+            foreach (OpenPreviousMenuPage back in page.GetComponentsInChildren<OpenPreviousMenuPage>(true))
+            {
+                AddClick(back.GetComponent<Button>(), back.OpenPage, Audio.CommonAudio.AudioType.ButtonNegative);
+            }
+        }
+
+        private static void AddClick(Button button, UnityAction action, Audio.CommonAudio.AudioType sound)
+        {
+            if (button != null)
+            {
+                button.onClick.AddListener(action);
+                SetField(button.gameObject.AddComponent<Audio.ButtonAudio>(), "m_audioType", sound);
+            }
         }
 
         // A label; with a string id it shows that localised string.

@@ -1,7 +1,7 @@
 /*
  * Engine stand-in: a sound player as a plain state holder. Nothing is heard. A looping sound plays
  * until stopped; any other plays for its clip's length (a blank clip ends after the frame it
- * started in).
+ * started in). Switching the source or its object off stops it.
  */
 namespace UnityEngine
 {
@@ -39,6 +39,11 @@ namespace UnityEngine
         }
 
         public void Stop()
+        {
+            m_playing = false;
+        }
+
+        private void OnDisable()
         {
             m_playing = false;
         }
