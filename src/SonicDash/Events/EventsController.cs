@@ -857,6 +857,10 @@ namespace SonicDash.Events
         private void Event_StartRunning()
         {
             m_eventRunEnded = null;
+            if (!HasEnrolledEvent())
+            {
+                m_lastActiveEvent = null;
+            }
         }
         
         /// <summary>

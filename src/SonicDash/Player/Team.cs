@@ -157,6 +157,8 @@ namespace SonicDash.Player
                 if (m_lineUp[slot] != null)
                 {
                     m_lineUp[slot].EnableInput = false;
+                    // The run is over: nobody runs on behind the menus.
+                    m_lineUp[slot].MainTrackMovementController.Enabled = false;
                 }
             }
         }
