@@ -1272,7 +1272,15 @@ namespace SonicDash.Loaders
             }
             UI.GuiPageRegistry pages = UI.GuiPageRegistry.Instance;
             GameObject jump = pages.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.gesture_up).gameObject;
-            AreaFOnClose(jump, AreaFSequence(holder, FTUE.FTUEManager.Phase.Tutorial_Gameplay).Complete);
+            // The prompt goes at the jump's end, or for a rewind after a trip (then the tutorial goes on).
+            FTUE.FTUESequenceStep jumpStep = AreaFSequence(holder, FTUE.FTUEManager.Phase.Tutorial_Gameplay);
+            AreaFOnClose(jump, () =>
+            {
+                if (!Player.Team.Instance.CurrentCharacter.IsRewinding)
+                {
+                    jumpStep.Complete();
+                }
+            });
             GameObject messageB = AreaHChild(jump.transform, "MessageB");
             messageB.SetActive(false);
             Wire(jump.AddComponent<FTUE.FTUETutorialMessageCycler>(), "m_mesageElements", new[] { AreaHChild(jump.transform, "MessageA"), messageB });

@@ -2,7 +2,8 @@
  * A playable character on the track. It runs its movement controller, animator driver, enerbeam
  * ride and post-revive invincibility, answers where it is on the track, collects power-ups and
  * meets what it runs into (obstacles, enemies, dash pads, hoops, tutorial triggers). When it dies
- * it uses a bonus revive if its ability has one left, or ends the run.
+ * it uses a bonus revive if its ability has one left, or ends the run. A trip in the jump tutorial
+ * rewinds it to the last checkpoint.
  */
 using SonicDash.Cameras;
 using SonicDash.Constants;
@@ -36,6 +37,15 @@ namespace SonicDash.Player
         private float m_smashTimeLeft;
         private float m_scoreDoublerTime;
         private float m_scoreDoublerTimeLeft;
+
+        // The last rewind checkpoint passed: where a trip in the jump tutorial takes the runner back to.
+        private bool m_hasCheckpoint;
+        private Track.Track m_checkpointTrack;
+        private TrackPiece.Lane m_checkpointLane;
+        private Vector3 m_checkpointPosition;
+        private const float RewindTime = 1.0f;
+
+        public bool IsRewinding { get; private set; }
 
         public TrackRunner TrackRunner { get { return m_MainTrackMovementController.TrackRunner; } }
         public Invincibility Invincibility { get { return m_invincibility; } }
@@ -146,6 +156,8 @@ namespace SonicDash.Player
 
         private void ResetRunState()
         {
+            m_hasCheckpoint = false;
+            IsRewinding = false;
             Initialise();
             EndPowerUps();
             m_invincibility.Reset();
@@ -363,6 +375,12 @@ namespace SonicDash.Player
                 return;
             }
 
+            if (m_hasCheckpoint && MonoSingleton<FTUE.FTUEManager>.Instance.GameplayTutorialInProgress)
+            {
+                StartRewind();
+                return;
+            }
+
             if (obstacle.Type == ObstacleCollision.Density.Soft && MonoSingleton<CharacterDefaultParameters>.Instance.m_mainTrackMovementControllerParameters.m_replaceTripWithSofthit)
             {
                 m_animationController.TriggerStumble();
@@ -449,6 +467,43 @@ namespace SonicDash.Player
         private void OnHitRewindCheckpoint(Visitable element, Visitor visitor)
         {
             ((RewindCheckpoint)element).OnPlayerEnter();
+            m_hasCheckpoint = true;
+            m_checkpointTrack = TrackRunner.GetCurrentTrack();
+            m_checkpointLane = TrackRunner.GetCurrentLane();
+            m_checkpointPosition = TrackRunner.Position;
+        }
+
+        // A trip in the jump tutorial: the runner stops, the prompt goes, and after the rewind the
+        // runner is back at the checkpoint before the prompt, to meet it and try the jump again.
+        private void StartRewind()
+        {
+            if (IsRewinding)
+            {
+                return;
+            }
+
+            IsRewinding = true;
+            EnableInput = false;
+            m_MainTrackMovementController.Enabled = false;
+            m_animationController.EnterRewind();
+            UI.OverlaySystem.Instance.HidePage(UI.OverlayPageIdentifier.gesture_up);
+            Invoke("EndRewind", RewindTime);
+        }
+
+        private void EndRewind()
+        {
+            // Not after the run has ended, nor in a later run.
+            if (!IsRewinding || !GameFlow.Instance.RunInProgress)
+            {
+                return;
+            }
+
+            m_MainTrackMovementController.StartRunning(m_checkpointTrack, m_checkpointLane, m_checkpointPosition);
+            m_animationController.ExitRewind();
+            EnableInput = true;
+            IsRewinding = false;
+            // The prompt shows the message it showed before the trip.
+            HLEventDispatch.GenerateEvent(FTUE.FTUETutorialMessageCycler.rewind_tutorial_message);
         }
 
         private void OnHitPowerUp(Visitable element, Visitor visitor)
