@@ -317,6 +317,7 @@ namespace SonicDash.Loaders
             Wire(commonAudio, "m_audio", new[] { new AudioClip(), new AudioClip() });
 
             AreaECameras();
+            AreaEBeamSound();
 
             Audio.MusicManager music = MonoSingleton<Audio.MusicManager>.Instance;
             Wire(music, "m_menuMusic", new AudioClip());
@@ -619,7 +620,7 @@ namespace SonicDash.Loaders
             GameObject missionComplete = AreaHChild(hud.transform, "MissionComplete", typeof(UI.OpenOverlayPage), typeof(UI.CloseOverlayPage), typeof(MonoBehaviourEvents));
             Wire(missionComplete.GetComponent<UI.OpenOverlayPage>(), "m_pageToOpen", UI.OverlayPageIdentifier.info_results);
             Wire(missionComplete.GetComponent<UI.CloseOverlayPage>(), "m_pageToClose", UI.OverlayPageIdentifier.info_results);
-            Wire(hud, "m_onMissionCompleted", AreaHCall(missionComplete.GetComponent<UI.OpenOverlayPage>().OpenPage));
+            AreaHListen(hud, "m_onMissionCompleted", missionComplete.GetComponent<UI.OpenOverlayPage>().OpenPage);
             Wire(missionComplete.GetComponent<MonoBehaviourEvents>(), "m_onDisable", AreaHCall(missionComplete.GetComponent<UI.CloseOverlayPage>().ClosePage));
             UI.Content.MissionComplete missionCompletePage = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.MissionComplete>((int)UI.OverlayPageIdentifier.info_results);
             Wire(missionCompletePage.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(missionCompletePage.Refresh));
@@ -1223,13 +1224,13 @@ namespace SonicDash.Loaders
             GameObject machineObject = new GameObject("CameraStateMachine");
             machineObject.SetActive(false);
             Cameras.CameraStateMachine machine = machineObject.AddComponent<Cameras.CameraStateMachine>();
-            Wire(machine, "m_followCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("FollowCamera", 8.0f, -15.0f) });
+            Wire(machine, "m_followCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEBlend<Cameras.SimpleCameraTransition>(AreaEFollowProxy("FollowCamera", 8.0f, -15.0f), 0.5f) });
             Wire(machine, "m_highRailsFollowCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("HighRailsCamera", 10.0f, -25.0f) });
             Wire(machine, "m_followUnderObstaclesCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("RollUnderCamera", 6.0f, -5.0f) });
             Wire(machine, "m_followUnderLerpCurve", AreaECurve(0.0f, 0.0f, 10.0f, 1.0f));
-            Wire(machine, "m_teamSwapCamera", AreaEFollowProxy("TeamSwapCamera", 12.0f, -20.0f));
-            Wire(machine, "m_dashCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("DashCamera", 11.0f, -12.0f) });
-            Cameras.CameraProxy enerbeamProxy = AreaEProxy("EnerbeamCamera");
+            Wire(machine, "m_teamSwapCamera", AreaEOrbit(AreaEFollowProxy("TeamSwapCamera", 12.0f, -20.0f), 1.0f));
+            Wire(machine, "m_dashCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEBlend<Cameras.ShakeCameraTransition>(AreaEFollowProxy("DashCamera", 11.0f, -12.0f), 0.5f) });
+            Cameras.CameraProxy enerbeamProxy = AreaEBlend<Cameras.SimpleCameraTransition>(AreaEProxy("EnerbeamCamera"), 1.0f);
             enerbeamProxy.gameObject.AddComponent<Cameras.CameraEnerbeam>();
             Wire(machine, "m_enerBeamCamera", enerbeamProxy);
             Wire(machine, "m_springJumpCamera", AreaEFollowProxy("SpringJumpCamera", 14.0f, -30.0f));
@@ -1258,12 +1259,77 @@ namespace SonicDash.Loaders
             return proxy;
         }
 
+        // E: the proxy's blend from the view before over the time (place, turn and field of view); a
+        // shaking blend also shakes the view as it settles.
+        private static Cameras.CameraProxy AreaEBlend<T>(Cameras.CameraProxy proxy, float time) where T : Cameras.SimpleCameraTransition
+        {
+            Cameras.SimpleCameraTransition.CameraTransitionData data = new Cameras.SimpleCameraTransition.CameraTransitionData();
+            data.m_movementSmoothing = data.m_rotationSmoothing = data.m_fovSmoothing = AreaECurve(0.0f, 0.0f, 1.0f, 1.0f);
+            data.m_movementTime = data.m_rotationTime = data.m_fovTime = time;
+            T transition = proxy.gameObject.AddComponent<T>();
+            Wire(transition, "m_transitionData", data);
+            if (transition is Cameras.ShakeCameraTransition)
+            {
+                Cameras.ShakeCameraTransition.CameraShakeTransitionData shake = new Cameras.ShakeCameraTransition.CameraShakeTransitionData();
+                shake.m_shakeCurve = AreaECurve(0.0f, 1.0f, 1.0f, 0.0f);
+                shake.m_amplitude = new Vector2(0.3f, 0.2f);
+                shake.m_frequency = new Vector2(6.0f, 4.0f);
+                Wire(transition, "m_shakeData", shake);
+            }
+            return proxy;
+        }
+
+        // E: the proxy's blend that swings the view around the runner over the time.
+        private static Cameras.CameraProxy AreaEOrbit(Cameras.CameraProxy proxy, float time)
+        {
+            Cameras.RotateAroundPlayerCameraTransition transition = proxy.gameObject.AddComponent<Cameras.RotateAroundPlayerCameraTransition>();
+            foreach (string curve in new[] { "m_smoothingRotation", "m_smoothingDistance", "m_smoothingFOV" })
+            {
+                Wire(transition, curve, AreaECurve(0.0f, 0.0f, 1.0f, 1.0f));
+            }
+            Wire(transition, "m_duration", time);
+            return proxy;
+        }
+
         // E: the menus play the menu music and the in-game HUD the zone music, each from when it opens.
         private static IEnumerator AreaEHookMusic()
         {
             yield return null;
             AreaEMusicOnEnable(UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.landing).gameObject, false);
             AreaEMusicOnEnable(UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingameHUD).gameObject, true);
+
+            // The tunnel's lighting (the LightingManager's copy) is on from the tunnel at a junction
+            // until a team-mate is picked: the junction music plays meanwhile, the zone music after.
+            GameObject tunnel = LightingManager.Instance.transform.Find("TunnelLighting(Clone)").gameObject;
+            Audio.MusicChangeController junction = tunnel.AddComponent<Audio.MusicChangeController>();
+            Wire(junction, "targetVolume", 1.0f);
+            Wire(junction, "fadeOutTime", 0.5f);
+            Wire(junction, "fadeInTime", 0.5f);
+            MonoBehaviourEvents tunnelEvents = tunnel.AddComponent<MonoBehaviourEvents>();
+            Wire(tunnelEvents, "m_onEnable", AreaHCall(junction.TransitionCurrentMusicToJunctionMusic));
+            Wire(tunnelEvents, "m_onDisable", AreaHCall(junction.TransitionCurrentMusicToZoneMusic));
+
+            // A mission done in a run lowers the music for a while.
+            UI.Content.GameplayHud hud = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.GameplayHud>((int)UI.OverlayPageIdentifier.ingameHUD);
+            Audio.MusicVolumeController dip = hud.gameObject.AddComponent<Audio.MusicVolumeController>();
+            Wire(dip, "targetVolume", 0.3f);
+            Wire(dip, "fadeTime", 0.25f);
+            Wire(dip, "changeDuration", 2.0f);
+            Wire(dip, "fadeTimeAfterDuration", 0.5f);
+            AreaHListen(hud, "m_onMissionCompleted", dip.ChangeVolumeOfMusic);
+        }
+
+        // E: the bee's beam hums while it is on (paused with the game); its sound stops with it.
+        private static void AreaEBeamSound()
+        {
+            GameObject bee = Track.TrackResourcesManager.ObjectPools.GetPrefab("EnemyBeeWithAttack");
+            AudioSource hum = bee.AddComponent<AudioSource>();
+            hum.clip = new AudioClip();
+            hum.loop = true;
+            Audio.AudioActivation activation = bee.AddComponent<Audio.AudioActivation>();
+            Wire(activation, "m_triggerObject", bee.transform.Find("Attack/Beam").gameObject);
+            Wire(activation, "m_stopOnDisable", true);
+            Wire(activation, "m_reactToPause", true);
         }
 
         private static void AreaEMusicOnEnable(GameObject page, bool zone)
@@ -1360,7 +1426,15 @@ namespace SonicDash.Loaders
             }
             UI.GuiPageRegistry pages = UI.GuiPageRegistry.Instance;
             GameObject jump = pages.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.gesture_up).gameObject;
-            AreaFOnClose(jump, AreaFSequence(holder, FTUE.FTUEManager.Phase.Tutorial_Gameplay).Complete);
+            // The prompt goes at the jump's end, or for a rewind after a trip (then the tutorial goes on).
+            FTUE.FTUESequenceStep jumpStep = AreaFSequence(holder, FTUE.FTUEManager.Phase.Tutorial_Gameplay);
+            AreaFOnClose(jump, () =>
+            {
+                if (!Player.Team.Instance.CurrentCharacter.IsRewinding)
+                {
+                    jumpStep.Complete();
+                }
+            });
             GameObject messageB = AreaHChild(jump.transform, "MessageB");
             messageB.SetActive(false);
             Wire(jump.AddComponent<FTUE.FTUETutorialMessageCycler>(), "m_mesageElements", new[] { AreaHChild(jump.transform, "MessageA"), messageB });
@@ -1454,6 +1528,12 @@ namespace SonicDash.Loaders
             UnityEngine.Events.UnityEvent call = new UnityEngine.Events.UnityEvent();
             call.AddListener(action);
             return call;
+        }
+
+        // H: one more listener on an event field a scene would have wired.
+        private static void AreaHListen(object target, string field, UnityEngine.Events.UnityAction action)
+        {
+            ((UnityEngine.Events.UnityEvent)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target)).AddListener(action);
         }
 
         // H: a label named after the source's property, bound to show it.
