@@ -66,9 +66,13 @@ namespace SonicDash.Boss
             }
         }
 
+        // A boss run has no intro cutscene: the camera follows the runner at once and the
+        // cutscene's end is raised here.
         void Event_StartRunning()
         {
             StartBehaviour();
+            Cameras.CameraStateMachine.Instance.SetState(Cameras.CameraStates.Following);
+            HLEventDispatch.GenerateEvent("CutsceneFinished");
         }
 
         void Event_EndRunning(PlayerStateWriter writer, string reason)

@@ -1,7 +1,7 @@
 /*
  * The boss's mines: while firing, every interval it primes a mine (a lane, and every third one
- * interactable), plays the firing animation and effects and puts the mine on the main track a few
- * segments ahead of the runner. It keeps the mines out on the track; an interactable one taken off
+ * interactable) and plays the firing animation and effects; when the firing state ends
+ * (SMBMineFiring) the mine goes on the main track a few segments ahead of the runner. It keeps the mines out on the track; an interactable one taken off
  * the track next to the runner counts as a hit on the boss.
  */
 using System.Collections.Generic;
@@ -48,7 +48,6 @@ namespace SonicDash.Boss
                 BossEggmanBehaviour behaviour = GetComponent<BossEggmanBehaviour>();
                 behaviour.AnimationController.TriggerFire();
                 behaviour.EffectsController.TriggerFiringEffects();
-                FirePrimedMine();
             }
         }
 

@@ -884,8 +884,18 @@ namespace SonicDash.Loaders
             Wire(weapon, "m_permanentMine", AreaDBossMine(boss.transform, "PermanentMine", Objects.BossMine.MineType.Permanent));
             Wire(weapon, "m_interactableMine", AreaDBossMine(boss.transform, "InteractableMine", Objects.BossMine.MineType.Interactable));
             bossObject.AddComponent<Boss.BossMovementController>();
-            bossObject.AddComponent<Boss.BossEggmanEffectsController>();
-            Wire(bossObject.AddComponent<Boss.BossEggmanAnimationController>(), "m_animator", bossObject.AddComponent<Animator>());
+            Wire(bossObject.AddComponent<Boss.BossEggmanEffectsController>(), "m_animationDriveSFXSource", bossObject.AddComponent<AudioSource>());
+            Animator animator = bossObject.AddComponent<Animator>();
+            Wire(bossObject.AddComponent<Boss.BossEggmanAnimationController>(), "m_animator", animator);
+            // The firing state: its sound as it starts, its mine on the track as it ends.
+            AnimationClip fire = new AnimationClip();
+            fire.name = "OnFire";
+            fire.length = 0.5f;
+            SMBPlayBossAudio fireSound = ScriptableObject.CreateInstance<SMBPlayBossAudio>();
+            Wire(fireSound, "m_playOnEnterAudioClip", new AudioClip());
+            animator.runtimeAnimatorController = new RuntimeAnimatorController();
+            animator.runtimeAnimatorController.animationClips = new[] { fire };
+            animator.runtimeAnimatorController.stateBehaviours[fire.name] = new StateMachineBehaviour[] { ScriptableObject.CreateInstance<SMBMineFiring>(), fireSound };
             Wire(bossObject.AddComponent<Track.TrackGeneratorTemplates>(), "m_group", Templates.TemplateGroups.Group.Boss);
             AreaDSpeed(bossObject, 1, 18.0f, 0.0f, 60.0f);
             return boss;

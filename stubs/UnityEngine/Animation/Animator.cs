@@ -1,9 +1,12 @@
 /*
  * Engine stand-in: the animation state machine as a plain state holder. It keeps its parameters
- * (bools, floats, integers, triggers) by name hash and the state last played. No clip is evaluated,
- * but playing a state (Play, or SetTrigger of the trigger leading to it) runs the events of its clip
- * in the controller: each is sent to the scripts on the Animator's GameObject at its time, after
- * Update (EngineLoop calls RunEvents). Switching the Animator off drops the clip playing.
+ * (bools, floats, integers, triggers) by name hash and the state it is in. No clip is evaluated,
+ * but playing a state of the controller (Play, or SetTrigger of the trigger leading to it) enters
+ * it at the next animation step, after Update (EngineLoop calls RunEvents): the state left and the
+ * state entered call their behaviours' OnStateExit and OnStateEnter, and the events of the state's
+ * clip are sent to the scripts on the Animator's GameObject at their times. A state whose clip has
+ * played its length goes back to the entry state (exiting); a state without a clip stays until
+ * another is played. Switching the Animator off drops the clip playing.
  */
 using System.Collections.Generic;
 
@@ -15,7 +18,8 @@ namespace UnityEngine
         private readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
         private readonly Dictionary<int, int> m_integers = new Dictionary<int, int>();
         private readonly HashSet<int> m_triggers = new HashSet<int>();
-        private int m_stateHash;
+        private int? m_stateHash;
+        private int? m_nextStateHash;
         private static readonly List<Animator> s_playing = new List<Animator>();
         private AnimationClip m_clip;
         private float m_clipStart;
@@ -58,7 +62,10 @@ namespace UnityEngine
         public void SetTrigger(int id)
         {
             m_triggers.Add(id);
-            PlayClip(id);
+            if (FindClip(id) != null || FindBehaviours(id) != null)
+            {
+                PlayState(id);
+            }
         }
 
         public void Play(string stateName)
@@ -73,38 +80,106 @@ namespace UnityEngine
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
-            m_stateHash = stateNameHash;
-            PlayClip(stateNameHash);
+            PlayState(stateNameHash);
         }
 
-        private void PlayClip(int stateNameHash)
+        private void PlayState(int stateNameHash)
+        {
+            m_nextStateHash = stateNameHash;
+            s_playing.Remove(this);
+            s_playing.Add(this);
+        }
+
+        private AnimationClip FindClip(int stateNameHash)
         {
             AnimationClip[] clips = runtimeAnimatorController != null ? runtimeAnimatorController.animationClips : new AnimationClip[0];
             foreach (AnimationClip clip in clips)
             {
                 if (StringToHash(clip.name) == stateNameHash)
                 {
-                    m_clip = clip;
-                    m_clipStart = Time.time;
-                    m_eventsSent = 0;
-                    s_playing.Remove(this);
-                    s_playing.Add(this);
+                    return clip;
                 }
             }
+            return null;
+        }
+
+        private StateMachineBehaviour[] FindBehaviours(int? stateNameHash)
+        {
+            if (runtimeAnimatorController != null && stateNameHash.HasValue)
+            {
+                foreach (KeyValuePair<string, StateMachineBehaviour[]> state in runtimeAnimatorController.stateBehaviours)
+                {
+                    if (StringToHash(state.Key) == stateNameHash.Value)
+                    {
+                        return state.Value;
+                    }
+                }
+            }
+            return null;
         }
 
         internal static void RunEvents()
         {
             foreach (Animator animator in s_playing.ToArray())
             {
-                while (animator != null && animator.isActiveAndEnabled && animator.m_eventsSent < animator.m_clip.events.Length &&
-                    animator.m_clip.events[animator.m_eventsSent].time <= Time.time - animator.m_clipStart)
-                {
-                    animator.gameObject.SendMessage(animator.m_clip.events[animator.m_eventsSent++].functionName, null, SendMessageOptions.RequireReceiver);
-                }
-                if (animator == null || !animator.isActiveAndEnabled || animator.m_eventsSent == animator.m_clip.events.Length)
+                if (animator == null || !animator.isActiveAndEnabled)
                 {
                     s_playing.Remove(animator);
+                    continue;
+                }
+                if (animator.m_nextStateHash.HasValue)
+                {
+                    animator.ExitState();
+                    animator.m_stateHash = animator.m_nextStateHash;
+                    animator.m_nextStateHash = null;
+                    animator.m_clip = animator.FindClip(animator.m_stateHash.Value);
+                    animator.m_clipStart = Time.time;
+                    animator.m_eventsSent = 0;
+                    animator.CallBehaviours(true);
+                }
+                while (animator.isActiveAndEnabled && animator.m_clip != null && animator.m_eventsSent < animator.m_clip.events.Length &&
+                    animator.m_clip.events[animator.m_eventsSent].time <= Time.time - animator.m_clipStart)
+                {
+                    AnimationEvent clipEvent = animator.m_clip.events[animator.m_eventsSent++];
+                    animator.gameObject.SendMessage(clipEvent.functionName, clipEvent.stringParameter, SendMessageOptions.RequireReceiver);
+                }
+                if (!animator.m_nextStateHash.HasValue && (animator.m_clip == null || Time.time - animator.m_clipStart >= animator.m_clip.length))
+                {
+                    if (animator.m_clip != null)
+                    {
+                        animator.ExitState();
+                    }
+                    s_playing.Remove(animator);
+                }
+            }
+        }
+
+        // Leaves the current state for the entry state.
+        private void ExitState()
+        {
+            CallBehaviours(false);
+            m_stateHash = null;
+            m_clip = null;
+        }
+
+        private void CallBehaviours(bool enter)
+        {
+            foreach (StateMachineBehaviour behaviour in FindBehaviours(m_stateHash) ?? new StateMachineBehaviour[0])
+            {
+                try
+                {
+                    if (enter)
+                    {
+                        behaviour.OnStateEnter(this, new AnimatorStateInfo(), 0);
+                    }
+                    else
+                    {
+                        behaviour.OnStateExit(this, new AnimatorStateInfo(), 0);
+                    }
+                }
+                catch (System.Exception e)
+                {
+                    Debug.LogException(e, this);
                 }
             }
         }

@@ -1,4 +1,7 @@
-// Engine stand-in: StateMachineBehaviour, a plain state holder or declaration the game's scripts use.
+/*
+ * Engine stand-in: a script on a state of an animator's state machine. The Animator calls
+ * OnStateEnter when it enters the state and OnStateExit when it leaves it.
+ */
 namespace UnityEngine
 {
     public abstract class StateMachineBehaviour : ScriptableObject

@@ -2,7 +2,8 @@
  * Engine stand-in: the trigger part of physics, run by EngineLoop after FixedUpdate. A collider
  * under a Rigidbody that starts or stops overlapping another collider (their world-space boxes
  * meet) sends OnTriggerEnter or OnTriggerExit, with the other collider, to the scripts on each
- * collider's GameObject. There is no other simulation.
+ * collider's GameObject. A collider switched off by a script earlier in the pass gets no further
+ * OnTriggerEnter, nor is it named in one. There is no other simulation.
  */
 using System.Collections.Generic;
 
@@ -42,9 +43,13 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (KeyValuePair<Collider, Collider> pair in touching)
+            foreach (KeyValuePair<Collider, Collider> pair in new List<KeyValuePair<Collider, Collider>>(touching))
             {
-                if (!s_touching.Contains(pair))
+                if (!Live(pair.Key) || !Live(pair.Value))
+                {
+                    touching.Remove(pair);
+                }
+                else if (!s_touching.Contains(pair))
                 {
                     Send(pair, "OnTriggerEnter");
                 }
@@ -62,10 +67,15 @@ namespace UnityEngine
         private static void Send(KeyValuePair<Collider, Collider> pair, string message)
         {
             pair.Key.gameObject.SendMessage(message, pair.Value, SendMessageOptions.DontRequireReceiver);
-            if (pair.Value != null && pair.Key != null)
+            if (pair.Value != null && pair.Key != null && (message != "OnTriggerEnter" || (Live(pair.Key) && Live(pair.Value))))
             {
                 pair.Value.gameObject.SendMessage(message, pair.Key, SendMessageOptions.DontRequireReceiver);
             }
+        }
+
+        private static bool Live(Collider collider)
+        {
+            return collider != null && collider.enabled && collider.gameObject.activeInHierarchy;
         }
 
         private static Bounds WorldBounds(Collider collider)

@@ -1,0 +1,83 @@
+/*
+ * A run's boss, HUD labels, next friend score and info bar, driven from the start as a player
+ * would: a boss event entered from its info page, a free run from the landing page.
+ */
+using System.Linq;
+using System.Text.Json.Nodes;
+using SonicDash;
+using SonicDash.Boss;
+using SonicDash.Events;
+using SonicDash.FTUE;
+using SonicDash.Objects;
+using SonicDash.Player;
+using SonicDash.Track;
+using SonicDash.UI;
+using SonicDash.UI.Content;
+using UnityEngine;
+using Xunit;
+
+public class RunHudBossTests
+{
+    private static Character Runner
+    {
+        get { return Team.Instance.CurrentCharacter; }
+    }
+
+    // The server gives its first event (Ring Rush) a boss; the player, past the given tutorials,
+    // enters it from its info page.
+    private static void StartBossEventRun(FTUEManager.Phase completed)
+    {
+        Game.Boot();
+        MonoSingleton<FTUEManager>.Instance.CompletePhase(completed, true);
+        Game.OnServer(() =>
+        {
+            Game.Server.Events[0].Definition["Params"] = new JsonArray(new JsonObject { ["Key"] = "boss", ["Value"] = "Eggman" });
+            Scene.Set(Game.Server, "m_eventsHash", "boss");
+        });
+        ServerDispatch.ForceKeepAlive();
+        EventsController events = MonoSingleton<EventsController>.Instance;
+        System.Func<Event> ringRush = () => Enumerable.Range(0, events.GetNumEvents()).Select(events.GetEvent).FirstOrDefault(e => e.EventId == 1);
+        Game.Until(() => ringRush() != null && ringRush().Def.SpecialBoss == "Eggman", 300);
+        Game.Tap<OpenMenuPage>(page => page.OpenPage());
+        Game.Until(() => MenuSystem.Instance.CurrentPageID == (int)MenuPageIdentifier.landing && MenuSystem.Instance.CanLeaveCurrentPage(), 300);
+        EventInfo.SetEvent(ringRush());
+        MenuSystem.Instance.MoveToPage(MenuPageIdentifier.Events_Info);
+        Game.Until(() => MenuSystem.Instance.CurrentPageID == (int)MenuPageIdentifier.Events_Info && MenuSystem.Instance.CanLeaveCurrentPage(), 300);
+        Game.Tap<EventInfo>(info => info.StartEvent());
+        Game.Until(() => GameFlow.Instance.RunInProgress, 600);
+    }
+
+    [Fact]
+    public void ABossRunFollowsTheRunnerWithTheCameraAndShowsTheEventPanel()
+    {
+        StartBossEventRun(FTUEManager.Phase.Tutorial_Gameplay);
+
+        Assert.True(BossLoader.Instance.IsBossLoaded());
+        Game.Frames(2);
+        Assert.True(SonicDash.Cameras.CameraStateMachine.Instance.IsInState(SonicDash.Cameras.CameraStates.Following));
+        Assert.True(SonicDash.Cameras.CameraController.Instance.CameraEnabled);
+        Game.Until(() => OverlaySystem.Instance.IsOpen(OverlayPageIdentifier.ingame_event), 100);
+        Assert.False(Game.ExceptionLogged());
+    }
+
+    [Fact]
+    public void TheBossMineGoesOnTheTrackAsTheFiringStateEndsAndIsKnockedOutWithoutAFault()
+    {
+        StartBossEventRun(FTUEManager.Phase.Tutorial_Gameplay | FTUEManager.Phase.Tutorial_Boss);
+        BossEggmanWeaponController weapon = BossLoader.Instance.CurrentBoss.EggmanWeaponController;
+        Scene.Set(weapon, "m_fireInterval", 1000.0f);
+        Scene.Set(weapon, "m_primedMine", weapon.transform.Find("InteractableMine").GetComponent<BossMine>());
+        Scene.Set(weapon, "m_primedLane", Runner.CurrentLane.Value);
+        System.Func<TrackObject> spawned = () => Object.FindObjectsOfType<BossMine>().Where(mine => mine.GetComponent<TrackObject>() != null).Select(mine => mine.GetComponent<TrackObject>()).FirstOrDefault();
+
+        BossLoader.Instance.CurrentBoss.EggmanBehaviour.AnimationController.TriggerFire();
+        Game.Frames(10);
+        Assert.Null(spawned());
+        Game.Until(() => spawned() != null, 30);
+        TrackObject knocked = spawned();
+        Game.Until(() => knocked.IsBanished, 600);
+
+        Assert.False(Runner.MainTrackMovementController.IsDeadState);
+        Assert.False(Game.ExceptionLogged());
+    }
+}
