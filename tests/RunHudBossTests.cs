@@ -8,12 +8,14 @@ using SonicDash;
 using SonicDash.Boss;
 using SonicDash.Events;
 using SonicDash.FTUE;
+using SonicDash.Gameplay;
 using SonicDash.Objects;
 using SonicDash.Player;
 using SonicDash.Track;
 using SonicDash.UI;
 using SonicDash.UI.Content;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class RunHudBossTests
@@ -21,6 +23,20 @@ public class RunHudBossTests
     private static Character Runner
     {
         get { return Team.Instance.CurrentCharacter; }
+    }
+
+    private static T Child<T>(Component parent, string name) where T : Component
+    {
+        return parent.GetComponentsInChildren<T>(true).First(child => child.name == name);
+    }
+
+    private static void StartFreeRun()
+    {
+        Game.Boot();
+        Game.Tap<OpenMenuPage>(page => page.OpenPage());
+        Game.Until(() => Object.FindObjectOfType<LandingPage>() != null && MenuSystem.Instance.CanLeaveCurrentPage(), 300);
+        Game.Tap<LandingPage>(page => page.StartGame());
+        Game.Until(() => GameFlow.Instance.RunInProgress, 600);
     }
 
     // The server gives its first event (Ring Rush) a boss; the player, past the given tutorials,
@@ -57,6 +73,8 @@ public class RunHudBossTests
         Assert.True(SonicDash.Cameras.CameraStateMachine.Instance.IsInState(SonicDash.Cameras.CameraStates.Following));
         Assert.True(SonicDash.Cameras.CameraController.Instance.CameraEnabled);
         Game.Until(() => OverlaySystem.Instance.IsOpen(OverlayPageIdentifier.ingame_event), 100);
+        Game.Frames(1);
+        Assert.Equal("Ring Rush", Child<Text>(GuiPageRegistry.Instance.GetGuiPageIfLoaded<OverlayPage>((int)OverlayPageIdentifier.ingame_event), "Name").text);
         Assert.False(Game.ExceptionLogged());
     }
 
@@ -78,6 +96,28 @@ public class RunHudBossTests
         Game.Until(() => knocked.IsBanished, 600);
 
         Assert.False(Runner.MainTrackMovementController.IsDeadState);
+        Assert.False(Game.ExceptionLogged());
+    }
+
+    [Fact]
+    public void TheRunHudShowsScoreRingsMultiplierDashAndTheMissionPanels()
+    {
+        StartFreeRun();
+        GameplayHud hud = GuiPageRegistry.Instance.GetGuiPageIfLoaded<GameplayHud>((int)OverlayPageIdentifier.ingameHUD);
+        OverlayPage missions = GuiPageRegistry.Instance.GetGuiPageIfLoaded<OverlayPage>((int)OverlayPageIdentifier.ingame_mission);
+        Game.Until(() => missions.GetComponentInChildren<MissionBox>() != null, 100);
+        Game.Frames(1);
+        MissionBox box = missions.GetComponentInChildren<MissionBox>();
+        Assert.NotEqual("", box.Description);
+        Assert.Equal(box.Description, Child<Text>(box, "Description").text);
+        Assert.Equal(box.ProgressFactor, Child<Image>(box, "Progress").fillAmount);
+
+        Game.Until(() => MonoSingleton<PlayerStats>.Instance.GetStat(PlayerStats.Stat.RingsCollected_Run) > 0, 600);
+        Game.Frames(1);
+        Assert.Equal(MonoSingleton<Scoring>.Instance.GetTotalScore().ToString(), Child<Text>(hud, "Score").text);
+        Assert.Equal(MonoSingleton<Scoring>.Instance.CurrentHeldRings.ToString(), Child<Text>(hud, "Rings").text);
+        Assert.Equal("x1", Child<Text>(hud, "Multiplier").text);
+        Assert.Equal(MonoSingleton<Dashing>.Instance.GetChargeProgress(), Child<Image>(hud, "DashFill").fillAmount);
         Assert.False(Game.ExceptionLogged());
     }
 }

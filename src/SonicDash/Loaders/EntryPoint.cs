@@ -540,9 +540,14 @@ namespace SonicDash.Loaders
             Wire(inbox, "m_inboxButtonCallout", AreaHChild(inbox.transform, "Callout"));
             AreaHXPProgress(menuHud.GetComponentInChildren<UI.Content.XPProgress>(true));
 
-            // The in-run HUD: the distance label, and the mission panels opened with it.
+            // The in-run HUD: the distance, score, rings, multiplier and dash labels, and the mission
+            // panels opened with it.
             UI.OverlayPage hud = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingameHUD);
             Wire(hud, "m_distanceLabel", hud.GetComponentInChildren<UI.Content.DistanceRunLabel>(true));
+            AreaHBound(hud.transform, "Score", hud, "CurrentScore", typeof(UnityEngine.UI.Text), "text");
+            AreaHBound(hud.transform, "Rings", hud, "CurrentRings", typeof(UnityEngine.UI.Text), "text");
+            AreaHBound(hud.transform, "Multiplier", hud, "BaseGlobalMultiplier", typeof(UnityEngine.UI.Text), "text");
+            AreaHBound(hud.transform, "DashFill", hud, "DashFill", typeof(UnityEngine.UI.Image), "fillAmount");
             UI.OpenOverlayPage openMissions = hud.GetComponentInChildren<UI.OpenOverlayPage>(true);
             Wire(openMissions, "m_pageToOpen", UI.OverlayPageIdentifier.ingame_mission);
             Wire(openMissions.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(openMissions.OpenPage));
@@ -557,6 +562,7 @@ namespace SonicDash.Loaders
             UI.Content.IngameEvent ingameEvent = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingame_event).GetComponentInChildren<UI.Content.IngameEvent>(true);
             UI.Content.IngameMission.MissionDetails eventPanel = AreaHMission(ingameEvent.transform, "Event", false, false);
             ingameEvent.m_singleEvent.m_event = eventPanel.m_mission;
+            AreaHBound(eventPanel.m_mission.transform, "Name", ingameEvent, "EventName", typeof(UnityEngine.UI.Text), "text");
             ingameEvent.m_singleEvent.m_startAnim = eventPanel.m_startAnim;
             ingameEvent.m_singleEvent.m_leaveAnim = eventPanel.m_leaveAnim;
             Wire(ingameEvent.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(ingameEvent.ShowEvents));
@@ -1295,6 +1301,14 @@ namespace SonicDash.Loaders
             return child;
         }
 
+        // H: a label or bar under the parent whose property follows a property of the source script.
+        private static void AreaHBound(Transform parent, string name, Component source, string property, System.Type target, string targetProperty)
+        {
+            GameObject bound = AreaHChild(parent, name, target, typeof(UI.PropertyBinding));
+            Wire(bound.GetComponent<UI.PropertyBinding>(), "m_source", AreaHReference(source, property));
+            Wire(bound.GetComponent<UI.PropertyBinding>(), "m_target", AreaHReference(bound.GetComponent(target), targetProperty));
+        }
+
         // H: a reference to a property of a UI component, as a scene sets one.
         private static UI.PropertyReference AreaHReference(Component target, string property)
         {
@@ -1348,7 +1362,7 @@ namespace SonicDash.Loaders
         }
 
         // H: an in-run panel, hidden until shown, with its animator and its in and out animations;
-        // a mission panel shows a mission of chain A or B.
+        // a mission panel shows a mission of chain A or B, its description and progress.
         private static UI.Content.IngameMission.MissionDetails AreaHMission(Transform parent, string name, bool missionBox, bool chainA)
         {
             UI.Content.IngameMission.MissionDetails panel = new UI.Content.IngameMission.MissionDetails();
@@ -1356,7 +1370,10 @@ namespace SonicDash.Loaders
             panel.m_mission.SetActive(false);
             if (missionBox)
             {
-                Wire(panel.m_mission.AddComponent<UI.Content.MissionBox>(), "m_chainA", chainA);
+                UI.Content.MissionBox box = panel.m_mission.AddComponent<UI.Content.MissionBox>();
+                Wire(box, "m_chainA", chainA);
+                AreaHBound(panel.m_mission.transform, "Description", box, "Description", typeof(UnityEngine.UI.Text), "text");
+                AreaHBound(panel.m_mission.transform, "Progress", box, "ProgressFactor", typeof(UnityEngine.UI.Image), "fillAmount");
             }
             panel.m_startAnim = new AnimationClip();
             panel.m_startAnim.name = name + "In";
