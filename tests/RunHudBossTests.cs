@@ -120,4 +120,19 @@ public class RunHudBossTests
         Assert.Equal(MonoSingleton<Dashing>.Instance.GetChargeProgress(), Child<Image>(hud, "DashFill").fillAmount);
         Assert.False(Game.ExceptionLogged());
     }
+
+    [Fact]
+    public void TheInfoBarNamesACompletedMissionThenGoes()
+    {
+        StartFreeRun();
+        SonicDash.Missions.Mission mission = MonoSingleton<SonicDash.Missions.MissionManager>.Instance.GetCurrentMission(true);
+        MonoSingleton<SonicDash.Missions.MissionManager>.Instance.Completed(mission);
+        Text name = InfoBar.Instance.GetComponentInChildren<Text>();
+
+        Assert.Equal(mission.Description, name.text);
+        Game.Frames(120);
+        Assert.True(name.gameObject.activeInHierarchy);
+        Game.Until(() => !name.gameObject.activeInHierarchy, 300);
+        Assert.False(Game.ExceptionLogged());
+    }
 }

@@ -438,7 +438,20 @@ namespace SonicDash.Loaders
 
             GameObject infoBar = new GameObject("InfoBar");
             infoBar.SetActive(false);
-            Wire(infoBar.AddComponent<UI.Content.InfoBar>(), "m_missionNameText", AreaHChild(infoBar.transform, "MissionName", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            UI.Content.InfoBar info = infoBar.AddComponent<UI.Content.InfoBar>();
+            // The bar with the mission name; its off clip ends by switching it off.
+            UI.Content.InfoBar.TransitionAnimation transition = new UI.Content.InfoBar.TransitionAnimation();
+            transition.m_object = AreaHChild(infoBar.transform, "Bar", typeof(Animator), typeof(UI.AnimatableEvent));
+            Wire(info, "m_missionNameText", AreaHChild(transition.m_object.transform, "MissionName", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            transition.m_object.GetComponent<Animator>().runtimeAnimatorController = AnimationWithEvent("InfoBarOff", 0.5f, "TriggerEvent");
+            transition.m_infoBarOffAnim = transition.m_object.GetComponent<Animator>().runtimeAnimatorController.animationClips[0];
+            transition.m_infoBarOffAnim.events[0].stringParameter = "Hidden";
+            UI.NamedUnityEvent hidden = new UI.NamedUnityEvent();
+            hidden.m_eventName = "Hidden";
+            hidden.m_event = AreaHCall(() => transition.m_object.SetActive(false));
+            Wire(transition.m_object.GetComponent<UI.AnimatableEvent>(), "m_namedEvents", new[] { hidden });
+            Wire(info, "m_animList", new[] { transition });
+            transition.m_object.SetActive(false);
             infoBar.SetActive(true);
 
             new GameObject("LeaderboardController", typeof(UI.Content.LeaderboardController));
