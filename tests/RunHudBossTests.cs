@@ -135,4 +135,34 @@ public class RunHudBossTests
         Game.Until(() => !name.gameObject.activeInHierarchy, 300);
         Assert.False(Game.ExceptionLogged());
     }
+
+    [Fact]
+    public void TheNextScoreToBeatMovesOnToTheNextFriendOncePassed()
+    {
+        Game.Boot();
+        Game.Until(() => ServerDispatch.IsOnline, 300);
+        Game.OnServer(() =>
+        {
+            foreach (long id in new long[] { 2002, 2003 })
+            {
+                Game.Server.Players.Add(new ServerPlayer { PlayerId = id, Name = id == 2002 ? "Pal" : "Chum", BestScore = id == 2002 ? 100 : 400, DeviceId = "device" + id, Token = "token" + id });
+                Game.Server.Players[0].CustomFriends.Add(id);
+            }
+        });
+        using (PlayerStateWriter writer = new PlayerStateWriter("Test"))
+        {
+            MonoSingleton<FTUEManager>.Instance.CompletePhaseImmediately(FTUEManager.Phase.FTUE_Run_With_Second_Character, writer);
+        }
+        Game.Tap<OpenMenuPage>(page => page.OpenPage());
+        Game.Until(() => Object.FindObjectOfType<LandingPage>() != null && MenuSystem.Instance.CanLeaveCurrentPage(), 300);
+        Game.Tap<LandingPage>(page => page.StartGame());
+        Game.Until(() => OverlaySystem.Instance.IsOpen(OverlayPageIdentifier.ingame_friend_score), 600);
+        NextScoreHud hud = GuiPageRegistry.Instance.GetGuiPageIfLoaded<OverlayPage>((int)OverlayPageIdentifier.ingame_friend_score).GetComponentInChildren<NextScoreHud>();
+        Game.Until(() => Child<Text>(hud, "Name").text == "Pal", 100);
+
+        Game.Until(() => Child<Text>(hud, "Name").text == "Chum", 1200);
+        Game.Frames(1);
+        Assert.Equal((400 - MonoSingleton<Scoring>.Instance.GetTotalScore()).ToString(), Child<Text>(hud, "Difference").text);
+        Assert.False(Game.ExceptionLogged());
+    }
 }
