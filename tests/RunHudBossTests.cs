@@ -165,4 +165,36 @@ public class RunHudBossTests
         Assert.Equal((400 - MonoSingleton<Scoring>.Instance.GetTotalScore()).ToString(), Child<Text>(hud, "Difference").text);
         Assert.False(Game.ExceptionLogged());
     }
+
+    // Error paths: a boss on a run without an event (the developer's switch) shows no event panel;
+    // a boss run ending with a mine out unloads the boss, and the mine leaves without it.
+    [Fact]
+    public void ABossWithoutAnEventShowsNoEventPanelAndItsMinesOutliveItWithoutAFault()
+    {
+        Game.Boot();
+        MonoSingleton<FTUEManager>.Instance.CompletePhase(FTUEManager.Phase.Tutorial_Gameplay | FTUEManager.Phase.Tutorial_Boss, true);
+        EditorLoader editor = new GameObject("EditorLoader").AddComponent<EditorLoader>();
+        editor.m_forceBoss = true;
+        Game.Tap<OpenMenuPage>(page => page.OpenPage());
+        Game.Until(() => Object.FindObjectOfType<LandingPage>() != null && MenuSystem.Instance.CanLeaveCurrentPage(), 300);
+        Game.Tap<LandingPage>(page => page.StartGame());
+        Game.Until(() => GameFlow.Instance.RunInProgress, 600);
+        Game.Frames(30);
+        Assert.True(SonicDash.Cameras.CameraStateMachine.Instance.IsInState(SonicDash.Cameras.CameraStates.Following));
+        Assert.False(OverlaySystem.Instance.IsOpen(OverlayPageIdentifier.ingame_event));
+
+        Game.Until(() => Object.FindObjectsOfType<BossMine>().Any(mine => mine.GetComponent<TrackObject>() != null), 300);
+        BossMine spawned = Object.FindObjectsOfType<BossMine>().First(mine => mine.GetComponent<TrackObject>() != null);
+        Runner.MainTrackMovementController.Die(true);
+        Game.Until(() => MenuSystem.Instance.CurrentPageID == (int)MenuPageIdentifier.results, 300);
+        Assert.False(BossLoader.Instance.IsBossLoaded());
+
+        // The next run's track takes the old mine away.
+        editor.m_forceBoss = false;
+        Object.FindObjectsOfType<OpenMenuPage>().First(button => button.name == "landing").OpenPage();
+        Game.Until(() => Object.FindObjectOfType<LandingPage>() != null && MenuSystem.Instance.CanLeaveCurrentPage(), 300);
+        Game.Tap<LandingPage>(page => page.StartGame());
+        Game.Until(() => !spawned.gameObject.activeInHierarchy, 600);
+        Assert.False(Game.ExceptionLogged());
+    }
 }
