@@ -440,7 +440,20 @@ namespace SonicDash.Loaders
 
             GameObject infoBar = new GameObject("InfoBar");
             infoBar.SetActive(false);
-            Wire(infoBar.AddComponent<UI.Content.InfoBar>(), "m_missionNameText", AreaHChild(infoBar.transform, "MissionName", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            UI.Content.InfoBar info = infoBar.AddComponent<UI.Content.InfoBar>();
+            // The bar with the mission name; its off clip ends by switching it off.
+            UI.Content.InfoBar.TransitionAnimation transition = new UI.Content.InfoBar.TransitionAnimation();
+            transition.m_object = AreaHChild(infoBar.transform, "Bar", typeof(Animator), typeof(UI.AnimatableEvent));
+            Wire(info, "m_missionNameText", AreaHChild(transition.m_object.transform, "MissionName", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            transition.m_object.GetComponent<Animator>().runtimeAnimatorController = AnimationWithEvent("InfoBarOff", 0.5f, "TriggerEvent");
+            transition.m_infoBarOffAnim = transition.m_object.GetComponent<Animator>().runtimeAnimatorController.animationClips[0];
+            transition.m_infoBarOffAnim.events[0].stringParameter = "Hidden";
+            UI.NamedUnityEvent hidden = new UI.NamedUnityEvent();
+            hidden.m_eventName = "Hidden";
+            hidden.m_event = AreaHCall(() => transition.m_object.SetActive(false));
+            Wire(transition.m_object.GetComponent<UI.AnimatableEvent>(), "m_namedEvents", new[] { hidden });
+            Wire(info, "m_animList", new[] { transition });
+            transition.m_object.SetActive(false);
             infoBar.SetActive(true);
 
             new GameObject("LeaderboardController", typeof(UI.Content.LeaderboardController));
@@ -604,9 +617,14 @@ namespace SonicDash.Loaders
             Wire(inbox, "m_inboxButtonCallout", callout);
             AreaHXPProgress(menuHud.GetComponentInChildren<UI.Content.XPProgress>(true));
 
-            // The in-run HUD: the distance label, and the mission panels opened with it.
+            // The in-run HUD: the distance, score, rings, multiplier and dash labels, and the mission
+            // panels opened with it.
             UI.OverlayPage hud = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingameHUD);
             Wire(hud, "m_distanceLabel", hud.GetComponentInChildren<UI.Content.DistanceRunLabel>(true));
+            AreaHBound(hud.transform, "Score", hud, "CurrentScore", typeof(UnityEngine.UI.Text), "text");
+            AreaHBound(hud.transform, "Rings", hud, "CurrentRings", typeof(UnityEngine.UI.Text), "text");
+            AreaHBound(hud.transform, "Multiplier", hud, "BaseGlobalMultiplier", typeof(UnityEngine.UI.Text), "text");
+            AreaHBound(hud.transform, "DashFill", hud, "DashFill", typeof(UnityEngine.UI.Image), "fillAmount");
             // The distance is slanted and, where the device is up to it, drop-shadowed.
             GameObject distanceLabel = hud.GetComponentInChildren<UI.Content.DistanceRunLabel>(true).gameObject;
             Wire(distanceLabel.AddComponent<Lorsalio.UI.Shear>(), "m_horizontal", 0.2f);
@@ -635,6 +653,7 @@ namespace SonicDash.Loaders
             UI.Content.IngameEvent ingameEvent = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingame_event).GetComponentInChildren<UI.Content.IngameEvent>(true);
             UI.Content.IngameMission.MissionDetails eventPanel = AreaHMission(ingameEvent.transform, "Event", false, false);
             ingameEvent.m_singleEvent.m_event = eventPanel.m_mission;
+            AreaHBound(eventPanel.m_mission.transform, "Name", ingameEvent, "EventName", typeof(UnityEngine.UI.Text), "text");
             ingameEvent.m_singleEvent.m_startAnim = eventPanel.m_startAnim;
             ingameEvent.m_singleEvent.m_leaveAnim = eventPanel.m_leaveAnim;
             Wire(ingameEvent.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(ingameEvent.ShowEvents));
@@ -1009,8 +1028,18 @@ namespace SonicDash.Loaders
             Wire(weapon, "m_permanentMine", AreaDBossMine(boss.transform, "PermanentMine", Objects.BossMine.MineType.Permanent));
             Wire(weapon, "m_interactableMine", AreaDBossMine(boss.transform, "InteractableMine", Objects.BossMine.MineType.Interactable));
             bossObject.AddComponent<Boss.BossMovementController>();
-            bossObject.AddComponent<Boss.BossEggmanEffectsController>();
-            Wire(bossObject.AddComponent<Boss.BossEggmanAnimationController>(), "m_animator", bossObject.AddComponent<Animator>());
+            Wire(bossObject.AddComponent<Boss.BossEggmanEffectsController>(), "m_animationDriveSFXSource", bossObject.AddComponent<AudioSource>());
+            Animator animator = bossObject.AddComponent<Animator>();
+            Wire(bossObject.AddComponent<Boss.BossEggmanAnimationController>(), "m_animator", animator);
+            // The firing state: its sound as it starts, its mine on the track as it ends.
+            AnimationClip fire = new AnimationClip();
+            fire.name = "OnFire";
+            fire.length = 0.5f;
+            SMBPlayBossAudio fireSound = ScriptableObject.CreateInstance<SMBPlayBossAudio>();
+            Wire(fireSound, "m_playOnEnterAudioClip", new AudioClip());
+            animator.runtimeAnimatorController = new RuntimeAnimatorController();
+            animator.runtimeAnimatorController.animationClips = new[] { fire };
+            animator.runtimeAnimatorController.stateBehaviours[fire.name] = new StateMachineBehaviour[] { ScriptableObject.CreateInstance<SMBMineFiring>(), fireSound };
             Wire(bossObject.AddComponent<Track.TrackGeneratorTemplates>(), "m_group", Templates.TemplateGroups.Group.Boss);
             AreaDSpeed(bossObject, 1, 18.0f, 0.0f, 60.0f);
             return boss;
@@ -1513,6 +1542,14 @@ namespace SonicDash.Loaders
             return child;
         }
 
+        // H: a label or bar under the parent whose property follows a property of the source script.
+        private static void AreaHBound(Transform parent, string name, Component source, string property, System.Type target, string targetProperty)
+        {
+            GameObject bound = AreaHChild(parent, name, target, typeof(UI.PropertyBinding));
+            Wire(bound.GetComponent<UI.PropertyBinding>(), "m_source", AreaHReference(source, property));
+            Wire(bound.GetComponent<UI.PropertyBinding>(), "m_target", AreaHReference(bound.GetComponent(target), targetProperty));
+        }
+
         // H: a reference to a property of a UI component, as a scene sets one.
         private static UI.PropertyReference AreaHReference(Component target, string property)
         {
@@ -1619,7 +1656,7 @@ namespace SonicDash.Loaders
         }
 
         // H: an in-run panel, hidden until shown, with its animator and its in and out animations;
-        // a mission panel shows a mission of chain A or B.
+        // a mission panel shows a mission of chain A or B, its description and progress.
         private static UI.Content.IngameMission.MissionDetails AreaHMission(Transform parent, string name, bool missionBox, bool chainA)
         {
             UI.Content.IngameMission.MissionDetails panel = new UI.Content.IngameMission.MissionDetails();
@@ -1627,7 +1664,10 @@ namespace SonicDash.Loaders
             panel.m_mission.SetActive(false);
             if (missionBox)
             {
-                Wire(panel.m_mission.AddComponent<UI.Content.MissionBox>(), "m_chainA", chainA);
+                UI.Content.MissionBox box = panel.m_mission.AddComponent<UI.Content.MissionBox>();
+                Wire(box, "m_chainA", chainA);
+                AreaHBound(panel.m_mission.transform, "Description", box, "Description", typeof(UnityEngine.UI.Text), "text");
+                AreaHBound(panel.m_mission.transform, "Progress", box, "ProgressFactor", typeof(UnityEngine.UI.Image), "fillAmount");
             }
             panel.m_startAnim = new AnimationClip();
             panel.m_startAnim.name = name + "In";
