@@ -319,13 +319,7 @@ namespace SonicDash.UI
                     // One store item per product: its price (with the gold or red star ring icon) and a buy button.
                     foreach (string productId in new[] { "RedStarRingPack", "Ticket" })
                     {
-                        Component price = AddLabel(page, productId, LanguageStringIdentifier.None);
-                        ProductPriceHelper priceHelper = price.gameObject.AddComponent<ProductPriceHelper>();
-                        SetField(priceHelper, "m_productID", productId);
-                        SetField(priceHelper, "m_priceLable", price);
-                        SetField(priceHelper, "m_goldRingIcon", AddChild(price.gameObject, "GoldRingIcon", typeof(Image)).gameObject);
-                        SetField(priceHelper, "m_redStarRingIcon", AddChild(price.gameObject, "RedStarRingIcon", typeof(Image)).gameObject);
-                        SetField(price.gameObject.AddComponent<ProductPurchaseHelper>(), "m_productID", productId);
+                        AddStoreItem(page, productId, true);
                     }
                 } },
             { (int)DialogPageIdentifier.tickets, page =>
