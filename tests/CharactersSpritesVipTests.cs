@@ -62,7 +62,8 @@ public class CharactersSpritesVipTests
         Assert.Equal("10", Label(InfoDialog, "PurchaseCharacterCost"));
         Assert.Equal("+0%", Label(InfoDialog.transform.Find("Levels/Content/Level1"), "ScoreBonusValue"));
         Assert.Equal("250", Label(InfoDialog.transform.Find("Levels/Content/Level2"), "XPBonusValue"));
-        Assert.Equal("50", Label(InfoDialog.transform.Find("Levels/Content/Level6"), "XPBonusValue"));
+        // Only the rows in view are drawn.
+        Assert.Equal(new[] { true, true, false }, Enumerable.Range(1, 3).Select(level => InfoDialog.transform.Find("Levels/Content/Level" + level + "/Labels").gameObject.activeSelf));
 
         Game.Tap<CharacterSelectedInfoDisplay>(display => display.PurchaseCharacter());
         Game.Tap<CharacterSelectPage>(page => page.PutInTeam());

@@ -67,7 +67,7 @@ public class EventsTutorialTests
     }
 
     [Fact]
-    public void ClosingTheInboxAfterTheFirstMissionMovesTheTutorialOnToTheCharacterPurchase()
+    public void CollectingTheFirstMissionsPrizeMovesTheTutorialOnToTheCharacterPurchase()
     {
         BootToLanding();
         GameObject hint = PageChild(MenuPageIdentifier.landing, "FTUE_Inbox_First_PrizeHint/Arrow");
@@ -82,8 +82,8 @@ public class EventsTutorialTests
 
         OpenMenu(MenuPageIdentifier.inbox);
         Assert.True(Ftue.IsPhaseActive(FTUEManager.Phase.FTUE_Inbox_First_Prize));
+        Game.Tap<InboxList>(list => list.CollectAll());
         OpenMenu(MenuPageIdentifier.landing);
-        Game.Frames(2);
         Assert.True(Ftue.IsPhaseComplete(FTUEManager.Phase.FTUE_Inbox_First_Prize));
         Assert.True(Ftue.IsPhaseActive(FTUEManager.Phase.FTUE_Character_Purchase));
         Assert.False(hint.activeSelf);

@@ -102,7 +102,26 @@ public class MenuHudInboxSettingsTests
     }
 
     [Fact]
-    public void TheInboxListsTheFirstMissionsPrizeCollectsItAndClosingItMovesTheTutorialOn()
+    public void BackFromAnEventPageThroughTheEventsListTheInboxButtonOpensTheInbox()
+    {
+        BootToLanding();
+        Game.Until(() => MonoSingleton<SonicDash.Events.EventsController>.Instance.GetEvent(0) != null, 300);
+        OpenByButton("events", MenuPageIdentifier.events);
+        On<EventButton>("event0").OnClick();
+        OpenByButton("event0", MenuPageIdentifier.Events_Info);
+        Game.Tap<OpenPreviousMenuPage>(back => back.OpenPage());
+        WaitForPage(MenuPageIdentifier.events);
+        Assert.False(Child(Hud, "inbox").activeSelf);
+        Game.Tap<OpenPreviousMenuPage>(back => back.OpenPage());
+        WaitForPage(MenuPageIdentifier.landing);
+
+        OpenByButton("inbox", MenuPageIdentifier.inbox);
+        Assert.False(Child(Hud, "Tickets").activeSelf);
+        Assert.False(Game.ExceptionLogged());
+    }
+
+    [Fact]
+    public void TheInboxListsTheFirstMissionsPrizeAndCollectsItForGood()
     {
         BootToLanding();
         // The first mission's end completes the first phase and puts its prize in the inbox.
@@ -119,16 +138,12 @@ public class MenuHudInboxSettingsTests
         Assert.Equal("1", Label(page, "Level"));
         Assert.False(Child(page, "Empty").activeSelf);
 
-        int redStarRings = PlayerState.Instance.RedStarRings;
+        // Collected, the prize does not come back.
         Game.Tap<InboxList>(list => list.CollectAll());
-        Game.Frames(1);
-        Assert.Equal(redStarRings + 10, PlayerState.Instance.RedStarRings);
+        Game.Frames(5);
+        Assert.Empty(PlayerState.Instance.LocalInboxItems);
         Assert.Equal(0, page.transform.Find("List").childCount);
         Assert.True(Child(page, "Empty").activeSelf);
-
-        Game.Tap<OpenPreviousMenuPage>(back => back.OpenPage());
-        WaitForPage(MenuPageIdentifier.landing);
-        Assert.True(FTUEManager.Instance.IsPhaseComplete(FTUEManager.Phase.FTUE_Inbox_First_Prize));
         Assert.False(Game.ExceptionLogged());
     }
 

@@ -60,6 +60,8 @@ public class WidgetsGatingDebugTests
 
         // Rows a hundred high stack down from the top of a view five hundred high; the sixth touches its edge.
         Assert.Equal(Enumerable.Range(0, 10).Select(i => i < 6), rows.Select(row => row.GetComponent<Image>().enabled));
+        // At rest the list is not pulled down.
+        Assert.Equal(0.0f, LeaderboardsMenu.Instance.m_leaderboardUIController.GetComponentInChildren<PullDownRefresh>().ProgressScrolledForRefresh);
         Assert.False(Game.ExceptionLogged());
     }
 

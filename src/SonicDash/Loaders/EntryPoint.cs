@@ -526,13 +526,15 @@ namespace SonicDash.Loaders
             {
                 UI.Content.CharacterSelectedInfoAbilityLevel row = AreaHChild(levelRows, "Level" + (level + 1), typeof(UI.Content.CharacterSelectedInfoAbilityLevel)).GetComponent<UI.Content.CharacterSelectedInfoAbilityLevel>();
                 Wire(row, "m_level", level);
+                Transform labels = AreaHChild(row.transform, "Labels").transform;
                 foreach (string property in new[] { "Level", "ScoreBonusValue", "XPBonusValue" })
                 {
-                    AreaHBoundLabel(row.transform, property, row);
+                    AreaHBoundLabel(labels, property, row);
                 }
             }
+            levelRows.GetComponent<UnityEngine.UI.VerticalLayoutGroup>().SetLayoutVertical();
             AreaHChild(infoDialog.transform, "PutInTeam", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => UI.Content.CharacterSelectPage.Instance.PutInTeam());
-            // The levels' rows, each switched off while out of view.
+            // The levels' rows, laid out as a scene keeps them, each row's labels switched off while out of view.
             UnityEngine.UI.ScrollRect levelsScroll = infoDialog.transform.Find("Levels").GetComponent<UnityEngine.UI.ScrollRect>();
             levelsScroll.content = (RectTransform)levelRows;
             levelsScroll.gameObject.AddComponent<ScrollRectOptimiser>();
@@ -1468,7 +1470,6 @@ namespace SonicDash.Loaders
             messageB.SetActive(false);
             Wire(jump.AddComponent<FTUE.FTUETutorialMessageCycler>(), "m_mesageElements", new[] { AreaHChild(jump.transform, "MessageA"), messageB });
 
-            AreaFOnClose(pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.inbox).gameObject, AreaFSequence(holder, FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize).Complete);
             FTUE.FTUESequenceStep purchase = AreaFSequence(holder, FTUE.FTUEManager.Phase.FTUE_Character_Purchase);
             int sonic = 1 << Constants.CharacterDefines.GetCharacterID(Constants.CharacterDefines.Type.Sonic);
             AreaFOnClose(pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.characterselect).gameObject, () =>
@@ -1705,7 +1706,7 @@ namespace SonicDash.Loaders
             // A viewport five rows high with the list hanging from its top; the rows out of view are not drawn.
             ((RectTransform)scroll.transform).sizeDelta = new Vector2(600.0f, 500.0f);
             ((RectTransform)list.transform).pivot = new Vector2(0.5f, 1.0f);
-            list.transform.localPosition = new Vector3(0.0f, 250.0f, 0.0f);
+            ((RectTransform)list.transform).anchorMin = ((RectTransform)list.transform).anchorMax = new Vector2(0.5f, 1.0f);
             Wire(controller, "m_optimiser", scroll.gameObject.AddComponent<ScrollRectRendererOptimiser>());
             // The player's row and the three row prefabs just made.
             foreach (Transform row in new[] { scroll.transform.Find("PlayerEntry"), prefabs.GetChild(prefabs.childCount - 3), prefabs.GetChild(prefabs.childCount - 2), prefabs.GetChild(prefabs.childCount - 1) })

@@ -1,6 +1,7 @@
 /*
  * Engine stand-in: a UI transform. The layout values are kept as set; the anchored position is the
- * local position's x and y.
+ * local position's x and y measured from the anchor point in the parent's rect, and stays as it is
+ * when the anchors change.
  */
 namespace UnityEngine
 {
@@ -8,13 +9,37 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100.0f, 100.0f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        private Vector2 m_anchorMin = new Vector2(0.5f, 0.5f);
+        private Vector2 m_anchorMax = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchorMin
+        {
+            get { return m_anchorMin; }
+            set { Vector2 position = anchoredPosition; m_anchorMin = value; anchoredPosition = position; }
+        }
+
+        public Vector2 anchorMax
+        {
+            get { return m_anchorMax; }
+            set { Vector2 position = anchoredPosition; m_anchorMax = value; anchoredPosition = position; }
+        }
 
         public Vector2 anchoredPosition
         {
-            get { return new Vector2(localPosition.x, localPosition.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+            get { Vector2 anchor = AnchorPoint(); return new Vector2(localPosition.x - anchor.x, localPosition.y - anchor.y); }
+            set { Vector2 anchor = AnchorPoint(); localPosition = new Vector3(anchor.x + value.x, anchor.y + value.y, localPosition.z); }
+        }
+
+        /// <summary>The point of the parent's rect that the anchors and the pivot name; the centre by default.</summary>
+        private Vector2 AnchorPoint()
+        {
+            RectTransform parentRect = parent as RectTransform;
+            if (parentRect == null)
+            {
+                return Vector2.zero;
+            }
+            Rect r = parentRect.rect;
+            return new Vector2(r.x + r.width * Mathf.Lerp(m_anchorMin.x, m_anchorMax.x, pivot.x), r.y + r.height * Mathf.Lerp(m_anchorMin.y, m_anchorMax.y, pivot.y));
         }
 
         public Rect rect
@@ -64,8 +89,8 @@ namespace UnityEngine
             {
                 sizeDelta = rectOther.sizeDelta;
                 pivot = rectOther.pivot;
-                anchorMin = rectOther.anchorMin;
-                anchorMax = rectOther.anchorMax;
+                m_anchorMin = rectOther.anchorMin;
+                m_anchorMax = rectOther.anchorMax;
             }
         }
     }

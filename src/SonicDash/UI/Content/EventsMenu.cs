@@ -1,7 +1,7 @@
 /*
  * The events page: the list of events the player can see, one event button per event. Refresh
  * reads the list again (after new event definitions or banners arrive); the buttons beyond the
- * list are hidden.
+ * list are hidden. Leaving it for any page but an event's brings back the menu HUD's inbox button.
  */
 using System.Collections.Generic;
 using SonicDash.Events;
@@ -23,6 +23,19 @@ namespace SonicDash.UI.Content
         {
             base.Show(parameters);
             Refresh();
+        }
+
+        // Leaving the list for any page but an event's gives the menu HUD its inbox button back, as
+        // EventInfo.Hide does, since an event's page swaps it for the tickets.
+        public override void Hide()
+        {
+            base.Hide();
+            OverlayPage overlay = GuiPageRegistry.Instance.GetGuiPageIfLoaded<OverlayPage>((int)OverlayPageIdentifier.event_nav);
+            MenuHud hud = overlay != null ? overlay.GetComponent<MenuHud>() : null;
+            if (hud != null && MenuSystem.Instance.NextPageID != (int)MenuPageIdentifier.Events_Info)
+            {
+                hud.ShowInbox();
+            }
         }
 
         public void Refresh()

@@ -1,7 +1,7 @@
 /*
  * The inbox page's list: as the page comes up it shows one row per waiting item (title,
  * description and prize icons), or the empty label, and the player's level and multiplier on the
- * level-up panel. Collecting gives every item's prize and empties the list.
+ * level-up panel. Collecting gives every item's prize, empties the list and ends the first-prize tutorial.
  */
 using System.Collections.Generic;
 using Lorsalio.Localisation;
@@ -65,6 +65,8 @@ namespace SonicDash.UI.Content
         public void CollectAll()
         {
             MonoSingleton<InboxManager>.Instance.ClaimAllItems();
+            // The first prize collected, its tutorial phase is done.
+            FTUE.FTUEManager.Instance.CompletePhase(FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize);
             Refresh();
         }
     }
