@@ -169,6 +169,8 @@ public class WidgetsGatingDebugTests
     public void ThePlayersOwnRowReadsAsTheirScoreUntilTheyHaveAName()
     {
         PagesTests.BootToLanding();
+        // Logged in: the server has told the player's name ("-", none yet).
+        Game.Until(() => ServerDispatch.CustomName != null, 300);
         LeaderboardUIEntry player = OpenLeaderboard(4).Single(row => row.EntryType == SonicDash.Events.EventLeaderboardScore.LeaderboardEntryType.Player);
         Assert.Equal(HLLanguage.Strings.GetString(LanguageStringIdentifier.LABEL_YOUR_SCORE), player.UserName);
     }
