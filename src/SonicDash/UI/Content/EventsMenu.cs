@@ -30,8 +30,7 @@ namespace SonicDash.UI.Content
         public override void Hide()
         {
             base.Hide();
-            OverlayPage overlay = GuiPageRegistry.Instance.GetGuiPageIfLoaded<OverlayPage>((int)OverlayPageIdentifier.event_nav);
-            MenuHud hud = overlay != null ? overlay.GetComponent<MenuHud>() : null;
+            MenuHud hud = GuiPageRegistry.Instance.GetGuiPageIfLoaded<MenuHud>((int)OverlayPageIdentifier.event_nav);
             if (hud != null && MenuSystem.Instance.NextPageID != (int)MenuPageIdentifier.Events_Info)
             {
                 hud.ShowInbox();
