@@ -33,7 +33,7 @@ namespace Lorsalio.UI
 		
 		public void ModifyVertices (List<UIVertex> verts)
 		{
-			if (graphic == null || Mathf.Abs(m_angle) < 1f)
+			if (graphic == null || (m_mode != Mode.ForceRadius && Mathf.Abs(m_angle) < 1f))
 				return;
 
 			// Determine width
@@ -70,7 +70,7 @@ namespace Lorsalio.UI
 			{ 
 				UIVertex traverse = verts[i];
 				
-				float distance = (traverse.position.x - pivot.x);
+				float distance = (traverse.position.x - (minWidth + pivot.x * trueWidth));
 				float inner_angle = angle * (distance/trueWidth);
 				float y2 = radius + traverse.position.y;
 				
