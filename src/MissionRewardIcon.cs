@@ -45,6 +45,10 @@ public class MissionRewardIcon : MonoBehaviour {
 		if (m_NextMission)
 			currentMission = MissionManager.Instance.GetNextMission(m_IsChainA);
 
+		m_prizeImage = null;
+		if (m_boxTag != null)
+			m_boxTag.SetActive(false);
+
 		if (currentMission != null)
 		{
 			Reward prize = currentMission.GetComponent<Reward>();
