@@ -53,8 +53,8 @@ public class PullDownRefresh : MonoBehaviour, IDragHandler, IEndDragHandler
             if (m_target != null && ProgressScrolledForRefresh >= 1f)
             {
                 m_timer += Time.deltaTime;
-                // OnDrag restarts the timer on every drag event, so time builds up only over
-                // frames spent past the full distance with no drag event.
+                // OnDrag restarts the timer when a drag begins, so time builds up over
+                // frames spent past the full distance during the current drag.
                 if (m_timer > m_refreshTime)
                 {
                     EnoughScrolledForRefresh = true;
@@ -72,8 +72,9 @@ public class PullDownRefresh : MonoBehaviour, IDragHandler, IEndDragHandler
 
     public void OnDrag(PointerEventData data)
     {
+        if (!m_dragging)
+            m_timer = 0.0f;
         m_dragging = true;
-        m_timer = 0.0f;
     }
 
     public void OnEndDrag(PointerEventData eventData)

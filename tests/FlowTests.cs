@@ -416,5 +416,14 @@ public class FlowTests
         pull.OnEndDrag(null);
         Assert.Equal(1, refreshes);
         Assert.False(pull.EnoughScrolledForRefresh);
+
+        // A finger held past the full distance still moves a little: a drag event every frame.
+        for (int frame = 0; frame < 8; ++frame)
+        {
+            pull.OnDrag(null);
+            Game.Frames(1);
+        }
+        pull.OnEndDrag(null);
+        Assert.Equal(2, refreshes);
     }
 }
