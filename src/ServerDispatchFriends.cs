@@ -247,7 +247,7 @@ public class ServerDispatchFriends
 			return user;
 		}
 		
-		if(socialID == SLPluginSocial.Me.id)
+		if(SLPluginSocial.Me != null && socialID == SLPluginSocial.Me.id)
 		{
 			return SLPluginSocial.Me;
 		}
