@@ -94,7 +94,7 @@ namespace SonicDash.Cameras {
 		public bool isCameraTransitioning(){
 			if(m_cameraTransition)
 				return m_cameraTransition.TransitionInProgress;
-			return true;
+			return false;
 		}
 
 		private void Event_ResetToOrigin(Matrix4x4 resetTransform) {
