@@ -42,6 +42,13 @@ namespace SonicDash.Cameras
 			m_rotationalLerpOffset = Quaternion.Inverse(newProxy.transform.rotation) * camera.transform.rotation;
 			m_rotationalLerpProgress = 0;
 
+			if (m_transitionData.m_rotationPivot != null)
+			{
+				Vector3 fromPivotDirection = camera.transform.position - m_transitionData.m_rotationPivot.transform.position;
+				m_initialPivotDistance = fromPivotDirection.magnitude;
+				m_initialPivotRotation = Quaternion.LookRotation(fromPivotDirection);
+			}
+
 
 			//Calculate data for FOV transition
 			if (CameraController.Instance.MainCamera != null)
