@@ -40,7 +40,7 @@ namespace SonicDash.DebugMenu
 			HLEventDispatch.RegisterInterest("OnSocialLoginSuccess", this);
 		}
 
-        protected void OnDisable()
+        protected void OnDestroy()
         {
             HLEventDispatch.UnregisterAllInterests(this);
         }
