@@ -16,6 +16,7 @@ namespace SonicDash.DebugToggle
 		//-------------------------------------------------------------------------
 		private void Awake()
 		{
+			m_enableOnActivate = gameObject.activeSelf;
 			gameObject.SetActive(false);
 		}
 
