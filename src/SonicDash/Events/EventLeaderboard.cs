@@ -39,7 +39,7 @@ namespace SonicDash.Events
                     }
                     else
                     {
-                        existingEntry.Score = System.Math.Max(existingEntry.Score, (int)serverEntry.Score);
+                        existingEntry.Score = System.Math.Max(existingEntry.Score, serverEntry.Score);
                     }
 
                 }
@@ -70,7 +70,7 @@ namespace SonicDash.Events
                     }
                     else
                     {
-                        existingEntry.Score = System.Math.Max(existingEntry.Score, (int)serverEntry.Score);
+                        existingEntry.Score = System.Math.Max(existingEntry.Score, serverEntry.Score);
                     }
                 }
             }
