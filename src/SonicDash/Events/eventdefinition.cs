@@ -682,7 +682,7 @@ namespace SonicDash.Events
                                         }
                                         string baseString = HLLanguage.Strings.GetString(textId);
                                         TimeSpan timeUtilFinished = m_expiry - notificationDate;
-                                        int hoursToGo = timeUtilFinished.Hours;
+                                        int hoursToGo = (int)timeUtilFinished.TotalHours;
                                         if(hoursToGo <= 0){
                                             hoursToGo = 1;
                                         }
