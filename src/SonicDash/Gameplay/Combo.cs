@@ -234,10 +234,10 @@ namespace SonicDash.Gameplay
 
 		private void Event_ResetRunning()
 		{
-			// Clears the run's maximum, unpauses the timer and tells listeners the combo ended.
+			// Clears the run's maximum and the combo, unpauses the timer and tells listeners the combo ended.
 			m_maxComboAmountThisRun = 0;
 			m_timerIsPaused = false;
-			OnComboEnd();
+			BreakCombo();
 		}
 
 		private void Event_StartBankRings()
