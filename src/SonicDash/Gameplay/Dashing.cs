@@ -492,15 +492,15 @@ namespace SonicDash.Gameplay
 		{
 			if(IsDashing)
 			{
-				// The exit animation plays on the outgoing character; only a paused dash replays
-				// the entry animation on the one selected next.
+				// The exit animation plays on the outgoing character; a dash still in progress
+				// replays the entry animation on the one selected next.
 				Team.Instance.CurrentCharacter.AnimationController.TriggerExitDashing();
 			}
 		}
 
 		void Event_TeamSwapCharacterSelected()
 		{
-			if(m_dashPausedAt > 0.0f)
+			if(IsDashing)
 			{
 				Team.Instance.CurrentCharacter.AnimationController.TriggerEnterDashing();
 			}
