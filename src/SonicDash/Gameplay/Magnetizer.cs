@@ -49,15 +49,17 @@ namespace SonicDash.Gameplay
 		MagneticObject m_magnetizerMagneticObjects;
 
 		/// <summary>
-		/// Looks up the setup for the team's current character and falls back to 1 second when none
+		/// Looks up the setup for the given character and falls back to 1 second when none
 		/// matches.
 		/// </summary>
 		public float GetAttractionTime(CharacterDefines.Type characterType)
 		{
-			int id = -1;
-			if(GetCurrentCharacterSetupID(ref id))
+			for(int id = 0; id < m_characterSetups.Length; ++id)
 			{
-				return m_characterSetups[id].m_atractionTimeToReachCharacter;
+				if(m_characterSetups[id].m_character == characterType)
+				{
+					return m_characterSetups[id].m_atractionTimeToReachCharacter;
+				}
 			}
 			// default value:
 			return 1.0f;
