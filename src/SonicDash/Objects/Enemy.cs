@@ -228,7 +228,7 @@ namespace SonicDash.Objects
                 }
 
                 //Skip if this is not in the lane we are searching
-                if (s_enemyList[i].m_trackObject.m_laneValid)
+                if (!s_enemyList[i].m_trackObject.m_laneValid)
                 {
                     continue;
                 }
@@ -303,6 +303,8 @@ namespace SonicDash.Objects
                         MonoSingleton<Team>.Instance.CurrentCharacter.AnimationController.PassedMotoBug();
                     }
                 }
+
+                m_previousMovableWasMovingAwayFromCharater = m_movable.IsMovingAwayFromCharacter;
             }
 
             if (m_eAttack != null)
