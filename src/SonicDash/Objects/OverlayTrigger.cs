@@ -83,12 +83,18 @@ namespace SonicDash.Objects
             var sourceFTUEEvent = source.gameObject.GetComponent<FTUEActionTelemetryEvent>();
             if(sourceFTUEEvent != null)
             {
-                trigger.m_ftueEvent = trigger.gameObject.AddComponent<FTUEActionTelemetryEvent>();
+                if (trigger.m_ftueEvent == null)
+                    trigger.m_ftueEvent = trigger.gameObject.AddComponent<FTUEActionTelemetryEvent>();
                 trigger.m_ftueEvent.StepName = sourceFTUEEvent.StepName;
                 trigger.m_ftueEvent.StepID = sourceFTUEEvent.StepID;
                 trigger.m_ftueEvent.EventPriority = sourceFTUEEvent.EventPriority;
                 trigger.m_ftueEvent.RequiresFTUEToBeActive = sourceFTUEEvent.RequiresFTUEToBeActive;
                 trigger.m_ftueEvent.PhaseToSendOn = sourceFTUEEvent.PhaseToSendOn;
+            }
+            else if (trigger.m_ftueEvent != null)
+            {
+                Destroy(trigger.m_ftueEvent);
+                trigger.m_ftueEvent = null;
             }
             
             return trigger;
