@@ -225,7 +225,10 @@ namespace SonicDash.Player.Components
             }
 
             var swapStartLane = MonoSingleton<Team>.Instance.getStartLane(m_character.GetCharacterType());
-            m_character.MainTrackMovementController.Enabled = TrackPiece.Lane.Middle == swapStartLane;
+            if (m_character.MainTrackMovementController != null)
+            {
+                m_character.MainTrackMovementController.Enabled = TrackPiece.Lane.Middle == swapStartLane;
+            }
         }
 
         
