@@ -246,6 +246,7 @@ namespace SonicDash.Player.Components
 			m_abilityShortDescription = CharacterDefines.GetLocalisedSignatureAbility(character, true);
 			m_abilityLongDescription = CharacterDefines.GetLocalisedSignatureAbility(character, false, true);
 
+			m_scoreBonusDescription = CharacterDefines.GetLocalisedScoreBonusDescription(character, false);
 			m_scoreBonusShortDescription = CharacterDefines.GetLocalisedScoreBonusDescription(character, true);
 			m_scoreBonusLongDescription = CharacterDefines.GetLocalisedScoreBonusDescription(character, false, true);
 			m_scoreMultiplierType = CharacterDefines.GetLocalisedScoreMultiplierType(character);
