@@ -39,7 +39,7 @@ namespace SonicDash.Splines
 		/// </summary>
 		public static void Add(GameObject poolObject, Spline spline, AnimationCurve curve)
 		{
-			if (Pool.s_splinePool == null)
+			if (Pool.s_splinePool == null || Pool.s_poolObject == null)
 			{
 				Pool.InitialisePool();
 			}
