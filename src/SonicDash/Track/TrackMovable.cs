@@ -114,6 +114,11 @@ namespace SonicDash.Track
                 return;
             }
 
+            if (Team.Instance == null || Team.Instance.CurrentCharacter == null)
+            {
+                return;
+            }
+
             Vector3 playerToPositionVector = transform.position - Team.Instance.CurrentCharacter.transform.position;
 
             if (!m_active)
