@@ -1034,6 +1034,7 @@ namespace SonicDash.Track
                     {
                         if (Team.Instance.CurrentCharacter.isOnEnerbeam() ||
                             Team.Instance.CurrentCharacter.MainTrackMovementController.IsJumpingToEnerbeam() ||
+                            m_currentSegment == null ||
                             m_currentSegment.SegmentNumber <= m_enerbeamTrackStartAtMainTrackSegment)
                         {
                             restrictGaps = true;
@@ -1584,7 +1585,7 @@ namespace SonicDash.Track
                 TrackSegment segment = m_tracks[(int)Track.Type.Enerbeam].GetLastSegment();
                 float endControlPoint = segment.EndPoints[(int)TrackSegment.Point.ControlPointOut].Location.z;
 
-                float startBan = endControlPoint + m_enerbeamSafeLandingBefore;
+                float startBan = endControlPoint - m_enerbeamSafeLandingBefore;
                 float endBan = endControlPoint + m_enerbeamSafeLandingAfter;
 
                 for(int i = 0; i < m_tracks[(int)Track.Type.Main].m_segments.Count; i ++)
