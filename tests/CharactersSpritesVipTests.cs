@@ -56,6 +56,8 @@ public class CharactersSpritesVipTests
     {
         OpenFromLanding(MenuPageIdentifier.characterselect);
         Assert.Equal("Reach level 1 to unlock", Label(CharacterSelectPage.Instance, "UnlocksAt"));
+        // Every player owns the first character from the start.
+        Assert.True(CharacterSelectPage.Instance.transform.Find("Sonic/Owned").GetComponent<Image>().enabled);
         Give(500, 5);
         Tap<CharacterSelectButton>("Tails", entry => entry.Select());
         Assert.Equal("Tails", Label(InfoDialog, "NameString"));

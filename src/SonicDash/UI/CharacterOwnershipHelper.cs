@@ -14,7 +14,7 @@ namespace SonicDash.UI
 		{
 			get
 			{
-				return this.m_character != CharacterDefines.Type.kSonic && MonoSingleton<CharacterUnLocks>.Instance != null && MonoSingleton<CharacterUnLocks>.Instance.GetIsUnlocked(this.m_character);
+				return this.m_character == CharacterDefines.Type.kSonic || (MonoSingleton<CharacterUnLocks>.Instance != null && MonoSingleton<CharacterUnLocks>.Instance.GetIsUnlocked(this.m_character));
 			}
 			private set
 			{
