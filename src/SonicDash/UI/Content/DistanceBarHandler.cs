@@ -130,7 +130,7 @@ namespace SonicDash.UI.Content
             {
                 if( m_isCounting )
                 {
-                    m_currentDistance += (int)( m_progressIncrement * Time.deltaTime );
+                    m_currentDistance += m_progressIncrement * Time.deltaTime;
 
                     if( m_currentDistance >= m_targetDistance || PastLastThresold )
                     {
