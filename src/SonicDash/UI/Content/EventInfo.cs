@@ -594,32 +594,37 @@ namespace SonicDash.UI.Content
         /// </summary>
         public void StartEvent()
         {
-            if (s_myEvent != null)
+            Event theEvent = s_myEvent;
+            if (theEvent == null)
             {
-                if (MonoSingleton<TicketManager>.Instance.CanRunEvent(s_myEvent))
+                theEvent = MonoSingleton<EventsController>.Instance.GetLastEventRun();
+            }
+            if (theEvent != null)
+            {
+                if (MonoSingleton<TicketManager>.Instance.CanRunEvent(theEvent))
                 {
                     if (ServerDispatch.EnsureConnectionNotifyUser(new DialogGeneralInformation.DialogOperation(WarnAboutNoInternetConfirm)))
                     {
-                        if (PlayerState.Instance.Tickets - s_myEvent.Cost <= 0)
+                        if (PlayerState.Instance.Tickets - theEvent.Cost <= 0)
                         {
                             m_OnOutOfTickets.Invoke();
                         }
 
-                        EventEnterDialog.SetEvent(s_myEvent);
-                        if (!PlayerState.Instance.EnteredEvents.Contains(s_myEvent.EventId))
+                        EventEnterDialog.SetEvent(theEvent);
+                        if (!PlayerState.Instance.EnteredEvents.Contains(theEvent.EventId))
                         {
                             DialogSystem.Instance.ShowPage(DialogPageIdentifier.event_enter, null, null);
-                            MonoSingleton<ServerDispatchEvents>.Instance.EnterEvent(s_myEvent.EventId);
+                            MonoSingleton<ServerDispatchEvents>.Instance.EnterEvent(theEvent.EventId);
                         }
                         else
                         {
-                            EventEnterDialog.EventCommence(s_myEvent);
+                            EventEnterDialog.EventCommence(theEvent);
                         }
                     }
                 }
                 else
                 {
-                    TicketsDialog.SetCurrentEvent(s_myEvent);
+                    TicketsDialog.SetCurrentEvent(theEvent);
                     DialogSystem.Instance.EnqueuePage(DialogPageIdentifier.tickets, null, null);
                 }
             }
