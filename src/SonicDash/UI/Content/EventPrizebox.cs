@@ -192,7 +192,7 @@ namespace SonicDash.UI.Content
                     }
                     gameObject.SetActive(true);
 
-                    var idx = m_prizeIdx + 1;
+                    var idx = prizeIdx + 1;
                     if (m_inProgressNumber != null)
                     {
                         m_inProgressNumber.text = idx.ToString();
