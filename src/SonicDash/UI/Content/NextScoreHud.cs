@@ -165,7 +165,7 @@ namespace SonicDash.UI.Content
 
         private int GetStartingIndexForNextScore(long scoreDifference)
         {
-            int startingIndex = 0;
+            int startingIndex = -1;
             for (int i = 0; i < m_aproachingScores.Count; ++i)
             {
                 if (scoreDifference < m_aproachingScores[i])
