@@ -92,6 +92,11 @@ namespace SonicDash.UI.Content
         {
             RefreshFacebookContentState();
 
+            if (m_enabledContent.Count == 0)
+            {
+                return;
+            }
+
             m_currentContent++;
 
             if (m_currentContent >= m_enabledContent.Count)
@@ -137,8 +142,8 @@ namespace SonicDash.UI.Content
                 {
                     if (m_contentList[i].m_ageGated)
                     {
-                        if (!MonoSingleton<AgeLimitManager>.Instance.IsOldEnough ||
-                             (MonoSingleton<AgeLimitManager>.Instance.IsOldEnough) && SLPluginSocial.IsSocialLoggedIn())
+                        if (!MonoSingleton<AgeLimitManager>.Instance.IsOldEnough &&
+                             SLPluginSocial.IsSocialLoggedIn())
                         {
                             RemoveElementFromEnabledContent(i);
                         }
