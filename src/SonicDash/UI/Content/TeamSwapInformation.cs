@@ -542,7 +542,10 @@ namespace SonicDash.UI.Content
                 if(t != CharacterDefines.Type.None)
                 {
                     if(addToFront && s == 2)
+                    {
                         s_chars[0] = CharacterInformationController.Instance.GetTeamSwapCharacterInformation(t);
+                        s_chars[2] = CharacterInformationController.Instance.GetTeamSwapCharacterInformation(CharacterDefines.Type.None);
+                    }
                     else
                         s_chars[s] = CharacterInformationController.Instance.GetTeamSwapCharacterInformation(t);
                 }else{
