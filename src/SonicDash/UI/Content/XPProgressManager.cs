@@ -88,6 +88,7 @@ namespace SonicDash.UI.Content
 
         void OnEnable()
         {
+            m_currentProgressSpeed = m_initialProgressSpeed;
             HLEventDispatch.RegisterInterest("OnPauseXP", this);
             HLEventDispatch.RegisterInterest("PlayerStatePreLoadCompleteCheck", this);
             HLEventDispatch.RegisterInterest("PlayerStateCreated", this);
