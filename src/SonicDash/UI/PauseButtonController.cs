@@ -8,7 +8,11 @@ namespace SonicDash.UI
 
 		public void HidePauseButtons()
 		{
-			hiddenPauseButtons = FindObjectsOfType<PauseButton>();
+			PauseButton[] foundPauseButtons = FindObjectsOfType<PauseButton>();
+			if(foundPauseButtons.Length > 0)
+			{
+				hiddenPauseButtons = foundPauseButtons;
+			}
 			for(int i = 0; i < hiddenPauseButtons.Length; ++i)
 			{
 				hiddenPauseButtons[i].gameObject.SetActive(false);
