@@ -49,7 +49,7 @@ namespace SonicDash.UI
 		{
 			set
 			{
-				m_showRewardText = VipHours != 0 ? true : false;
+				m_showRewardText = value && VipHours != 0;
 			}
 		}
     }
