@@ -140,8 +140,10 @@ public class ZoneLighting : MonoBehaviour
 
 	private void Event_StartRunning()
 	{
-		if (s_currentCloudsObject == null)
+		if (s_currentCloudsObject == null && m_clouds != null)
 		{
+			s_currentCloudsObject = Object.Instantiate(m_clouds);
+			s_currentCloudsObject.SetActive(false);
 			m_areCloudsPlaced = false;
 		}
 	}
