@@ -83,20 +83,20 @@ namespace SonicDash.Loaders
             new GameObject("ProgressLadderManager", typeof(Progress.ProgressLadderMasterColours), typeof(Progress.ProgressLadderManager));
             Wire(new GameObject("GlobalSettings").AddComponent<GlobalSettings>(), "m_masterMixer", new UnityEngine.Audio.AudioMixer());
 
-            GameObject missions = AreaCBuild("Missions");
-            Wire(missions.GetComponent<Missions.MissionManager>(), "m_criteria", AreaCMissionCriteria());
+            GameObject missions = BuildFromData("Missions");
+            Wire(missions.GetComponent<Missions.MissionManager>(), "m_criteria", CriteriaList());
             missions.SetActive(true);
-            GameObject sprites = AreaCBuild("Sprites");
+            GameObject sprites = BuildFromData("Sprites");
             foreach (Sprites.Sprite sprite in sprites.GetComponentsInChildren<Sprites.Sprite>(true))
             {
-                Wire(sprite, "m_effectPrefab", AreaCSpriteEffect(sprite.transform));
+                Wire(sprite, "m_effectPrefab", SpriteEffect(sprite.transform));
             }
             sprites.SetActive(true);
-            GameObject prizes = AreaCBuild("DistancePrizes");
+            GameObject prizes = BuildFromData("DistancePrizes");
             Wire(prizes.GetComponent<Inventory.DistancePrizeManager>(), "m_distancePrizes", prizes.GetComponentsInChildren<Inventory.Reward>(true));
             prizes.SetActive(true);
-            AreaCBuild("Achievements").SetActive(true);
-            AreaCBuild("FakeFriends").SetActive(true);
+            BuildFromData("Achievements").SetActive(true);
+            BuildFromData("FakeFriends").SetActive(true);
         }
 
         // The run flow, lighting, cutscenes, input and UI helpers.
@@ -114,21 +114,21 @@ namespace SonicDash.Loaders
 
             new GameObject("GameFlow", typeof(GameFlow));
             IntroCutscene introCutscene = new GameObject("IntroCutscene").AddComponent<IntroCutscene>();
-            Wire(introCutscene, "m_cutscenePrefab", AreaBCutscenePrefab(prefabs.transform));
+            Wire(introCutscene, "m_cutscenePrefab", CutscenePrefab(prefabs.transform));
             new GameObject("GlobalBendShader", typeof(GlobalBendShader));
             LightingManager lighting = new GameObject("LightingManager").AddComponent<LightingManager>();
-            Wire(lighting, "m_tunnelLight", AreaBZoneLightingPrefab(prefabs.transform, "TunnelLighting", new Color(0.4f, 0.4f, 0.45f)));
-            lighting.LoadZoneLighting(AreaBZoneLightingPrefab(prefabs.transform, "ZoneLighting", Color.white));
+            Wire(lighting, "m_tunnelLight", ZoneLightingPrefab(prefabs.transform, "TunnelLighting", new Color(0.4f, 0.4f, 0.45f)));
+            lighting.LoadZoneLighting(ZoneLightingPrefab(prefabs.transform, "ZoneLighting", Color.white));
             new GameObject("InputController", typeof(InputController));
 
             GameObject back = new GameObject("AndroidBackButtonManager", typeof(AndroidBackButtonManager));
-            back.AddComponent<AndroidBackButtonTrigger>().OnBack.AddListener(AreaBBackKey);
+            back.AddComponent<AndroidBackButtonTrigger>().OnBack.AddListener(GoBack);
 
             FeatureUnlockManager features = new GameObject("FeatureUnlockManager").AddComponent<FeatureUnlockManager>();
             Wire(features, "m_FeatureList", new System.Collections.Generic.List<UnlockableFeature>
             {
-                AreaBFeature("Sprites", 2, SonicDash.FTUE.FTUEManager.Phase.FTUE_Sprite_Get_First_Drop, Lorsalio.Localisation.LanguageStringIdentifier.FEATURE_UNLOCK_SPRITES, SonicDash.UI.MenuPageIdentifier.sprite_drop),
-                AreaBFeature("Events", 4, SonicDash.FTUE.FTUEManager.Phase.FTUE_Events, Lorsalio.Localisation.LanguageStringIdentifier.FEATURE_UNLOCK_EVENTS, SonicDash.UI.MenuPageIdentifier.events),
+                Feature("Sprites", 2, SonicDash.FTUE.FTUEManager.Phase.FTUE_Sprite_Get_First_Drop, Lorsalio.Localisation.LanguageStringIdentifier.FEATURE_UNLOCK_SPRITES, SonicDash.UI.MenuPageIdentifier.sprite_drop),
+                Feature("Events", 4, SonicDash.FTUE.FTUEManager.Phase.FTUE_Events, Lorsalio.Localisation.LanguageStringIdentifier.FEATURE_UNLOCK_EVENTS, SonicDash.UI.MenuPageIdentifier.events),
             });
 
             EventThemeController themes = new GameObject("EventThemeController").AddComponent<EventThemeController>();
@@ -151,7 +151,7 @@ namespace SonicDash.Loaders
 
             new GameObject("BonusReviveController", typeof(BonusReviveController));
             new GameObject("RateUs", typeof(SonicDash.RateUs));
-            StartCoroutine(AreaBHookSwipeOverlay());
+            StartCoroutine(HookSwipeOverlay());
         }
 
         // The track and its resources, splines, rings and the boss.
@@ -164,17 +164,17 @@ namespace SonicDash.Loaders
 
             GameObject resourcesObject = new GameObject("TrackResourcesManager");
             Track.TrackResourcesManager resources = resourcesObject.AddComponent<Track.TrackResourcesManager>();
-            Wire(resources, "m_speedDescriptor", AreaDSpeed(resourcesObject, 10, 15.0f, 2.5f, 20.0f));
-            nwPrefabPool trackPools = AreaDPool(resourcesObject.transform, "TrackPools", AreaDPrefab<Track.TrackSegment>(holder, "TrackSegment").gameObject, AreaDPrefab<Track.TrackSection>(holder, "TrackSection").gameObject);
+            Wire(resources, "m_speedDescriptor", SpeedLevels(resourcesObject, 10, 15.0f, 2.5f, 20.0f));
+            nwPrefabPool trackPools = PrefabPool(resourcesObject.transform, "TrackPools", Prefab<Track.TrackSegment>(holder, "TrackSegment").gameObject, Prefab<Track.TrackSection>(holder, "TrackSection").gameObject);
             Wire(resources, "m_trackPools", trackPools);
-            Wire(resources, "m_objectPools", AreaDPool(resourcesObject.transform, "ObjectPools", AreaDObjectPrefabs(holder)));
+            Wire(resources, "m_objectPools", PrefabPool(resourcesObject.transform, "ObjectPools", TrackObjectPrefabs(holder)));
             Track.TrackResourcesTrackData trackData = ScriptableObject.CreateInstance<Track.TrackResourcesTrackData>();
-            Wire(trackData, "m_zonePieces", new[] { AreaDPiece(holder, Track.TrackPiece.Type.Straight), AreaDPiece(holder, Track.TrackPiece.Type.Gap), AreaDPiece(holder, Track.TrackPiece.Type.Tunnel) });
+            Wire(trackData, "m_zonePieces", new[] { Piece(holder, Track.TrackPiece.Type.Straight), Piece(holder, Track.TrackPiece.Type.Gap), Piece(holder, Track.TrackPiece.Type.Tunnel) });
             Wire(resources, "m_trackData", trackData);
             Track.TrackResourcesScenicData scenicData = ScriptableObject.CreateInstance<Track.TrackResourcesScenicData>();
-            Wire(scenicData, "m_zoneScenics", System.Array.ConvertAll((Track.ScenicSegment.Type[])System.Enum.GetValues(typeof(Track.ScenicSegment.Type)), type => AreaDScenic(holder, type)));
+            Wire(scenicData, "m_zoneScenics", System.Array.ConvertAll((Track.ScenicSegment.Type[])System.Enum.GetValues(typeof(Track.ScenicSegment.Type)), type => Scenery(holder, type)));
             Wire(resources, "m_scenicData", scenicData);
-            Track.TrackObstacle[] obstacles = { AreaDObstacle(holder, "Block", Track.TrackObstacle.Type.Block), AreaDObstacle(holder, "Low", Track.TrackObstacle.Type.Low), AreaDObstacle(holder, "High", Track.TrackObstacle.Type.High), AreaDObstacle(holder, "Mine", Track.TrackObstacle.Type.Mine) };
+            Track.TrackObstacle[] obstacles = { Obstacle(holder, "Block", Track.TrackObstacle.Type.Block), Obstacle(holder, "Low", Track.TrackObstacle.Type.Low), Obstacle(holder, "High", Track.TrackObstacle.Type.High), Obstacle(holder, "Mine", Track.TrackObstacle.Type.Mine) };
             Color[] zoneLight = { Color.white, new Color(1.0f, 0.85f, 0.7f), new Color(0.7f, 0.8f, 1.0f) };
             Track.TrackResourcesZoneData[] zones = new Track.TrackResourcesZoneData[Track.TrackResourcesManager.s_normalZones.Length];
             for (int i = 0; i < zones.Length; ++i)
@@ -182,8 +182,8 @@ namespace SonicDash.Loaders
                 zones[i] = ScriptableObject.CreateInstance<Track.TrackResourcesZoneData>();
                 zones[i].name = Track.TrackResourcesManager.s_normalZones[i];
                 Wire(zones[i], "m_zoneObstacles", obstacles);
-                Wire(zones[i], "m_skyboxController", AreaDSkybox(holder, zones[i].name));
-                Wire(zones[i], "m_zoneLighting", AreaBZoneLightingPrefab(holder, zones[i].name + "Lighting", zoneLight[i % zoneLight.Length]));
+                Wire(zones[i], "m_skyboxController", ZoneSkybox(holder, zones[i].name));
+                Wire(zones[i], "m_zoneLighting", ZoneLightingPrefab(holder, zones[i].name + "Lighting", zoneLight[i % zoneLight.Length]));
             }
             Wire(resources, "m_zoneData", zones);
 
@@ -221,7 +221,7 @@ namespace SonicDash.Loaders
             Wire(tracks, "m_bossTutorial", Templates.TemplateSection.Load("BossTutorial"));
             GameObject scenicObject = new GameObject("ScenicGenerator");
             Track.ScenicGenerator scenic = scenicObject.AddComponent<Track.ScenicGenerator>();
-            Wire(scenic, "m_pool", AreaDPool(scenicObject.transform, "ScenicPool"));
+            Wire(scenic, "m_pool", PrefabPool(scenicObject.transform, "ScenicPool"));
             Wire(tracks, "m_scenicGenerator", scenic);
 
             GameObject ringsAudio = new GameObject("RingsAudio");
@@ -235,7 +235,7 @@ namespace SonicDash.Loaders
 
             new GameObject("PowerUpManager", typeof(PowerUpManager));
             Boss.BossLoader bossLoader = new GameObject("BossLoader").AddComponent<Boss.BossLoader>();
-            Wire(bossLoader, "m_bossPrefab", AreaDBoss(holder));
+            Wire(bossLoader, "m_bossPrefab", BossPrefab(holder));
         }
 
         // The team, gameplay managers, cameras and audio.
@@ -246,7 +246,7 @@ namespace SonicDash.Loaders
             prefabs.SetActive(false);
             Transform holder = prefabs.transform;
 
-            AreaEDefaultParameters(holder);
+            DefaultParameters(holder);
 
             // One object per playable character; the Team lines them up for each run.
             GameObject teamObject = new GameObject("Team");
@@ -255,7 +255,7 @@ namespace SonicDash.Loaders
             System.Collections.Generic.List<Player.Character> characters = new System.Collections.Generic.List<Player.Character>();
             for (Constants.CharacterDefines.Type type = Constants.CharacterDefines.Type.Sonic; type <= Constants.CharacterDefines.Type.Shadow; ++type)
             {
-                characters.Add(AreaECharacter(teamObject.transform, type));
+                characters.Add(PlayableCharacter(teamObject.transform, type));
             }
             Wire(team, "m_characters", characters.ToArray());
             teamObject.SetActive(true);
@@ -298,32 +298,32 @@ namespace SonicDash.Loaders
                 Lorsalio.Localisation.LanguageStringIdentifier.SCORE_MULTIPLIER_SHORT_COMBO,
             });
             Gameplay.TurboCharger turbo = new GameObject("TurboCharger").AddComponent<Gameplay.TurboCharger>();
-            Wire(turbo, "m_multiplierPrizes", AreaETurboPrizes(new float[] { 1.0f, 2.0f, 3.0f }, new int[] { 3, 2, 1 }));
+            Wire(turbo, "m_multiplierPrizes", TurboPrizes(new float[] { 1.0f, 2.0f, 3.0f }, new int[] { 3, 2, 1 }));
             Wire(turbo, "m_prizeWinningSequence", new int[] { 1, 0 });
 
             GameObject sweepObject = new GameObject("ShadowMineSweepController");
-            AreaEPool(sweepObject, holder, "ShadowMineSweepAttack", "WaveMineExplosion_PFX", "smash_enemy").GetPrefab("ShadowMineSweepAttack").AddComponent<Gameplay.ShadowAttack>();
+            PlainPrefabPool(sweepObject, holder, "ShadowMineSweepAttack", "WaveMineExplosion_PFX", "smash_enemy").GetPrefab("ShadowMineSweepAttack").AddComponent<Gameplay.ShadowAttack>();
             sweepObject.AddComponent<Gameplay.ShadowMineSweepController>();
             GameObject smashObject = new GameObject("KnucklesSmashController");
-            AreaEPool(smashObject, holder, "smash_enemy");
+            PlainPrefabPool(smashObject, holder, "smash_enemy");
             smashObject.AddComponent<Gameplay.KnucklesSmashController>();
 
             new GameObject("PauseSystem", typeof(PauseSystem));
             new GameObject("FloatingScoreManager", typeof(UI.Content.FloatingScoreManager));
 
             GameObject audioObject = new GameObject("CommonAudio");
-            AreaEPool(audioObject, holder, "AudioSource").GetPrefab("AudioSource").AddComponent<AudioSource>();
+            PlainPrefabPool(audioObject, holder, "AudioSource").GetPrefab("AudioSource").AddComponent<AudioSource>();
             Audio.CommonAudio commonAudio = audioObject.AddComponent<Audio.CommonAudio>();
             Wire(commonAudio, "m_audio", new[] { new AudioClip(), new AudioClip() });
 
-            AreaECameras();
-            AreaEBeamSound();
+            CreateCameras();
+            AddBeamSound();
 
             Audio.MusicManager music = MonoSingleton<Audio.MusicManager>.Instance;
             Wire(music, "m_menuMusic", new AudioClip());
             Wire(music, "m_zoneMusic", new AudioClip());
             Wire(music, "m_junctionMusic", new AudioClip());
-            StartCoroutine(AreaEHookMusic());
+            StartCoroutine(HookMusic());
         }
 
         // Timed events and the tutorials.
@@ -336,16 +336,16 @@ namespace SonicDash.Loaders
             for (int rank = 0; rank < Events.EventsController.MaxRankIcons; ++rank)
             {
                 events.m_rankDisplayData[rank] = new Events.EventsController.RankDisplayData();
-                events.m_rankDisplayData[rank].m_sprite = AreaFSprite("Rank" + rank);
+                events.m_rankDisplayData[rank].m_sprite = BlankSprite("Rank" + rank);
                 events.m_rankDisplayData[rank].m_stringId = leagues[rank / 3];
                 events.m_rankDisplayData[rank].m_level = rank % 3 + 1;
             }
-            events.m_bannerSprites = System.Array.ConvertAll(System.Enum.GetNames(typeof(Events.EventDefinition.Classification)), type => AreaFSprite("EventBanner_" + type));
+            events.m_bannerSprites = System.Array.ConvertAll(System.Enum.GetNames(typeof(Events.EventDefinition.Classification)), type => BlankSprite("EventBanner_" + type));
 
             // The tutorial chain: each phase completed activates the next; the in-run tutorials wait
             // from the start for their part of the track.
             FTUE.FTUEManager ftue = new GameObject("FTUEManager").AddComponent<FTUE.FTUEManager>();
-            Wire(ftue, "m_phaseSequences", AreaFPhaseSequences(FTUE.FTUEManager.Phase.FTUE_Start, FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize,
+            Wire(ftue, "m_phaseSequences", PhaseSequences(FTUE.FTUEManager.Phase.FTUE_Start, FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize,
                 FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize, FTUE.FTUEManager.Phase.FTUE_Character_Purchase,
                 FTUE.FTUEManager.Phase.FTUE_Character_Purchase, FTUE.FTUEManager.Phase.FTUE_Run_With_Second_Character,
                 FTUE.FTUEManager.Phase.FTUE_Sprite_Get_First_Drop, FTUE.FTUEManager.Phase.FTUE_Sprite_Equip_First_sprite,
@@ -354,9 +354,9 @@ namespace SonicDash.Loaders
             Wire(ftue, "m_intialActiveFTUEPhases", (int)(FTUE.FTUEManager.Phase.FTUE_Start | FTUE.FTUEManager.Phase.Tutorial_Gameplay | FTUE.FTUEManager.Phase.Tutorial_Junction
                 | FTUE.FTUEManager.Phase.Tutorial_Knuckles | FTUE.FTUEManager.Phase.Tutorial_Enerbeam | FTUE.FTUEManager.Phase.Tutorial_Shadow | FTUE.FTUEManager.Phase.Tutorial_Boss));
             Wire(ftue, "m_phasesThatRequireServer", (int)FTUE.FTUEManager.Phase.FTUE_Events);
-            Wire(ftue, "m_firstRunDeathTelemetry", AreaFTelemetry(ftue.transform, "ftue_first_run_death", FTUE.FTUEManager.Phase.Tutorial_Gameplay | FTUE.FTUEManager.Phase.FTUE_Start));
-            Wire(ftue, "m_purchase3rdCharacterTelemetry", AreaFTelemetry(ftue.transform, "ftue_purchase_3rd_character", 0));
-            StartCoroutine(AreaFSceneTutorials(ftue.transform));
+            Wire(ftue, "m_firstRunDeathTelemetry", Telemetry(ftue.transform, "ftue_first_run_death", FTUE.FTUEManager.Phase.Tutorial_Gameplay | FTUE.FTUEManager.Phase.FTUE_Start));
+            Wire(ftue, "m_purchase3rdCharacterTelemetry", Telemetry(ftue.transform, "ftue_purchase_3rd_character", 0));
+            StartCoroutine(SceneTutorials(ftue.transform));
         }
 
         // The page system, page cameras and dialogs.
@@ -424,7 +424,7 @@ namespace SonicDash.Loaders
             characters.SetActive(false);
             for (Constants.CharacterDefines.Type type = Constants.CharacterDefines.Type.Sonic; type <= Constants.CharacterDefines.Type.Shadow; ++type)
             {
-                Player.Components.TeamSwapCharacterInformation information = AreaHChild(characters.transform, type.ToString(), typeof(Player.Components.TeamSwapCharacterInformation)).GetComponent<Player.Components.TeamSwapCharacterInformation>();
+                Player.Components.TeamSwapCharacterInformation information = Child(characters.transform, type.ToString(), typeof(Player.Components.TeamSwapCharacterInformation)).GetComponent<Player.Components.TeamSwapCharacterInformation>();
                 information.m_character = type;
                 information.UpdateLocalisedStrings(type);
             }
@@ -435,7 +435,7 @@ namespace SonicDash.Loaders
             selectedInfo.SetActive(false);
             selectedInfo.AddComponent<UI.Content.CharacterSelectedInfo>();
             Wire(selectedInfo.AddComponent<Player.Components.TeamSwapCharacterInformation>(), "m_usedInGame", false);
-            AreaHCharacterPortrait(selectedInfo);
+            CharacterPortrait(selectedInfo);
             selectedInfo.SetActive(true);
 
             GameObject infoBar = new GameObject("InfoBar");
@@ -443,14 +443,14 @@ namespace SonicDash.Loaders
             UI.Content.InfoBar info = infoBar.AddComponent<UI.Content.InfoBar>();
             // The bar with the mission name; its off clip ends by switching it off.
             UI.Content.InfoBar.TransitionAnimation transition = new UI.Content.InfoBar.TransitionAnimation();
-            transition.m_object = AreaHChild(infoBar.transform, "Bar", typeof(Animator), typeof(UI.AnimatableEvent));
-            Wire(info, "m_missionNameText", AreaHChild(transition.m_object.transform, "MissionName", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            transition.m_object = Child(infoBar.transform, "Bar", typeof(Animator), typeof(UI.AnimatableEvent));
+            Wire(info, "m_missionNameText", Child(transition.m_object.transform, "MissionName", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
             transition.m_object.GetComponent<Animator>().runtimeAnimatorController = AnimationWithEvent("InfoBarOff", 0.5f, "TriggerEvent");
             transition.m_infoBarOffAnim = transition.m_object.GetComponent<Animator>().runtimeAnimatorController.animationClips[0];
             transition.m_infoBarOffAnim.events[0].stringParameter = "Hidden";
             UI.NamedUnityEvent hidden = new UI.NamedUnityEvent();
             hidden.m_eventName = "Hidden";
-            hidden.m_event = AreaHCall(() => transition.m_object.SetActive(false));
+            hidden.m_event = Call(() => transition.m_object.SetActive(false));
             Wire(transition.m_object.GetComponent<UI.AnimatableEvent>(), "m_namedEvents", new[] { hidden });
             Wire(info, "m_animList", new[] { transition });
             transition.m_object.SetActive(false);
@@ -465,75 +465,75 @@ namespace SonicDash.Loaders
             ProgressLadderDisplayItem[] levels = new ProgressLadderDisplayItem[Progress.ProgressLadderManager.Instance.GetMaxXpLevel()];
             for (int level = 0; level < levels.Length; ++level)
             {
-                levels[level] = AreaHChild(ladder.transform, "Level" + (level + 1), typeof(ProgressLadderDisplayItem)).GetComponent<ProgressLadderDisplayItem>();
+                levels[level] = Child(ladder.transform, "Level" + (level + 1), typeof(ProgressLadderDisplayItem)).GetComponent<ProgressLadderDisplayItem>();
                 levels[level].m_rectTranform = (RectTransform)levels[level].transform;
                 levels[level].transform.localPosition = new Vector3(0.0f, level * levels[level].m_rectTranform.rect.height, 0.0f);
                 Wire(levels[level], "m_level", level);
-                Wire(levels[level], "m_friendsContainer", AreaHChild(levels[level].transform, "Friends"));
+                Wire(levels[level], "m_friendsContainer", Child(levels[level].transform, "Friends"));
             }
             Wire(ladder, "m_displayItems", levels);
-            AreaHXPProgress(ladder.GetComponentInChildren<UI.Content.XPProgress>(true));
+            XPBar(ladder.GetComponentInChildren<UI.Content.XPProgress>(true));
             // The ladder's XP bar is drawn as a row of chevrons across its width.
             ladder.GetComponentInChildren<UI.Content.XPProgress>(true).transform.Find("Bar").gameObject.AddComponent<Lorsalio.UI.ProgressLadderChevronBar>();
             UI.Content.ProgressLadderFriendsListManager friends = new GameObject("ProgressLadderFriendsListManager").AddComponent<UI.Content.ProgressLadderFriendsListManager>();
             Wire(friends, "m_progressLadder", ladder);
-            Wire(friends, "m_friendListItemPrefab", AreaHChild(prefabs, "FriendMarker", typeof(UI.Content.ProgressLadderFriendItem)));
-            Wire(friends, "m_playerItemPrefab", AreaHChild(prefabs, "PlayerMarker", typeof(UI.Content.ProgressLadderFriendItem)));
+            Wire(friends, "m_friendListItemPrefab", Child(prefabs, "FriendMarker", typeof(UI.Content.ProgressLadderFriendItem)));
+            Wire(friends, "m_playerItemPrefab", Child(prefabs, "PlayerMarker", typeof(UI.Content.ProgressLadderFriendItem)));
 
             // Landing and character select: the team's character slots and sprite slots.
             UI.Content.LandingPage landing = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.LandingPage>((int)UI.MenuPageIdentifier.landing);
-            Wire(landing, "m_characterSlots", AreaHCharacterSlots(landing.transform, false));
+            Wire(landing, "m_characterSlots", CharacterSlots(landing.transform, false));
             UI.Content.SpriteSlotImageSelector[] spriteSlots = landing.GetComponentsInChildren<UI.Content.SpriteSlotImageSelector>(true);
             for (int slot = 0; slot < spriteSlots.Length; ++slot)
             {
                 Wire(spriteSlots[slot], "m_slot", slot);
             }
             // The events button tells the level at which events unlock.
-            GameObject eventsUnlock = AreaHChild(landing.transform.Find(UI.MenuPageIdentifier.events.ToString()), "Unlock", typeof(UnityEngine.UI.Text));
+            GameObject eventsUnlock = Child(landing.transform.Find(UI.MenuPageIdentifier.events.ToString()), "Unlock", typeof(UnityEngine.UI.Text));
             eventsUnlock.SetActive(false);
             FormatFeatureUnlockString unlockString = eventsUnlock.AddComponent<FormatFeatureUnlockString>();
             Wire(unlockString, "m_targetString", eventsUnlock.GetComponent<UnityEngine.UI.Text>());
             Wire(unlockString, "m_sourceStringID", Lorsalio.Localisation.LanguageStringIdentifier.FEATURE_UNLOCK_EVENTS);
             Wire(unlockString, "m_featureName", "Events");
             eventsUnlock.SetActive(true);
-            AreaHCharacterSlots(UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.characterselect).transform, true);
+            CharacterSlots(UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.characterselect).transform, true);
 
             // The character info dialog: per-character backgrounds, buy and upgrade buttons, the
             // next level's bonus or the red star ring balance, and the list of levels.
             UI.DialogPage infoDialog = UI.GuiPageRegistry.Instance.LoadPage<UI.DialogPage>((int)UI.DialogPageIdentifier.character_select_info);
             UI.Content.CharacterSelectedInfoDisplay display = infoDialog.GetComponent<UI.Content.CharacterSelectedInfoDisplay>();
-            Wire(display, "m_characterBackgrounds", AreaHPerCharacter(infoDialog.transform, "Background"));
-            Wire(display, "m_purchaseCharacterButton", AreaHChild(infoDialog.transform, "PurchaseCharacter", typeof(UnityEngine.UI.Button)));
-            Wire(display, "m_abilityUpgradeButton", AreaHChild(infoDialog.transform, "UpgradeAbility", typeof(UnityEngine.UI.Button)));
-            Wire(display, "m_nextLevelInfo", AreaHChild(infoDialog.transform, "NextLevelInfo"));
-            GameObject balance = AreaHChild(infoDialog.transform, "RedStarRingBalance");
+            Wire(display, "m_characterBackgrounds", PerCharacter(infoDialog.transform, "Background"));
+            Wire(display, "m_purchaseCharacterButton", Child(infoDialog.transform, "PurchaseCharacter", typeof(UnityEngine.UI.Button)));
+            Wire(display, "m_abilityUpgradeButton", Child(infoDialog.transform, "UpgradeAbility", typeof(UnityEngine.UI.Button)));
+            Wire(display, "m_nextLevelInfo", Child(infoDialog.transform, "NextLevelInfo"));
+            GameObject balance = Child(infoDialog.transform, "RedStarRingBalance");
             Wire(display, "m_rsrBalanceInfo", balance);
-            Wire(display, "m_rsrBalanceAmount", AreaHChild(balance.transform, "Amount", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
-            Wire(display, "m_scroll", AreaHChild(infoDialog.transform, "Levels", typeof(UnityEngine.UI.ScrollRect)).GetComponent<UnityEngine.UI.ScrollRect>());
+            Wire(display, "m_rsrBalanceAmount", Child(balance.transform, "Amount", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(display, "m_scroll", Child(infoDialog.transform, "Levels", typeof(UnityEngine.UI.ScrollRect)).GetComponent<UnityEngine.UI.ScrollRect>());
             // Its labels: name, ability, score bonus, level, costs and the next level's bonus; a row per
             // ability level (its bonus and the XP it gives); the button that puts the character in the team.
             foreach (string property in new[] { "NameString", "AbilityShortDescription", "ScoreBonusShortDescription", "SelectedCharacterLevel" })
             {
-                AreaHBoundLabel(infoDialog.transform, property, display);
+                BoundLabel(infoDialog.transform, property, display);
             }
-            AreaHBoundLabel(infoDialog.transform.Find("PurchaseCharacter"), "PurchaseCharacterCost", display);
-            AreaHBoundLabel(infoDialog.transform.Find("UpgradeAbility"), "UpgradeAbilityCost", display);
-            AreaHBoundLabel(infoDialog.transform.Find("NextLevelInfo"), "NextLevelScoreBonusValue", display);
+            BoundLabel(infoDialog.transform.Find("PurchaseCharacter"), "PurchaseCharacterCost", display);
+            BoundLabel(infoDialog.transform.Find("UpgradeAbility"), "UpgradeAbilityCost", display);
+            BoundLabel(infoDialog.transform.Find("NextLevelInfo"), "NextLevelScoreBonusValue", display);
             // The special levels are those bought with red star rings (the info shows the balance).
             Wire(UI.Content.CharacterSelectedInfo.Instance, "m_specialLevels", new[] { 6, 11 });
-            Transform levelRows = AreaHChild(infoDialog.transform.Find("Levels"), "Content", typeof(UnityEngine.UI.VerticalLayoutGroup)).transform;
+            Transform levelRows = Child(infoDialog.transform.Find("Levels"), "Content", typeof(UnityEngine.UI.VerticalLayoutGroup)).transform;
             for (int level = 0; level < Inventory.CharacterAbilityLevels.Instance.GetNumUpgradeLevels(Constants.CharacterDefines.Type.Sonic); ++level)
             {
-                UI.Content.CharacterSelectedInfoAbilityLevel row = AreaHChild(levelRows, "Level" + (level + 1), typeof(UI.Content.CharacterSelectedInfoAbilityLevel)).GetComponent<UI.Content.CharacterSelectedInfoAbilityLevel>();
+                UI.Content.CharacterSelectedInfoAbilityLevel row = Child(levelRows, "Level" + (level + 1), typeof(UI.Content.CharacterSelectedInfoAbilityLevel)).GetComponent<UI.Content.CharacterSelectedInfoAbilityLevel>();
                 Wire(row, "m_level", level);
-                Transform labels = AreaHChild(row.transform, "Labels").transform;
+                Transform labels = Child(row.transform, "Labels").transform;
                 foreach (string property in new[] { "Level", "ScoreBonusValue", "XPBonusValue" })
                 {
-                    AreaHBoundLabel(labels, property, row);
+                    BoundLabel(labels, property, row);
                 }
             }
             levelRows.GetComponent<UnityEngine.UI.VerticalLayoutGroup>().SetLayoutVertical();
-            AreaHChild(infoDialog.transform, "PutInTeam", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => UI.Content.CharacterSelectPage.Instance.PutInTeam());
+            Child(infoDialog.transform, "PutInTeam", typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => UI.Content.CharacterSelectPage.Instance.PutInTeam());
             // The levels' rows, laid out as a scene keeps them, each row's labels switched off while out of view.
             UnityEngine.UI.ScrollRect levelsScroll = infoDialog.transform.Find("Levels").GetComponent<UnityEngine.UI.ScrollRect>();
             levelsScroll.content = (RectTransform)levelRows;
@@ -543,52 +543,52 @@ namespace SonicDash.Loaders
             // tutorial; it fills itself in as it comes up.
             UI.Content.EventInfo eventInfo = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.EventInfo>((int)UI.MenuPageIdentifier.Events_Info);
             Transform eventPage = eventInfo.transform;
-            Wire(eventInfo, "m_label", AreaHChild(eventPage, "Label", typeof(UnityEngine.UI.Text)));
-            Wire(eventInfo, "m_timeLeft", AreaHChild(eventPage, "TimeLeft", typeof(UnityEngine.UI.Text)));
-            Wire(eventInfo, "m_runCost", AreaHReference(AreaHChild(eventPage, "RunCost", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
-            GameObject run = AreaHChild(eventPage, "Run", typeof(UnityEngine.UI.Button));
+            Wire(eventInfo, "m_label", Child(eventPage, "Label", typeof(UnityEngine.UI.Text)));
+            Wire(eventInfo, "m_timeLeft", Child(eventPage, "TimeLeft", typeof(UnityEngine.UI.Text)));
+            Wire(eventInfo, "m_runCost", ReferenceTo(Child(eventPage, "RunCost", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
+            GameObject run = Child(eventPage, "Run", typeof(UnityEngine.UI.Button));
             run.SetActive(false);
             Wire(eventInfo, "m_run", run);
-            Wire(eventInfo, "m_progressScrollPanel", AreaHChild(AreaHChild(eventPage, "ProgressArea").transform, "ProgressScroll", typeof(UnityEngine.UI.ScrollRect)));
-            Wire(eventInfo, "m_progress", AreaHChild(eventPage, "Progress"));
+            Wire(eventInfo, "m_progressScrollPanel", Child(Child(eventPage, "ProgressArea").transform, "ProgressScroll", typeof(UnityEngine.UI.ScrollRect)));
+            Wire(eventInfo, "m_progress", Child(eventPage, "Progress"));
             // The progress scroll shows the progress panel; the items out of view have their canvases switched off.
             UnityEngine.UI.ScrollRect progressScroll = eventInfo.ProgressScrollPanel.GetComponent<UnityEngine.UI.ScrollRect>();
             progressScroll.content = (RectTransform)eventInfo.Progress.transform;
             progressScroll.gameObject.AddComponent<ScrollRectCanvasOptimiser>();
-            Wire(eventInfo, "m_daily", AreaHChild(eventPage, "Daily"));
-            Wire(eventInfo, "m_global", AreaHChild(eventPage, "Global", typeof(UI.Content.EventProgress)));
-            Wire(eventInfo, "m_eventRewardParent", AreaHChild(eventPage, "Rewards").transform);
-            Wire(eventInfo, "m_eventRewardPrefab", AreaFPrizebox(AreaHChild(prefabs, "EventPrizebox", typeof(UI.Content.EventPrizebox))));
-            Wire(eventInfo, "m_leaderboardPanel", AreaHLeaderboard(eventPage, prefabs, "Leaderboard", false).gameObject);
-            Wire(eventInfo, "m_tabUILeaderboard", AreaHLeaderboard(eventPage, prefabs, "TabLeaderboard", false));
-            GameObject tutorial = AreaHChild(eventPage, "Tutorial");
+            Wire(eventInfo, "m_daily", Child(eventPage, "Daily"));
+            Wire(eventInfo, "m_global", Child(eventPage, "Global", typeof(UI.Content.EventProgress)));
+            Wire(eventInfo, "m_eventRewardParent", Child(eventPage, "Rewards").transform);
+            Wire(eventInfo, "m_eventRewardPrefab", Prizebox(Child(prefabs, "EventPrizebox", typeof(UI.Content.EventPrizebox))));
+            Wire(eventInfo, "m_leaderboardPanel", LeaderboardList(eventPage, prefabs, "Leaderboard", false).gameObject);
+            Wire(eventInfo, "m_tabUILeaderboard", LeaderboardList(eventPage, prefabs, "TabLeaderboard", false));
+            GameObject tutorial = Child(eventPage, "Tutorial");
             Wire(eventInfo, "m_tutorialContent", tutorial);
-            Wire(eventInfo, "m_topTutorialText", AreaHChild(tutorial.transform, "Top", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
-            Wire(eventInfo, "m_bottomTutorialText", AreaHChild(tutorial.transform, "Bottom", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
-            Wire(eventInfo.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(eventInfo.Setup));
+            Wire(eventInfo, "m_topTutorialText", Child(tutorial.transform, "Top", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(eventInfo, "m_bottomTutorialText", Child(tutorial.transform, "Bottom", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(eventInfo.GetComponent<MonoBehaviourEvents>(), "m_onEnable", Call(eventInfo.Setup));
             // Its theme: the header's backgrounds, logo, prize and texts (the title is the event's label), and the page's background.
             EventInfoThemeUpdater theme = eventInfo.GetComponent<EventInfoThemeUpdater>();
-            GameObject header = AreaHChild(eventPage, "Header", typeof(UnityEngine.UI.Image), typeof(Gradient));
-            GameObject specialBackground = AreaHChild(header.transform, "SpecialBackground", typeof(UnityEngine.UI.Image), typeof(Gradient));
+            GameObject header = Child(eventPage, "Header", typeof(UnityEngine.UI.Image), typeof(Gradient));
+            GameObject specialBackground = Child(header.transform, "SpecialBackground", typeof(UnityEngine.UI.Image), typeof(Gradient));
             Wire(theme, "m_header_backgroundGradient", header.GetComponent<Gradient>());
             Wire(theme, "m_header_specialBackgroundImage", specialBackground.GetComponent<UnityEngine.UI.Image>());
             Wire(theme, "m_header_specialBackgroundGradient", specialBackground.GetComponent<Gradient>());
-            Wire(theme, "m_header_customPrefabContainerObject", AreaHChild(header.transform, "CustomBackground").transform);
-            Wire(theme, "m_header_prizeContainer", AreaHChild(header.transform, "Prize"));
-            Wire(theme, "m_header_specialImage", AreaHChild(header.transform, "Logo", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>());
+            Wire(theme, "m_header_customPrefabContainerObject", Child(header.transform, "CustomBackground").transform);
+            Wire(theme, "m_header_prizeContainer", Child(header.transform, "Prize"));
+            Wire(theme, "m_header_specialImage", Child(header.transform, "Logo", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>());
             Wire(theme, "m_header_titleText", eventInfo.Label.GetComponent<UnityEngine.UI.Text>());
-            Wire(theme, "m_header_percentCompleteText", AreaHChild(header.transform, "PercentComplete", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
-            Wire(theme, "m_header_rewardText", AreaHChild(header.transform, "Reward", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
-            Wire(theme, "m_page_backgroundGradient", AreaHChild(eventPage, "Background", typeof(UnityEngine.UI.Image), typeof(Gradient)).GetComponent<Gradient>());
+            Wire(theme, "m_header_percentCompleteText", Child(header.transform, "PercentComplete", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(theme, "m_header_rewardText", Child(header.transform, "Reward", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(theme, "m_page_backgroundGradient", Child(eventPage, "Background", typeof(UnityEngine.UI.Image), typeof(Gradient)).GetComponent<Gradient>());
 
             // The pause page's event prize boxes have the same parts.
             foreach (UI.Content.EventPrizebox box in UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.pause).GetComponentsInChildren<UI.Content.EventPrizebox>(true))
             {
-                AreaFPrizebox(box.gameObject);
+                Prizebox(box.gameObject);
             }
 
             UI.Content.LeaderboardsMenu leaderboards = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.LeaderboardsMenu>((int)UI.MenuPageIdentifier.leaderboards);
-            leaderboards.m_leaderboardUIController = AreaHLeaderboard(leaderboards.transform, prefabs, "Leaderboard", true);
+            leaderboards.m_leaderboardUIController = LeaderboardList(leaderboards.transform, prefabs, "Leaderboard", true);
 
             // An event dialog's button opens the events page on the dialog's event.
             foreach (UI.DialogPageIdentifier eventDialog in new[] { UI.DialogPageIdentifier.event_advert, UI.DialogPageIdentifier.event_teaser })
@@ -604,72 +604,72 @@ namespace SonicDash.Loaders
             {
                 Transform bar = bars[slot].transform;
                 Wire(bars[slot], "m_slot", slot);
-                Wire(bars[slot], "m_progressBar", AreaHReference(AreaHChild(bar, "Bar", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>(), "fillAmount"));
-                Wire(bars[slot], "m_progressValue", AreaHReference(AreaHChild(bar, "Value", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
-                Wire(bars[slot], "m_progressTarget", AreaHReference(AreaHChild(bar, "Target", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
-                Wire(bar.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(bars[slot].StartCounter));
+                Wire(bars[slot], "m_progressBar", ReferenceTo(Child(bar, "Bar", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>(), "fillAmount"));
+                Wire(bars[slot], "m_progressValue", ReferenceTo(Child(bar, "Value", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
+                Wire(bars[slot], "m_progressTarget", ReferenceTo(Child(bar, "Target", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
+                Wire(bar.GetComponent<MonoBehaviourEvents>(), "m_onEnable", Call(bars[slot].StartCounter));
             }
 
             // The menu HUD: the inbox badge and the XP bar with the level.
             UI.OverlayPage menuHud = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.event_nav);
             UI.Content.InboxNotification inbox = menuHud.GetComponentInChildren<UI.Content.InboxNotification>(true);
-            Wire(inbox, "m_notificationElement", AreaHChild(inbox.transform, "Badge"));
-            GameObject callout = AreaHChild(inbox.transform, "Callout");
+            Wire(inbox, "m_notificationElement", Child(inbox.transform, "Badge"));
+            GameObject callout = Child(inbox.transform, "Callout");
             callout.SetActive(false);
             Wire(inbox, "m_inboxButtonCallout", callout);
-            AreaHXPProgress(menuHud.GetComponentInChildren<UI.Content.XPProgress>(true));
+            XPBar(menuHud.GetComponentInChildren<UI.Content.XPProgress>(true));
 
             // The in-run HUD: the distance, score, rings, multiplier and dash labels, and the mission
             // panels opened with it.
             UI.OverlayPage hud = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingameHUD);
             Wire(hud, "m_distanceLabel", hud.GetComponentInChildren<UI.Content.DistanceRunLabel>(true));
-            AreaHBound(hud.transform, "Score", hud, "CurrentScore", typeof(UnityEngine.UI.Text), "text");
-            AreaHBound(hud.transform, "Rings", hud, "CurrentRings", typeof(UnityEngine.UI.Text), "text");
-            AreaHBound(hud.transform, "Multiplier", hud, "BaseGlobalMultiplier", typeof(UnityEngine.UI.Text), "text");
-            AreaHBound(hud.transform, "DashFill", hud, "DashFill", typeof(UnityEngine.UI.Image), "fillAmount");
+            Bound(hud.transform, "Score", hud, "CurrentScore", typeof(UnityEngine.UI.Text), "text");
+            Bound(hud.transform, "Rings", hud, "CurrentRings", typeof(UnityEngine.UI.Text), "text");
+            Bound(hud.transform, "Multiplier", hud, "BaseGlobalMultiplier", typeof(UnityEngine.UI.Text), "text");
+            Bound(hud.transform, "DashFill", hud, "DashFill", typeof(UnityEngine.UI.Image), "fillAmount");
             // The distance is slanted and, where the device is up to it, drop-shadowed.
             GameObject distanceLabel = hud.GetComponentInChildren<UI.Content.DistanceRunLabel>(true).gameObject;
             Wire(distanceLabel.AddComponent<Lorsalio.UI.Shear>(), "m_horizontal", 0.2f);
             distanceLabel.AddComponent<Lorsalio.UI.BetterShadow>();
             UI.OpenOverlayPage openMissions = hud.GetComponentInChildren<UI.OpenOverlayPage>(true);
             Wire(openMissions, "m_pageToOpen", UI.OverlayPageIdentifier.ingame_mission);
-            Wire(openMissions.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(openMissions.OpenPage));
+            Wire(openMissions.GetComponent<MonoBehaviourEvents>(), "m_onEnable", Call(openMissions.OpenPage));
 
             // A mission completed in the run brings up the mission-complete overlay (which reads the
             // chain last completed as it comes up) until the HUD goes.
-            GameObject missionComplete = AreaHChild(hud.transform, "MissionComplete", typeof(UI.OpenOverlayPage), typeof(UI.CloseOverlayPage), typeof(MonoBehaviourEvents));
+            GameObject missionComplete = Child(hud.transform, "MissionComplete", typeof(UI.OpenOverlayPage), typeof(UI.CloseOverlayPage), typeof(MonoBehaviourEvents));
             Wire(missionComplete.GetComponent<UI.OpenOverlayPage>(), "m_pageToOpen", UI.OverlayPageIdentifier.info_results);
             Wire(missionComplete.GetComponent<UI.CloseOverlayPage>(), "m_pageToClose", UI.OverlayPageIdentifier.info_results);
-            AreaHListen(hud, "m_onMissionCompleted", missionComplete.GetComponent<UI.OpenOverlayPage>().OpenPage);
-            Wire(missionComplete.GetComponent<MonoBehaviourEvents>(), "m_onDisable", AreaHCall(missionComplete.GetComponent<UI.CloseOverlayPage>().ClosePage));
+            Listen(hud, "m_onMissionCompleted", missionComplete.GetComponent<UI.OpenOverlayPage>().OpenPage);
+            Wire(missionComplete.GetComponent<MonoBehaviourEvents>(), "m_onDisable", Call(missionComplete.GetComponent<UI.CloseOverlayPage>().ClosePage));
             UI.Content.MissionComplete missionCompletePage = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.MissionComplete>((int)UI.OverlayPageIdentifier.info_results);
-            Wire(missionCompletePage.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(missionCompletePage.Refresh));
+            Wire(missionCompletePage.GetComponent<MonoBehaviourEvents>(), "m_onEnable", Call(missionCompletePage.Refresh));
 
             UI.Content.IngameMission missions = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingame_mission).GetComponentInChildren<UI.Content.IngameMission>(true);
-            missions.m_singleMission = AreaHMission(missions.transform, "SingleMission", true, true);
-            missions.m_leftMission = AreaHMission(missions.transform, "LeftMission", true, true);
-            missions.m_rightMission = AreaHMission(missions.transform, "RightMission", true, false);
-            missions.m_redStarRings = AreaHMission(missions.transform, "RedStarRings", false, false);
-            Wire(missions.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(missions.ShowMissions));
+            missions.m_singleMission = InRunPanel(missions.transform, "SingleMission", true, true);
+            missions.m_leftMission = InRunPanel(missions.transform, "LeftMission", true, true);
+            missions.m_rightMission = InRunPanel(missions.transform, "RightMission", true, false);
+            missions.m_redStarRings = InRunPanel(missions.transform, "RedStarRings", false, false);
+            Wire(missions.GetComponent<MonoBehaviourEvents>(), "m_onEnable", Call(missions.ShowMissions));
 
             UI.Content.IngameEvent ingameEvent = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingame_event).GetComponentInChildren<UI.Content.IngameEvent>(true);
-            UI.Content.IngameMission.MissionDetails eventPanel = AreaHMission(ingameEvent.transform, "Event", false, false);
+            UI.Content.IngameMission.MissionDetails eventPanel = InRunPanel(ingameEvent.transform, "Event", false, false);
             ingameEvent.m_singleEvent.m_event = eventPanel.m_mission;
-            AreaHBound(eventPanel.m_mission.transform, "Name", ingameEvent, "EventName", typeof(UnityEngine.UI.Text), "text");
+            Bound(eventPanel.m_mission.transform, "Name", ingameEvent, "EventName", typeof(UnityEngine.UI.Text), "text");
             ingameEvent.m_singleEvent.m_startAnim = eventPanel.m_startAnim;
             ingameEvent.m_singleEvent.m_leaveAnim = eventPanel.m_leaveAnim;
-            Wire(ingameEvent.GetComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(ingameEvent.ShowEvents));
+            Wire(ingameEvent.GetComponent<MonoBehaviourEvents>(), "m_onEnable", Call(ingameEvent.ShowEvents));
 
             UI.Content.NextScoreHud nextScore = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingame_friend_score).GetComponentInChildren<UI.Content.NextScoreHud>(true);
             // Its animator sits on a child whose helper hands the end of the closing clip to the HUD.
-            GameObject nextScoreAnimation = AreaHChild(nextScore.transform, "Animation", typeof(Animator), typeof(UI.Content.NextScoreHudAnimHelper));
+            GameObject nextScoreAnimation = Child(nextScore.transform, "Animation", typeof(Animator), typeof(UI.Content.NextScoreHudAnimHelper));
             Wire(nextScoreAnimation.GetComponent<UI.Content.NextScoreHudAnimHelper>(), "m_nextScoreHud", nextScore);
             nextScoreAnimation.GetComponent<Animator>().runtimeAnimatorController = AnimationWithEvent("close", 0.5f, "FinishedClosing");
             Wire(nextScore, "m_hudAnimator", nextScoreAnimation.GetComponent<Animator>());
-            Wire(nextScore, "m_friendImage", AreaHChild(nextScore.transform, "Picture", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>());
-            Wire(nextScore, "m_friendScore", AreaHChild(nextScore.transform, "Difference", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
-            Wire(nextScore, "m_friendScoreBoundary", AreaHChild(nextScore.transform, "Boundary", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
-            Wire(nextScore, "m_friendName", AreaHChild(nextScore.transform, "Name", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(nextScore, "m_friendImage", Child(nextScore.transform, "Picture", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>());
+            Wire(nextScore, "m_friendScore", Child(nextScore.transform, "Difference", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(nextScore, "m_friendScoreBoundary", Child(nextScore.transform, "Boundary", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(nextScore, "m_friendName", Child(nextScore.transform, "Name", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
 
             UI.OverlayPage feedback = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.sprite_ingame_feedback);
             UnityEngine.UI.Image[] feedbackImages = feedback.GetComponentsInChildren<UnityEngine.UI.Image>(true);
@@ -678,7 +678,7 @@ namespace SonicDash.Loaders
             Wire(feedback, "m_backgroundImage", feedbackImages[1]);
 
             UI.OverlayPage textBox = UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ftue_text_box);
-            Wire(textBox, "m_textProperty", AreaHReference(textBox.GetComponentInChildren<UnityEngine.UI.Text>(true), "text"));
+            Wire(textBox, "m_textProperty", ReferenceTo(textBox.GetComponentInChildren<UnityEngine.UI.Text>(true), "text"));
 
             // Rings banked: the overlay's animation plays as it comes up; its events name the moments
             // the multiplier label changes and the cap shows.
@@ -693,14 +693,14 @@ namespace SonicDash.Loaders
             bankedAnimator.runtimeAnimatorController.animationClips = new[] { bankedClip };
             Wire(banked.gameObject.AddComponent<UI.AnimatableEvent>(), "m_namedEvents", new[]
             {
-                new UI.NamedUnityEvent { m_eventName = "MultiplierIncreased", m_event = AreaHCall(banked.UpdateMultiplierLabelIfNeeded) },
-                new UI.NamedUnityEvent { m_eventName = "MultiplierCapped", m_event = AreaHCall(banked.ShowMaxedMultiplierIfNeeded) },
+                new UI.NamedUnityEvent { m_eventName = "MultiplierIncreased", m_event = Call(banked.UpdateMultiplierLabelIfNeeded) },
+                new UI.NamedUnityEvent { m_eventName = "MultiplierCapped", m_event = Call(banked.ShowMaxedMultiplierIfNeeded) },
             });
-            Wire(banked.gameObject.AddComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(() => bankedAnimator.Play("RingsBanked")));
+            Wire(banked.gameObject.AddComponent<MonoBehaviourEvents>(), "m_onEnable", Call(() => bankedAnimator.Play("RingsBanked")));
 
             // Settings: the privacy policy link opens its page in the browser.
             UI.MenuPage settings = UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.settings);
-            GameObject privacy = AreaHChild(settings.transform, "Privacy", typeof(UI.ExtendedButton), typeof(OpenURL));
+            GameObject privacy = Child(settings.transform, "Privacy", typeof(UI.ExtendedButton), typeof(OpenURL));
             Wire(privacy.GetComponent<OpenURL>(), "url", "https://example.com/privacy");
             privacy.GetComponent<UI.ExtendedButton>().onClick.AddListener(privacy.GetComponent<OpenURL>().LaunchLink);
         }
@@ -756,8 +756,8 @@ namespace SonicDash.Loaders
             return controller;
         }
 
-        // B: the intro cutscene prefab, with one camera shot and the Eggman animator.
-        private static Cutscene AreaBCutscenePrefab(Transform prefabs)
+        // The intro cutscene prefab, with one camera shot and the Eggman animator.
+        private static Cutscene CutscenePrefab(Transform prefabs)
         {
             GameObject cutsceneObject = new GameObject("Cutscene");
             cutsceneObject.transform.SetParent(prefabs, false);
@@ -772,9 +772,9 @@ namespace SonicDash.Loaders
             return cutscene;
         }
 
-        // B: a lighting prefab with two sets of lighting values: the weakest devices draw less, so
+        // A lighting prefab with two sets of lighting values: the weakest devices draw less, so
         // their fog comes nearer; every other device takes the second set.
-        private static ZoneLighting AreaBZoneLightingPrefab(Transform prefabs, string name, Color light)
+        private static ZoneLighting ZoneLightingPrefab(Transform prefabs, string name, Color light)
         {
             GameObject lightingObject = new GameObject(name);
             lightingObject.transform.SetParent(prefabs, false);
@@ -798,7 +798,7 @@ namespace SonicDash.Loaders
             return lighting;
         }
 
-        private static UnlockableFeature AreaBFeature(string name, int level, SonicDash.FTUE.FTUEManager.Phase phase, Lorsalio.Localisation.LanguageStringIdentifier id, SonicDash.UI.MenuPageIdentifier showMePage)
+        private static UnlockableFeature Feature(string name, int level, SonicDash.FTUE.FTUEManager.Phase phase, Lorsalio.Localisation.LanguageStringIdentifier id, SonicDash.UI.MenuPageIdentifier showMePage)
         {
             UnlockableFeature feature = new UnlockableFeature();
             feature.m_name = name;
@@ -809,8 +809,8 @@ namespace SonicDash.Loaders
             return feature;
         }
 
-        // B: the back key closes the top dialog, else goes back one menu page.
-        private static void AreaBBackKey()
+        // The back key closes the top dialog, else goes back one menu page.
+        private static void GoBack()
         {
             if (!SonicDash.UI.DialogSystem.Instance.Empty)
             {
@@ -822,9 +822,9 @@ namespace SonicDash.Loaders
             }
         }
 
-        // B: the swipe overlay's animation tells GameSwipe when it has swept in (the run loads) and
+        // The swipe overlay's animation tells GameSwipe when it has swept in (the run loads) and
         // when it is removed. Waits a frame so that the page roots exist.
-        private static IEnumerator AreaBHookSwipeOverlay()
+        private static IEnumerator HookSwipeOverlay()
         {
             yield return null;
             SonicDash.UI.OverlayPage page = SonicDash.UI.GuiPageRegistry.Instance.LoadPage<SonicDash.UI.OverlayPage>((int)SonicDash.UI.OverlayPageIdentifier.game_swipe);
@@ -838,8 +838,8 @@ namespace SonicDash.Loaders
             Wire(swipeAnimation, "m_onDisable", removed);
         }
     
-        // D: a speed descriptor whose levels rise by step from the first level's speed, each lasting duration seconds.
-        private static Utils.SpeedDescriptor AreaDSpeed(GameObject owner, int levels, float speed, float step, float duration)
+        // A speed descriptor whose levels rise by step from the first level's speed, each lasting duration seconds.
+        private static Utils.SpeedDescriptor SpeedLevels(GameObject owner, int levels, float speed, float step, float duration)
         {
             Utils.SpeedDescriptor descriptor = owner.AddComponent<Utils.SpeedDescriptor>();
             Utils.SpeedDescriptor.SpeedHolder[] speeds = new Utils.SpeedDescriptor.SpeedHolder[levels];
@@ -855,8 +855,8 @@ namespace SonicDash.Loaders
             return descriptor;
         }
 
-        // D: a prefab pool object holding the given prefabs.
-        private static nwPrefabPool AreaDPool(Transform parent, string name, params GameObject[] prefabs)
+        // A prefab pool object holding the given prefabs.
+        private static nwPrefabPool PrefabPool(Transform parent, string name, params GameObject[] prefabs)
         {
             GameObject poolObject = new GameObject(name);
             poolObject.transform.SetParent(parent, false);
@@ -865,18 +865,18 @@ namespace SonicDash.Loaders
             return pool;
         }
 
-        // D: a prefab object named name carrying a T.
-        private static T AreaDPrefab<T>(Transform holder, string name) where T : Component
+        // A prefab object named name carrying a T.
+        private static T Prefab<T>(Transform holder, string name) where T : Component
         {
             GameObject prefab = new GameObject(name);
             prefab.transform.SetParent(holder, false);
             return prefab.AddComponent<T>();
         }
 
-        // D: a track piece 30 units long, its spline three knots down the middle of the piece.
-        private static Track.TrackPiece AreaDPiece(Transform holder, Track.TrackPiece.Type type)
+        // A track piece 30 units long, its spline three knots down the middle of the piece.
+        private static Track.TrackPiece Piece(Transform holder, Track.TrackPiece.Type type)
         {
-            Track.TrackPiece piece = AreaDPrefab<Track.TrackPiece>(holder, type.ToString());
+            Track.TrackPiece piece = Prefab<Track.TrackPiece>(holder, type.ToString());
             Splines.LightWeightSpline spline = piece.gameObject.AddComponent<Splines.LightWeightSpline>();
             float[] lut = new float[Splines.Knot.numDiv + 1];
             for (int i = 0; i < lut.Length; ++i)
@@ -901,17 +901,17 @@ namespace SonicDash.Loaders
             return piece;
         }
 
-        private static Track.ScenicSegment AreaDScenic(Transform holder, Track.ScenicSegment.Type type)
+        private static Track.ScenicSegment Scenery(Transform holder, Track.ScenicSegment.Type type)
         {
-            Track.ScenicSegment scenic = AreaDPrefab<Track.ScenicSegment>(holder, "Scenic" + type);
+            Track.ScenicSegment scenic = Prefab<Track.ScenicSegment>(holder, "Scenic" + type);
             scenic.m_type = type;
             return scenic;
         }
 
-        // D: an obstacle with its collider child: soft (a trip, or a stumble) on the low one, else hard (a rebound).
-        private static Track.TrackObstacle AreaDObstacle(Transform holder, string name, Track.TrackObstacle.Type type)
+        // An obstacle with its collider child: soft (a trip, or a stumble) on the low one, else hard (a rebound).
+        private static Track.TrackObstacle Obstacle(Transform holder, string name, Track.TrackObstacle.Type type)
         {
-            Track.TrackObstacle obstacle = AreaDPrefab<Track.TrackObstacle>(holder, name);
+            Track.TrackObstacle obstacle = Prefab<Track.TrackObstacle>(holder, name);
             obstacle.m_type = type;
             bool soft = type == Track.TrackObstacle.Type.Low;
             GameObject colliders = new GameObject(soft ? Track.TrackObstacle.SoftCollidersObjectName : Track.TrackObstacle.HardCollidersObjectName, typeof(BoxCollider));
@@ -920,9 +920,9 @@ namespace SonicDash.Loaders
             return obstacle;
         }
 
-        private static Skybox.SkyboxController AreaDSkybox(Transform holder, string zone)
+        private static Skybox.SkyboxController ZoneSkybox(Transform holder, string zone)
         {
-            Skybox.SkyboxController skybox = AreaDPrefab<Skybox.SkyboxController>(holder, zone + "Skybox");
+            Skybox.SkyboxController skybox = Prefab<Skybox.SkyboxController>(holder, zone + "Skybox");
             GameObject rotator = new GameObject("VerticalRotator");
             rotator.transform.SetParent(skybox.transform, false);
             GameObject model = new GameObject("Model");
@@ -932,32 +932,32 @@ namespace SonicDash.Loaders
             return skybox;
         }
 
-        // D: the track objects the templates place (each a TrackObject), and the pools they come from.
-        private static GameObject[] AreaDObjectPrefabs(Transform holder)
+        // The track objects the templates place (each a TrackObject), and the pools they come from.
+        private static GameObject[] TrackObjectPrefabs(Transform holder)
         {
             System.Collections.Generic.List<GameObject> objects = new System.Collections.Generic.List<GameObject>();
             foreach (string name in new[] { "PowerUp", "PowerUpRings", "PowerUpEnerbeam" })
             {
-                Objects.PowerUp powerUp = AreaDPrefab<Objects.PowerUp>(holder, name);
+                Objects.PowerUp powerUp = Prefab<Objects.PowerUp>(holder, name);
                 Wire(powerUp, "m_powerUpType", name == "PowerUp" ? Objects.PowerUp.Type.RandomPowerUp : name == "PowerUpRings" ? Objects.PowerUp.Type.RandomRSRorRingBundles : Objects.PowerUp.Type.Enerbeam);
                 objects.Add(powerUp.gameObject);
             }
             foreach (Objects.Enemy.Kind kind in new[] { Objects.Enemy.Kind.Bee, Objects.Enemy.Kind.Crab, Objects.Enemy.Kind.MotoBug, Objects.Enemy.Kind.BeeWithAttack })
             {
-                Objects.Enemy enemy = AreaDPrefab<Objects.Enemy>(holder, "Enemy" + kind);
+                Objects.Enemy enemy = Prefab<Objects.Enemy>(holder, "Enemy" + kind);
                 enemy.m_kind = kind;
                 GameObject model = new GameObject("Model", typeof(Animator));
                 model.transform.SetParent(enemy.transform, false);
                 if (kind == Objects.Enemy.Kind.MotoBug)
                 {
-                    AreaDSpeed(enemy.gameObject, 1, 4.0f, 0.0f, 1.0f);
+                    SpeedLevels(enemy.gameObject, 1, 4.0f, 0.0f, 1.0f);
                     Wire(enemy.gameObject.AddComponent<Track.TrackMovable>(), "m_activationDistance", 40.0f);
                     model.AddComponent<Track.TrackMovableAnimatorHelper>();
                     model.GetComponent<Animator>().runtimeAnimatorController = AnimationWithEvent("On_Activate_Distance", 0.0f, "StartMoving");
                 }
                 if (kind == Objects.Enemy.Kind.BeeWithAttack)
                 {
-                    Objects.EnemyAttack attack = AreaDPrefab<Objects.EnemyAttack>(enemy.transform, "Attack");
+                    Objects.EnemyAttack attack = Prefab<Objects.EnemyAttack>(enemy.transform, "Attack");
                     // The runner meets the beam, fired back along the lane, on the attack's own collider.
                     BoxCollider beamBox = attack.gameObject.AddComponent<BoxCollider>();
                     beamBox.center = new Vector3(0.0f, 0.0f, -2.0f);
@@ -970,22 +970,22 @@ namespace SonicDash.Loaders
                 }
                 objects.Add(enemy.gameObject);
             }
-            objects.Add(AreaDPrefab<Objects.Hoop>(holder, "ObjectHoop").gameObject);
-            objects.Add(AreaDPrefab<Objects.Dashpad>(holder, "Dashpad").gameObject);
-            objects.Add(AreaDPrefab<Objects.Reference>(holder, "Reference").gameObject);
-            objects.Add(AreaDPrefab<Objects.RewindCheckpoint>(holder, "RewindCheckpoint").gameObject);
-            objects.Add(AreaDPrefab<Objects.Spring>(holder, "Spring").gameObject);
-            objects.Add(AreaDPrefab<Objects.LightWeightRingStreak>(holder, "RingStreak").gameObject);
-            objects.Add(AreaDPrefab<Objects.OverlayTrigger>(holder, "OverlayTrigger").gameObject);
-            objects.Add(AreaDTrigger(holder, "TutorialJump", UI.OverlayPageIdentifier.gesture_up, true, 0));
-            objects.Add(AreaDTrigger(holder, "TutorialJumpDone", UI.OverlayPageIdentifier.gesture_up, false, 0));
-            objects.Add(AreaDTrigger(holder, "TutorialKnuckles", UI.OverlayPageIdentifier.knuckle_slam, true, 0));
-            objects.Add(AreaDTrigger(holder, "TutorialKnucklesDone", UI.OverlayPageIdentifier.knuckle_slam, false, 1));
-            objects.Add(AreaDTrigger(holder, "TutorialShadow", UI.OverlayPageIdentifier.shadow_ftue_01, true, 0));
-            objects.Add(AreaDTrigger(holder, "TutorialShadowDone", UI.OverlayPageIdentifier.shadow_ftue_01, false, 2));
-            objects.Add(AreaDTrigger(holder, "TutorialBoss", UI.OverlayPageIdentifier.eggman_ftue_01, true, 0));
-            objects.Add(AreaDTrigger(holder, "TutorialBossDone", UI.OverlayPageIdentifier.eggman_ftue_01, false, 3));
-            Objects.BossMine bossMine = AreaDBossMine(holder, "BossMine", Objects.BossMine.MineType.Permanent);
+            objects.Add(Prefab<Objects.Hoop>(holder, "ObjectHoop").gameObject);
+            objects.Add(Prefab<Objects.Dashpad>(holder, "Dashpad").gameObject);
+            objects.Add(Prefab<Objects.Reference>(holder, "Reference").gameObject);
+            objects.Add(Prefab<Objects.RewindCheckpoint>(holder, "RewindCheckpoint").gameObject);
+            objects.Add(Prefab<Objects.Spring>(holder, "Spring").gameObject);
+            objects.Add(Prefab<Objects.LightWeightRingStreak>(holder, "RingStreak").gameObject);
+            objects.Add(Prefab<Objects.OverlayTrigger>(holder, "OverlayTrigger").gameObject);
+            objects.Add(TutorialTrigger(holder, "TutorialJump", UI.OverlayPageIdentifier.gesture_up, true, 0));
+            objects.Add(TutorialTrigger(holder, "TutorialJumpDone", UI.OverlayPageIdentifier.gesture_up, false, 0));
+            objects.Add(TutorialTrigger(holder, "TutorialKnuckles", UI.OverlayPageIdentifier.knuckle_slam, true, 0));
+            objects.Add(TutorialTrigger(holder, "TutorialKnucklesDone", UI.OverlayPageIdentifier.knuckle_slam, false, 1));
+            objects.Add(TutorialTrigger(holder, "TutorialShadow", UI.OverlayPageIdentifier.shadow_ftue_01, true, 0));
+            objects.Add(TutorialTrigger(holder, "TutorialShadowDone", UI.OverlayPageIdentifier.shadow_ftue_01, false, 2));
+            objects.Add(TutorialTrigger(holder, "TutorialBoss", UI.OverlayPageIdentifier.eggman_ftue_01, true, 0));
+            objects.Add(TutorialTrigger(holder, "TutorialBossDone", UI.OverlayPageIdentifier.eggman_ftue_01, false, 3));
+            Objects.BossMine bossMine = BossMinePrefab(holder, "BossMine", Objects.BossMine.MineType.Permanent);
             new GameObject("Knock", typeof(BoxCollider), typeof(Boss.BossInteractableMineController)).transform.SetParent(bossMine.transform, false);
             new GameObject("Mine", typeof(BoxCollider), typeof(Boss.BossPermanentMineController)).transform.SetParent(bossMine.transform, false);
             objects.Add(bossMine.gameObject);
@@ -998,10 +998,10 @@ namespace SonicDash.Loaders
             return objects.ToArray();
         }
 
-        // D: a tutorial trigger opening (with the sideways and roll input locked) or closing a page, and completing tutorial 1 Knuckles, 2 Shadow or 3 boss.
-        private static GameObject AreaDTrigger(Transform holder, string name, UI.OverlayPageIdentifier page, bool open, int completes)
+        // A tutorial trigger opening (with the sideways and roll input locked) or closing a page, and completing tutorial 1 Knuckles, 2 Shadow or 3 boss.
+        private static GameObject TutorialTrigger(Transform holder, string name, UI.OverlayPageIdentifier page, bool open, int completes)
         {
-            Objects.OverlayTrigger trigger = AreaDPrefab<Objects.OverlayTrigger>(holder, name);
+            Objects.OverlayTrigger trigger = Prefab<Objects.OverlayTrigger>(holder, name);
             trigger.Page = page;
             trigger.Behaviour = open ? Objects.OverlayTrigger.TriggerBehaviour.OpenPage : Objects.OverlayTrigger.TriggerBehaviour.ClosePage;
             trigger.LeftDisabled = open;
@@ -1013,22 +1013,22 @@ namespace SonicDash.Loaders
             return trigger.gameObject;
         }
 
-        private static Objects.BossMine AreaDBossMine(Transform holder, string name, Objects.BossMine.MineType type)
+        private static Objects.BossMine BossMinePrefab(Transform holder, string name, Objects.BossMine.MineType type)
         {
-            Objects.BossMine mine = AreaDPrefab<Objects.BossMine>(holder, name);
+            Objects.BossMine mine = Prefab<Objects.BossMine>(holder, name);
             Wire(mine, "m_type", type);
             return mine;
         }
 
-        // D: the boss: its controller, behaviour, mines, movement, effects, animation, templates and speed.
-        private static Boss.BossController AreaDBoss(Transform holder)
+        // The boss: its controller, behaviour, mines, movement, effects, animation, templates and speed.
+        private static Boss.BossController BossPrefab(Transform holder)
         {
-            Boss.BossController boss = AreaDPrefab<Boss.BossController>(holder, "EggmanBoss");
+            Boss.BossController boss = Prefab<Boss.BossController>(holder, "EggmanBoss");
             GameObject bossObject = boss.gameObject;
             bossObject.AddComponent<Boss.BossEggmanBehaviour>();
             Boss.BossEggmanWeaponController weapon = bossObject.AddComponent<Boss.BossEggmanWeaponController>();
-            Wire(weapon, "m_permanentMine", AreaDBossMine(boss.transform, "PermanentMine", Objects.BossMine.MineType.Permanent));
-            Wire(weapon, "m_interactableMine", AreaDBossMine(boss.transform, "InteractableMine", Objects.BossMine.MineType.Interactable));
+            Wire(weapon, "m_permanentMine", BossMinePrefab(boss.transform, "PermanentMine", Objects.BossMine.MineType.Permanent));
+            Wire(weapon, "m_interactableMine", BossMinePrefab(boss.transform, "InteractableMine", Objects.BossMine.MineType.Interactable));
             bossObject.AddComponent<Boss.BossMovementController>();
             Wire(bossObject.AddComponent<Boss.BossEggmanEffectsController>(), "m_animationDriveSFXSource", bossObject.AddComponent<AudioSource>());
             Animator animator = bossObject.AddComponent<Animator>();
@@ -1043,22 +1043,22 @@ namespace SonicDash.Loaders
             animator.runtimeAnimatorController.animationClips = new[] { fire };
             animator.runtimeAnimatorController.stateBehaviours[fire.name] = new StateMachineBehaviour[] { ScriptableObject.CreateInstance<SMBMineFiring>(), fireSound };
             Wire(bossObject.AddComponent<Track.TrackGeneratorTemplates>(), "m_group", Templates.TemplateGroups.Group.Boss);
-            AreaDSpeed(bossObject, 1, 18.0f, 0.0f, 60.0f);
+            SpeedLevels(bossObject, 1, 18.0f, 0.0f, 60.0f);
             return boss;
         }
 
-        // C: builds an object tree from the data file Resources/Scene/<name>: each object has a name,
+        // Builds an object tree from the data file Resources/Scene/<name>: each object has a name,
         // its components by type name with their serialized fields, and children ("active": false
         // leaves one switched off). The root stays switched off, for the caller to finish and wake.
-        private static GameObject AreaCBuild(string name)
+        private static GameObject BuildFromData(string name)
         {
             using (System.Text.Json.JsonDocument document = System.Text.Json.JsonDocument.Parse(Resources.Load<TextAsset>("Scene/" + name).text))
             {
-                return AreaCObject(document.RootElement, null);
+                return ObjectFromData(document.RootElement, null);
             }
         }
 
-        private static GameObject AreaCObject(System.Text.Json.JsonElement entry, Transform parent)
+        private static GameObject ObjectFromData(System.Text.Json.JsonElement entry, Transform parent)
         {
             GameObject created = new GameObject(entry.GetProperty("name").GetString());
             System.Text.Json.JsonElement value;
@@ -1075,14 +1075,14 @@ namespace SonicDash.Loaders
             {
                 foreach (System.Text.Json.JsonElement child in value.EnumerateArray())
                 {
-                    AreaCObject(child, created.transform);
+                    ObjectFromData(child, created.transform);
                 }
             }
             return created;
         }
 
-        // C: a sprite's effect prefab: the effect root and its particles.
-        private static Sprites.SpriteEffects AreaCSpriteEffect(Transform sprite)
+        // A sprite's effect prefab: the effect root and its particles.
+        private static Sprites.SpriteEffects SpriteEffect(Transform sprite)
         {
             GameObject effect = new GameObject("Effect");
             effect.transform.SetParent(sprite, false);
@@ -1090,14 +1090,14 @@ namespace SonicDash.Loaders
             return effect.AddComponent<Sprites.SpriteEffects>();
         }
 
-        // C: the criteria missions and events track: each counts a stat of the run (the key is the
+        // The criteria missions and events track: each counts a stat of the run (the key is the
         // stat's name) or, for score, combo and character level, reads the game directly.
-        private static System.Collections.Generic.List<Missions.MissionCriteria> AreaCMissionCriteria()
+        private static System.Collections.Generic.List<Missions.MissionCriteria> CriteriaList()
         {
             System.Collections.Generic.List<Missions.MissionCriteria> criteria = new System.Collections.Generic.List<Missions.MissionCriteria>();
             foreach (Missions.MissionCriteria.CriteriaType type in System.Enum.GetValues(typeof(Missions.MissionCriteria.CriteriaType)))
             {
-                string stat = AreaCCriteriaStat(type);
+                string stat = CriteriaStat(type);
                 PlayerStats.Stat runStat;
                 bool usesStat = System.Enum.TryParse(stat + "_Run", out runStat);
                 if (usesStat || type == Missions.MissionCriteria.CriteriaType.CriteriaScore || type == Missions.MissionCriteria.CriteriaType.CriteriaComboLength || type == Missions.MissionCriteria.CriteriaType.CriteriaCharacterLevel)
@@ -1112,7 +1112,7 @@ namespace SonicDash.Loaders
             return criteria;
         }
 
-        private static string AreaCCriteriaStat(Missions.MissionCriteria.CriteriaType type)
+        private static string CriteriaStat(Missions.MissionCriteria.CriteriaType type)
         {
             switch (type)
             {
@@ -1142,15 +1142,15 @@ namespace SonicDash.Loaders
         }
     
 
-        // E: the tuning every character falls back on, with working curves and an enerbeam whip.
-        private static void AreaEDefaultParameters(Transform holder)
+        // The tuning every character falls back on, with working curves and an enerbeam whip.
+        private static void DefaultParameters(Transform holder)
         {
             Player.CharacterDefaultParameters defaults = new GameObject("CharacterDefaultParameters").AddComponent<Player.CharacterDefaultParameters>();
-            defaults.m_mainTrackMovementControllerParameters.m_jumpingHeight = AreaECurve(0.0f, 0.0f, 0.35f, 1.0f, 0.7f, 0.0f);
-            defaults.m_mainTrackMovementControllerParameters.m_postEventAcceleration = AreaECurve(0.0f, 0.5f, 2.0f, 1.0f);
-            defaults.m_animationControllerParameters.m_gradientAnimationMultiplier = AreaECurve(0.0f, 1.0f);
-            defaults.m_characterSwapControllerParameters.m_leavingCurve = AreaECurve(0.0f, 0.0f, 1.0f, 1.0f);
-            defaults.m_characterSwapControllerParameters.m_arrivingCurve = AreaECurve(0.0f, 0.0f, 1.0f, 1.0f);
+            defaults.m_mainTrackMovementControllerParameters.m_jumpingHeight = Curve(0.0f, 0.0f, 0.35f, 1.0f, 0.7f, 0.0f);
+            defaults.m_mainTrackMovementControllerParameters.m_postEventAcceleration = Curve(0.0f, 0.5f, 2.0f, 1.0f);
+            defaults.m_animationControllerParameters.m_gradientAnimationMultiplier = Curve(0.0f, 1.0f);
+            defaults.m_characterSwapControllerParameters.m_leavingCurve = Curve(0.0f, 0.0f, 1.0f, 1.0f);
+            defaults.m_characterSwapControllerParameters.m_arrivingCurve = Curve(0.0f, 0.0f, 1.0f, 1.0f);
             defaults.m_characterSwapControllerParameters.m_swapOffsetFromCenterLane = new Vector3(Track.TrackPiece.LaneWidth, 0.0f, -2.0f);
 
             GameObject whip = new GameObject("EnerbeamWhip");
@@ -1160,9 +1160,9 @@ namespace SonicDash.Loaders
             defaults.m_enerbeamControllerParameters.m_enerbeamWhipModel = whip;
         }
 
-        // E: a playable character: model with animator and ball/body switch, hand bone, near-miss
+        // A playable character: model with animator and ball/body switch, hand bone, near-miss
         // and jump-over triggers, movement, animation, swap and invincibility parts.
-        private static Player.Character AreaECharacter(Transform team, Constants.CharacterDefines.Type type)
+        private static Player.Character PlayableCharacter(Transform team, Constants.CharacterDefines.Type type)
         {
             GameObject characterObject = new GameObject(type.ToString(), typeof(Rigidbody));
             characterObject.transform.SetParent(team, false);
@@ -1211,8 +1211,8 @@ namespace SonicDash.Loaders
             return character;
         }
 
-        // E: the turbo charger's prizes (its prize class is private to it).
-        private static System.Array AreaETurboPrizes(float[] multipliers, int[] weights)
+        // The turbo charger's prizes (its prize class is private to it).
+        private static System.Array TurboPrizes(float[] multipliers, int[] weights)
         {
             System.Type prizeType = typeof(Gameplay.TurboCharger).GetNestedType("TurboChargePrizes", System.Reflection.BindingFlags.NonPublic);
             System.Array prizes = System.Array.CreateInstance(prizeType, multipliers.Length);
@@ -1226,8 +1226,8 @@ namespace SonicDash.Loaders
             return prizes;
         }
 
-        // E: a prefab pool on the owner holding one plain prefab per name.
-        private static nwPrefabPool AreaEPool(GameObject owner, Transform holder, params string[] names)
+        // A prefab pool on the owner holding one plain prefab per name.
+        private static nwPrefabPool PlainPrefabPool(GameObject owner, Transform holder, params string[] names)
         {
             nwPrefabPool pool = owner.AddComponent<nwPrefabPool>();
             foreach (string name in names)
@@ -1239,8 +1239,8 @@ namespace SonicDash.Loaders
             return pool;
         }
 
-        // E: the game camera under its controller, and the state machine with its follow proxies.
-        private static void AreaECameras()
+        // The game camera under its controller, and the state machine with its follow proxies.
+        private static void CreateCameras()
         {
             GameObject controllerObject = new GameObject("CameraController");
             controllerObject.SetActive(false);
@@ -1255,32 +1255,32 @@ namespace SonicDash.Loaders
             GameObject machineObject = new GameObject("CameraStateMachine");
             machineObject.SetActive(false);
             Cameras.CameraStateMachine machine = machineObject.AddComponent<Cameras.CameraStateMachine>();
-            Wire(machine, "m_followCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEBlend<Cameras.SimpleCameraTransition>(AreaEFollowProxy("FollowCamera", 8.0f, -15.0f), 0.5f) });
-            Wire(machine, "m_highRailsFollowCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("HighRailsCamera", 10.0f, -25.0f) });
-            Wire(machine, "m_followUnderObstaclesCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEFollowProxy("RollUnderCamera", 6.0f, -5.0f) });
-            Wire(machine, "m_followUnderLerpCurve", AreaECurve(0.0f, 0.0f, 10.0f, 1.0f));
-            Wire(machine, "m_teamSwapCamera", AreaEOrbit(AreaEFollowProxy("TeamSwapCamera", 12.0f, -20.0f), 1.0f));
-            Wire(machine, "m_dashCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { AreaEBlend<Cameras.ShakeCameraTransition>(AreaEFollowProxy("DashCamera", 11.0f, -12.0f), 0.5f) });
-            Cameras.CameraProxy enerbeamProxy = AreaEBlend<Cameras.SimpleCameraTransition>(AreaEProxy("EnerbeamCamera"), 1.0f);
+            Wire(machine, "m_followCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { Blend<Cameras.SimpleCameraTransition>(FollowProxy("FollowCamera", 8.0f, -15.0f), 0.5f) });
+            Wire(machine, "m_highRailsFollowCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { FollowProxy("HighRailsCamera", 10.0f, -25.0f) });
+            Wire(machine, "m_followUnderObstaclesCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { FollowProxy("RollUnderCamera", 6.0f, -5.0f) });
+            Wire(machine, "m_followUnderLerpCurve", Curve(0.0f, 0.0f, 10.0f, 1.0f));
+            Wire(machine, "m_teamSwapCamera", Orbit(FollowProxy("TeamSwapCamera", 12.0f, -20.0f), 1.0f));
+            Wire(machine, "m_dashCameras", new System.Collections.Generic.List<Cameras.CameraProxy> { Blend<Cameras.ShakeCameraTransition>(FollowProxy("DashCamera", 11.0f, -12.0f), 0.5f) });
+            Cameras.CameraProxy enerbeamProxy = Blend<Cameras.SimpleCameraTransition>(Proxy("EnerbeamCamera"), 1.0f);
             enerbeamProxy.gameObject.AddComponent<Cameras.CameraEnerbeam>();
             Wire(machine, "m_enerBeamCamera", enerbeamProxy);
-            Wire(machine, "m_springJumpCamera", AreaEFollowProxy("SpringJumpCamera", 14.0f, -30.0f));
-            Wire(machine, "m_springJumpCameraWeightCurve", AreaECurve(0.0f, 0.0f, 0.5f, 1.0f, 1.0f, 0.0f));
+            Wire(machine, "m_springJumpCamera", FollowProxy("SpringJumpCamera", 14.0f, -30.0f));
+            Wire(machine, "m_springJumpCameraWeightCurve", Curve(0.0f, 0.0f, 0.5f, 1.0f, 1.0f, 0.0f));
             machineObject.SetActive(true);
         }
 
-        // E: a camera proxy for every character.
-        private static Cameras.CameraProxy AreaEProxy(string name)
+        // A camera proxy for every character.
+        private static Cameras.CameraProxy Proxy(string name)
         {
             Cameras.CameraProxy proxy = new GameObject(name).AddComponent<Cameras.CameraProxy>();
             Wire(proxy, "m_characterFilter", Utils.BitFlags32.AllSelectedNonFlags<Constants.CharacterDefines.Type>());
             return proxy;
         }
 
-        // E: a proxy that trails the runner at the distance, pitched by the angle.
-        private static Cameras.CameraProxy AreaEFollowProxy(string name, float distance, float pitch)
+        // A proxy that trails the runner at the distance, pitched by the angle.
+        private static Cameras.CameraProxy FollowProxy(string name, float distance, float pitch)
         {
-            Cameras.CameraProxy proxy = AreaEProxy(name);
+            Cameras.CameraProxy proxy = Proxy(name);
             Cameras.CameraSplineTrackFollow follow = proxy.gameObject.AddComponent<Cameras.CameraSplineTrackFollow>();
             Wire(follow, "m_distanceFromTarget", distance);
             Wire(follow, "m_latitudinalRotationAngle", 180.0f);
@@ -1290,19 +1290,19 @@ namespace SonicDash.Loaders
             return proxy;
         }
 
-        // E: the proxy's blend from the view before over the time (place, turn and field of view); a
+        // The proxy's blend from the view before over the time (place, turn and field of view); a
         // shaking blend also shakes the view as it settles.
-        private static Cameras.CameraProxy AreaEBlend<T>(Cameras.CameraProxy proxy, float time) where T : Cameras.SimpleCameraTransition
+        private static Cameras.CameraProxy Blend<T>(Cameras.CameraProxy proxy, float time) where T : Cameras.SimpleCameraTransition
         {
             Cameras.SimpleCameraTransition.CameraTransitionData data = new Cameras.SimpleCameraTransition.CameraTransitionData();
-            data.m_movementSmoothing = data.m_rotationSmoothing = data.m_fovSmoothing = AreaECurve(0.0f, 0.0f, 1.0f, 1.0f);
+            data.m_movementSmoothing = data.m_rotationSmoothing = data.m_fovSmoothing = Curve(0.0f, 0.0f, 1.0f, 1.0f);
             data.m_movementTime = data.m_rotationTime = data.m_fovTime = time;
             T transition = proxy.gameObject.AddComponent<T>();
             Wire(transition, "m_transitionData", data);
             if (transition is Cameras.ShakeCameraTransition)
             {
                 Cameras.ShakeCameraTransition.CameraShakeTransitionData shake = new Cameras.ShakeCameraTransition.CameraShakeTransitionData();
-                shake.m_shakeCurve = AreaECurve(0.0f, 1.0f, 1.0f, 0.0f);
+                shake.m_shakeCurve = Curve(0.0f, 1.0f, 1.0f, 0.0f);
                 shake.m_amplitude = new Vector2(0.3f, 0.2f);
                 shake.m_frequency = new Vector2(6.0f, 4.0f);
                 Wire(transition, "m_shakeData", shake);
@@ -1310,24 +1310,24 @@ namespace SonicDash.Loaders
             return proxy;
         }
 
-        // E: the proxy's blend that swings the view around the runner over the time.
-        private static Cameras.CameraProxy AreaEOrbit(Cameras.CameraProxy proxy, float time)
+        // The proxy's blend that swings the view around the runner over the time.
+        private static Cameras.CameraProxy Orbit(Cameras.CameraProxy proxy, float time)
         {
             Cameras.RotateAroundPlayerCameraTransition transition = proxy.gameObject.AddComponent<Cameras.RotateAroundPlayerCameraTransition>();
             foreach (string curve in new[] { "m_smoothingRotation", "m_smoothingDistance", "m_smoothingFOV" })
             {
-                Wire(transition, curve, AreaECurve(0.0f, 0.0f, 1.0f, 1.0f));
+                Wire(transition, curve, Curve(0.0f, 0.0f, 1.0f, 1.0f));
             }
             Wire(transition, "m_duration", time);
             return proxy;
         }
 
-        // E: the menus play the menu music and the in-game HUD the zone music, each from when it opens.
-        private static IEnumerator AreaEHookMusic()
+        // The menus play the menu music and the in-game HUD the zone music, each from when it opens.
+        private static IEnumerator HookMusic()
         {
             yield return null;
-            AreaEMusicOnEnable(UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.landing).gameObject, false);
-            AreaEMusicOnEnable(UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingameHUD).gameObject, true);
+            MusicOnEnable(UI.GuiPageRegistry.Instance.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.landing).gameObject, false);
+            MusicOnEnable(UI.GuiPageRegistry.Instance.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.ingameHUD).gameObject, true);
 
             // The tunnel's lighting (the LightingManager's copy) is on from the tunnel at a junction
             // until a team-mate is picked: the junction music plays meanwhile, the zone music after.
@@ -1337,8 +1337,8 @@ namespace SonicDash.Loaders
             Wire(junction, "fadeOutTime", 0.5f);
             Wire(junction, "fadeInTime", 0.5f);
             MonoBehaviourEvents tunnelEvents = tunnel.AddComponent<MonoBehaviourEvents>();
-            Wire(tunnelEvents, "m_onEnable", AreaHCall(junction.TransitionCurrentMusicToJunctionMusic));
-            Wire(tunnelEvents, "m_onDisable", AreaHCall(junction.TransitionCurrentMusicToZoneMusic));
+            Wire(tunnelEvents, "m_onEnable", Call(junction.TransitionCurrentMusicToJunctionMusic));
+            Wire(tunnelEvents, "m_onDisable", Call(junction.TransitionCurrentMusicToZoneMusic));
 
             // A mission done in a run lowers the music for a while.
             UI.Content.GameplayHud hud = UI.GuiPageRegistry.Instance.LoadPage<UI.Content.GameplayHud>((int)UI.OverlayPageIdentifier.ingameHUD);
@@ -1347,11 +1347,11 @@ namespace SonicDash.Loaders
             Wire(dip, "fadeTime", 0.25f);
             Wire(dip, "changeDuration", 2.0f);
             Wire(dip, "fadeTimeAfterDuration", 0.5f);
-            AreaHListen(hud, "m_onMissionCompleted", dip.ChangeVolumeOfMusic);
+            Listen(hud, "m_onMissionCompleted", dip.ChangeVolumeOfMusic);
         }
 
-        // E: the bee's beam hums while it is on (paused with the game); its sound stops with it.
-        private static void AreaEBeamSound()
+        // The bee's beam hums while it is on (paused with the game); its sound stops with it.
+        private static void AddBeamSound()
         {
             GameObject bee = Track.TrackResourcesManager.ObjectPools.GetPrefab("EnemyBeeWithAttack");
             AudioSource hum = bee.AddComponent<AudioSource>();
@@ -1363,17 +1363,17 @@ namespace SonicDash.Loaders
             Wire(activation, "m_reactToPause", true);
         }
 
-        private static void AreaEMusicOnEnable(GameObject page, bool zone)
+        private static void MusicOnEnable(GameObject page, bool zone)
         {
             Audio.MusicChangeController change = page.AddComponent<Audio.MusicChangeController>();
             Wire(change, "targetVolume", 1.0f);
             Wire(change, "fadeOutTime", 0.5f);
             Wire(change, "fadeInTime", 0.5f);
-            Wire(page.AddComponent<MonoBehaviourEvents>(), "m_onEnable", AreaHCall(zone ? (UnityEngine.Events.UnityAction)change.TransitionCurrentMusicToZoneMusic : change.TransitionCurrentMusicToMenuMusic));
+            Wire(page.AddComponent<MonoBehaviourEvents>(), "m_onEnable", Call(zone ? (UnityEngine.Events.UnityAction)change.TransitionCurrentMusicToZoneMusic : change.TransitionCurrentMusicToMenuMusic));
         }
 
-        // E: a curve through (time, value) pairs.
-        private static AnimationCurve AreaECurve(params float[] timeValuePairs)
+        // A curve through (time, value) pairs.
+        private static AnimationCurve Curve(params float[] timeValuePairs)
         {
             Keyframe[] keys = new Keyframe[timeValuePairs.Length / 2];
             for (int i = 0; i < keys.Length; ++i)
@@ -1383,43 +1383,43 @@ namespace SonicDash.Loaders
             return new AnimationCurve(keys);
         }
 
-        // F: a blank picture with the name.
-        private static Sprite AreaFSprite(string name)
+        // A blank picture with the name.
+        private static Sprite BlankSprite(string name)
         {
             Sprite sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0.0f, 0.0f, 1.0f, 1.0f), Vector2.zero);
             sprite.name = name;
             return sprite;
         }
 
-        // F: a prize box's parts: the locked graphic with the reward's number, the unlocked one with
+        // A prize box's parts: the locked graphic with the reward's number, the unlocked one with
         // its number, the prize's picture and name, the multiplier tag, the progress labels (a
         // percentage of the last reward, and progress/threshold) and the reward's number.
-        private static GameObject AreaFPrizebox(GameObject box)
+        private static GameObject Prizebox(GameObject box)
         {
             UI.Content.EventPrizebox prizebox = box.GetComponent<UI.Content.EventPrizebox>();
-            GameObject locked = AreaHChild(box.transform, "Locked");
-            GameObject unlocked = AreaHChild(box.transform, "Unlocked");
+            GameObject locked = Child(box.transform, "Locked");
+            GameObject unlocked = Child(box.transform, "Unlocked");
             Wire(prizebox, "m_locked", locked);
             Wire(prizebox, "m_unlocked", unlocked);
-            Wire(prizebox, "m_inProgressNumber", AreaHChild(locked.transform, "Number", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
-            Wire(prizebox, "m_completedNumber", AreaHChild(unlocked.transform, "Number", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
-            Wire(prizebox, "m_prizeImage", AreaHReference(AreaHChild(box.transform, "PrizeImage", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>(), "sprite"));
-            Wire(prizebox, "m_prizeText", AreaHReference(AreaHChild(box.transform, "PrizeText", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
-            GameObject tag = AreaHChild(box.transform, "BoxTag");
-            AreaHChild(tag.transform, "Multiplier", typeof(UnityEngine.UI.Text));
+            Wire(prizebox, "m_inProgressNumber", Child(locked.transform, "Number", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(prizebox, "m_completedNumber", Child(unlocked.transform, "Number", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(prizebox, "m_prizeImage", ReferenceTo(Child(box.transform, "PrizeImage", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>(), "sprite"));
+            Wire(prizebox, "m_prizeText", ReferenceTo(Child(box.transform, "PrizeText", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
+            GameObject tag = Child(box.transform, "BoxTag");
+            Child(tag.transform, "Multiplier", typeof(UnityEngine.UI.Text));
             Wire(prizebox, "m_boxTag", tag);
-            GameObject percentage = AreaHChild(box.transform, "Percentage", typeof(UnityEngine.UI.Text), typeof(Lorsalio.Localisation.HLLocalisedString));
+            GameObject percentage = Child(box.transform, "Percentage", typeof(UnityEngine.UI.Text), typeof(Lorsalio.Localisation.HLLocalisedString));
             Wire(percentage.GetComponent<Lorsalio.Localisation.HLLocalisedString>(), "m_stringId", Lorsalio.Localisation.LanguageStringIdentifier.LABEL_PROGRESS_PERCENTAGE);
             Wire(prizebox, "m_percentage", percentage.GetComponent<Lorsalio.Localisation.HLLocalisedString>());
-            GameObject progress = AreaHChild(box.transform, "Progress", typeof(UnityEngine.UI.Text), typeof(Lorsalio.Localisation.HLLocalisedString));
+            GameObject progress = Child(box.transform, "Progress", typeof(UnityEngine.UI.Text), typeof(Lorsalio.Localisation.HLLocalisedString));
             Wire(progress.GetComponent<Lorsalio.Localisation.HLLocalisedString>(), "m_stringId", Lorsalio.Localisation.LanguageStringIdentifier.LABEL_PROGRESS);
             Wire(prizebox, "m_progress", progress.GetComponent<Lorsalio.Localisation.HLLocalisedString>());
-            Wire(prizebox, "m_rewardNumber", AreaHChild(box.transform, "RewardNumber", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(prizebox, "m_rewardNumber", Child(box.transform, "RewardNumber", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
             return box;
         }
 
-        // F: the tutorial chain from pairs of phases: when the first completes the second becomes active.
-        private static System.Array AreaFPhaseSequences(params FTUE.FTUEManager.Phase[] pairs)
+        // The tutorial chain from pairs of phases: when the first completes the second becomes active.
+        private static System.Array PhaseSequences(params FTUE.FTUEManager.Phase[] pairs)
         {
             System.Type stepType = typeof(FTUE.FTUEManager).GetNestedType("PhaseSequenceStep", System.Reflection.BindingFlags.NonPublic);
             System.Array steps = System.Array.CreateInstance(stepType, pairs.Length / 2);
@@ -1433,8 +1433,8 @@ namespace SonicDash.Loaders
             return steps;
         }
 
-        // F: a once-only tutorial telemetry step, sent while any of the phases is active (no phases: at any time).
-        private static FTUE.FTUEActionTelemetryEvent AreaFTelemetry(Transform holder, string id, FTUE.FTUEManager.Phase phases)
+        // A once-only tutorial telemetry step, sent while any of the phases is active (no phases: at any time).
+        private static FTUE.FTUEActionTelemetryEvent Telemetry(Transform holder, string id, FTUE.FTUEManager.Phase phases)
         {
             GameObject step = new GameObject(id);
             step.transform.SetParent(holder, false);
@@ -1446,10 +1446,10 @@ namespace SonicDash.Loaders
             return telemetry;
         }
 
-        // F: the tutorials the menu and tutorial pages hold, made once the saved player is loaded: a
+        // The tutorials the menu and tutorial pages hold, made once the saved player is loaded: a
         // sequence per phase whose one step is done when a page closes, hints on the landing page while
         // their phase is active, and two versions of the jump prompt shown in turn.
-        private static IEnumerator AreaFSceneTutorials(Transform holder)
+        private static IEnumerator SceneTutorials(Transform holder)
         {
             while (!LoadingComplete)
             {
@@ -1458,41 +1458,41 @@ namespace SonicDash.Loaders
             UI.GuiPageRegistry pages = UI.GuiPageRegistry.Instance;
             GameObject jump = pages.LoadPage<UI.OverlayPage>((int)UI.OverlayPageIdentifier.gesture_up).gameObject;
             // The prompt goes at the jump's end, or for a rewind after a trip (then the tutorial goes on).
-            FTUE.FTUESequenceStep jumpStep = AreaFSequence(holder, FTUE.FTUEManager.Phase.Tutorial_Gameplay);
-            AreaFOnClose(jump, () =>
+            FTUE.FTUESequenceStep jumpStep = Sequence(holder, FTUE.FTUEManager.Phase.Tutorial_Gameplay);
+            OnClose(jump, () =>
             {
                 if (!Player.Team.Instance.CurrentCharacter.IsRewinding)
                 {
                     jumpStep.Complete();
                 }
             });
-            GameObject messageB = AreaHChild(jump.transform, "MessageB");
+            GameObject messageB = Child(jump.transform, "MessageB");
             messageB.SetActive(false);
-            Wire(jump.AddComponent<FTUE.FTUETutorialMessageCycler>(), "m_mesageElements", new[] { AreaHChild(jump.transform, "MessageA"), messageB });
+            Wire(jump.AddComponent<FTUE.FTUETutorialMessageCycler>(), "m_mesageElements", new[] { Child(jump.transform, "MessageA"), messageB });
 
-            FTUE.FTUESequenceStep purchase = AreaFSequence(holder, FTUE.FTUEManager.Phase.FTUE_Character_Purchase);
+            FTUE.FTUESequenceStep purchase = Sequence(holder, FTUE.FTUEManager.Phase.FTUE_Character_Purchase);
             int sonic = 1 << Constants.CharacterDefines.GetCharacterID(Constants.CharacterDefines.Type.Sonic);
-            AreaFOnClose(pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.characterselect).gameObject, () =>
+            OnClose(pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.characterselect).gameObject, () =>
             {
                 if ((PlayerState.Instance.CharacterUnlocks & ~sonic) != 0)
                 {
                     purchase.Complete();
                 }
             });
-            AreaFOnClose(pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.Events_Info).gameObject, AreaFSequence(holder, FTUE.FTUEManager.Phase.FTUE_Events).Complete);
+            OnClose(pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.Events_Info).gameObject, Sequence(holder, FTUE.FTUEManager.Phase.FTUE_Events).Complete);
 
             GameObject landing = pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.landing).gameObject;
-            AreaFHint(landing, FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize);
-            AreaFHint(landing, FTUE.FTUEManager.Phase.FTUE_Events);
+            Hint(landing, FTUE.FTUEManager.Phase.FTUE_Inbox_First_Prize);
+            Hint(landing, FTUE.FTUEManager.Phase.FTUE_Events);
 
             // The debug page's tutorial buttons: start a run, reset or skip the tutorials, replay the events tutorial.
             Transform debug = pages.LoadPage<UI.MenuPage>((int)UI.MenuPageIdentifier.debug).transform;
-            AreaHChild(debug, "FTUEHelper", typeof(FTUE.FTUEHelper));
-            Wire(AreaHChild(debug, "ReplayEventsFTUE", typeof(FTUE.FTUEDebugButtonManager)).GetComponent<FTUE.FTUEDebugButtonManager>(), "m_phaseToReset", (int)FTUE.FTUEManager.Phase.FTUE_Events);
+            Child(debug, "FTUEHelper", typeof(FTUE.FTUEHelper));
+            Wire(Child(debug, "ReplayEventsFTUE", typeof(FTUE.FTUEDebugButtonManager)).GetComponent<FTUE.FTUEDebugButtonManager>(), "m_phaseToReset", (int)FTUE.FTUEManager.Phase.FTUE_Events);
         }
 
-        // F: a tutorial sequence of one step for the phase; finishing the step completes the phase.
-        private static FTUE.FTUESequenceStep AreaFSequence(Transform holder, FTUE.FTUEManager.Phase phase)
+        // A tutorial sequence of one step for the phase; finishing the step completes the phase.
+        private static FTUE.FTUESequenceStep Sequence(Transform holder, FTUE.FTUEManager.Phase phase)
         {
             GameObject sequenceObject = new GameObject(phase + "Sequence");
             sequenceObject.SetActive(false);
@@ -1506,17 +1506,17 @@ namespace SonicDash.Loaders
             return step;
         }
 
-        // F: calls the action each time the page closes.
-        private static void AreaFOnClose(GameObject page, UnityEngine.Events.UnityAction action)
+        // Calls the action each time the page closes.
+        private static void OnClose(GameObject page, UnityEngine.Events.UnityAction action)
         {
-            Wire(page.AddComponent<MonoBehaviourEvents>(), "m_onDisable", AreaHCall(action));
+            Wire(page.AddComponent<MonoBehaviourEvents>(), "m_onDisable", Call(action));
         }
 
-        // F: a hint on the page, shown while any of the phases is active.
-        private static void AreaFHint(GameObject page, FTUE.FTUEManager.Phase phases)
+        // A hint on the page, shown while any of the phases is active.
+        private static void Hint(GameObject page, FTUE.FTUEManager.Phase phases)
         {
-            GameObject hint = AreaHChild(page.transform, phases + "Hint");
-            GameObject arrow = AreaHChild(hint.transform, "Arrow");
+            GameObject hint = Child(page.transform, phases + "Hint");
+            GameObject arrow = Child(hint.transform, "Arrow");
             arrow.SetActive(false);
             FTUE.FTUEUIComponent component = hint.AddComponent<FTUE.FTUEUIComponent>();
             Wire(component, "m_PhasesActiveOn", phases);
@@ -1528,9 +1528,9 @@ namespace SonicDash.Loaders
             Wire(component, "m_onDeactivate", hide);
         }
 
-        // H: a UI object under the parent with the components; switched off while they are added,
+        // A UI object under the parent with the components; switched off while they are added,
         // so under a switched-off parent nothing of it runs yet.
-        private static GameObject AreaHChild(Transform parent, string name, params System.Type[] components)
+        private static GameObject Child(Transform parent, string name, params System.Type[] components)
         {
             GameObject child = new GameObject(name, typeof(RectTransform));
             child.SetActive(false);
@@ -1543,16 +1543,16 @@ namespace SonicDash.Loaders
             return child;
         }
 
-        // H: a label or bar under the parent whose property follows a property of the source script.
-        private static void AreaHBound(Transform parent, string name, Component source, string property, System.Type target, string targetProperty)
+        // A label or bar under the parent whose property follows a property of the source script.
+        private static void Bound(Transform parent, string name, Component source, string property, System.Type target, string targetProperty)
         {
-            GameObject bound = AreaHChild(parent, name, target, typeof(UI.PropertyBinding));
-            Wire(bound.GetComponent<UI.PropertyBinding>(), "m_source", AreaHReference(source, property));
-            Wire(bound.GetComponent<UI.PropertyBinding>(), "m_target", AreaHReference(bound.GetComponent(target), targetProperty));
+            GameObject bound = Child(parent, name, target, typeof(UI.PropertyBinding));
+            Wire(bound.GetComponent<UI.PropertyBinding>(), "m_source", ReferenceTo(source, property));
+            Wire(bound.GetComponent<UI.PropertyBinding>(), "m_target", ReferenceTo(bound.GetComponent(target), targetProperty));
         }
 
-        // H: a reference to a property of a UI component, as a scene sets one.
-        private static UI.PropertyReference AreaHReference(Component target, string property)
+        // A reference to a property of a UI component, as a scene sets one.
+        private static UI.PropertyReference ReferenceTo(Component target, string property)
         {
             UI.PropertyReference reference = new UI.PropertyReference();
             reference.target = target;
@@ -1560,59 +1560,59 @@ namespace SonicDash.Loaders
             return reference;
         }
 
-        // H: an event that calls the action.
-        private static UnityEngine.Events.UnityEvent AreaHCall(UnityEngine.Events.UnityAction action)
+        // An event that calls the action.
+        private static UnityEngine.Events.UnityEvent Call(UnityEngine.Events.UnityAction action)
         {
             UnityEngine.Events.UnityEvent call = new UnityEngine.Events.UnityEvent();
             call.AddListener(action);
             return call;
         }
 
-        // H: one more listener on an event field a scene would have wired.
-        private static void AreaHListen(object target, string field, UnityEngine.Events.UnityAction action)
+        // One more listener on an event field a scene would have wired.
+        private static void Listen(object target, string field, UnityEngine.Events.UnityAction action)
         {
             ((UnityEngine.Events.UnityEvent)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target)).AddListener(action);
         }
 
-        // H: a label named after the source's property, bound to show it.
-        private static void AreaHBoundLabel(Transform parent, string property, Component source)
+        // A label named after the source's property, bound to show it.
+        private static void BoundLabel(Transform parent, string property, Component source)
         {
-            GameObject label = AreaHChild(parent, property, typeof(UnityEngine.UI.Text));
+            GameObject label = Child(parent, property, typeof(UnityEngine.UI.Text));
             UI.PropertyBinding binding = label.AddComponent<UI.PropertyBinding>();
-            Wire(binding, "m_source", AreaHReference(source, property));
-            Wire(binding, "m_target", AreaHReference(label.GetComponent<UnityEngine.UI.Text>(), "text"));
+            Wire(binding, "m_source", ReferenceTo(source, property));
+            Wire(binding, "m_target", ReferenceTo(label.GetComponent<UnityEngine.UI.Text>(), "text"));
         }
 
-        // H: the XP bar's level label, bar and "xp/next" label.
-        private static void AreaHXPProgress(UI.Content.XPProgress xp)
+        // The XP bar's level label, bar and "xp/next" label.
+        private static void XPBar(UI.Content.XPProgress xp)
         {
-            Wire(xp, "m_currentLevelText", AreaHReference(AreaHChild(xp.transform, "Level", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
-            Wire(xp, "m_experienceProgressBar", AreaHReference(AreaHChild(xp.transform, "Bar", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>(), "fillAmount"));
-            Wire(xp, "XPProgressText", AreaHChild(xp.transform, "Experience", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
+            Wire(xp, "m_currentLevelText", ReferenceTo(Child(xp.transform, "Level", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>(), "text"));
+            Wire(xp, "m_experienceProgressBar", ReferenceTo(Child(xp.transform, "Bar", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>(), "fillAmount"));
+            Wire(xp, "XPProgressText", Child(xp.transform, "Experience", typeof(UnityEngine.UI.Text)).GetComponent<UnityEngine.UI.Text>());
         }
 
-        // H: one picture object per character id, in id order.
-        private static GameObject[] AreaHPerCharacter(Transform parent, string name)
+        // One picture object per character id, in id order.
+        private static GameObject[] PerCharacter(Transform parent, string name)
         {
             GameObject[] perCharacter = new GameObject[Constants.CharacterDefines.NumCharacterIDs];
             for (int id = 0; id < perCharacter.Length; ++id)
             {
-                perCharacter[id] = AreaHChild(parent, name + (Constants.CharacterDefines.Type)id, typeof(UnityEngine.UI.Image));
+                perCharacter[id] = Child(parent, name + (Constants.CharacterDefines.Type)id, typeof(UnityEngine.UI.Image));
             }
             return perCharacter;
         }
 
-        // H: the selected character's portrait: its picture bound to the character's, with the
+        // The selected character's portrait: its picture bound to the character's, with the
         // per-character picture, placement and emblem (none differ from the defaults).
-        private static void AreaHCharacterPortrait(GameObject selectedInfo)
+        private static void CharacterPortrait(GameObject selectedInfo)
         {
-            GameObject portrait = AreaHChild(selectedInfo.transform, "Portrait");
+            GameObject portrait = Child(selectedInfo.transform, "Portrait");
             portrait.SetActive(false);
             UI.PropertyBinding binding = portrait.AddComponent<UI.PropertyBinding>();
-            Wire(binding, "m_source", AreaHReference(selectedInfo.GetComponent<Player.Components.TeamSwapCharacterInformation>(), "m_characterImage"));
-            Wire(binding, "m_target", AreaHReference(portrait.AddComponent<UnityEngine.UI.Image>(), "sprite"));
-            GameObject[] emblems = AreaHPerCharacter(portrait.transform, "Emblem");
-            Wire(portrait.AddComponent<UI.BoundImageReplacement>(), "m_replacementImages", AreaHPerCharacterEntries(typeof(UI.BoundImageReplacement), "ImageReplacement", (entry, character) => { }));
+            Wire(binding, "m_source", ReferenceTo(selectedInfo.GetComponent<Player.Components.TeamSwapCharacterInformation>(), "m_characterImage"));
+            Wire(binding, "m_target", ReferenceTo(portrait.AddComponent<UnityEngine.UI.Image>(), "sprite"));
+            GameObject[] emblems = PerCharacter(portrait.transform, "Emblem");
+            Wire(portrait.AddComponent<UI.BoundImageReplacement>(), "m_replacementImages", PerCharacterEntries(typeof(UI.BoundImageReplacement), "ImageReplacement", (entry, character) => { }));
             // The placement's defaults are the portrait's own: full scale, centred, 100 by 100.
             object defaults = System.Activator.CreateInstance(typeof(UI.BoundImageOffsets).GetNestedType("PropertyOffset", System.Reflection.BindingFlags.NonPublic), true);
             foreach (string field in new[] { "m_xScale", "m_yScale", "m_xAnchorMin", "m_xAnchorMax", "m_yAnchorMin", "m_yAnchorMax", "m_xPivot", "m_yPivot", "m_width", "m_height" })
@@ -1620,13 +1620,13 @@ namespace SonicDash.Loaders
                 Wire(defaults, field, field.Contains("Scale") ? 1.0f : field.StartsWith("m_x") || field.StartsWith("m_y") ? 0.5f : 100.0f);
             }
             Wire(portrait.AddComponent<UI.BoundImageOffsets>(), "m_defaultValues", defaults);
-            Wire(portrait.GetComponent<UI.BoundImageOffsets>(), "m_offsets", AreaHPerCharacterEntries(typeof(UI.BoundImageOffsets), "PropertyOffset", (entry, character) => { }));
-            Wire(portrait.AddComponent<UI.PerCharacterObject>(), "m_characterChildObjects", AreaHPerCharacterEntries(typeof(UI.PerCharacterObject), "CharacterChildObjects", (entry, character) => Wire(entry, "m_children", new[] { emblems[character] })));
+            Wire(portrait.GetComponent<UI.BoundImageOffsets>(), "m_offsets", PerCharacterEntries(typeof(UI.BoundImageOffsets), "PropertyOffset", (entry, character) => { }));
+            Wire(portrait.AddComponent<UI.PerCharacterObject>(), "m_characterChildObjects", PerCharacterEntries(typeof(UI.PerCharacterObject), "CharacterChildObjects", (entry, character) => Wire(entry, "m_children", new[] { emblems[character] })));
             portrait.SetActive(true);
         }
 
-        // H: a widget's per-character entries (of its own nested class), one per character id, in id order.
-        private static System.Array AreaHPerCharacterEntries(System.Type owner, string entryClass, System.Action<object, int> fill)
+        // A widget's per-character entries (of its own nested class), one per character id, in id order.
+        private static System.Array PerCharacterEntries(System.Type owner, string entryClass, System.Action<object, int> fill)
         {
             System.Type entryType = owner.GetNestedType(entryClass, System.Reflection.BindingFlags.NonPublic);
             System.Array entries = System.Array.CreateInstance(entryType, Constants.CharacterDefines.NumCharacterIDs);
@@ -1640,35 +1640,35 @@ namespace SonicDash.Loaders
             return entries;
         }
 
-        // H: the character slots of a page, in order: each shows its character's picture, or a lock.
-        private static UI.Content.CharacterSlotSpecificContent[] AreaHCharacterSlots(Transform page, bool characterSelect)
+        // The character slots of a page, in order: each shows its character's picture, or a lock.
+        private static UI.Content.CharacterSlotSpecificContent[] CharacterSlots(Transform page, bool characterSelect)
         {
             UI.Content.CharacterSlotSpecificContent[] slots = page.GetComponentsInChildren<UI.Content.CharacterSlotSpecificContent>(true);
             for (int slot = 0; slot < slots.Length; ++slot)
             {
                 Wire(slots[slot], "m_slot", slot);
                 Wire(slots[slot], "m_characterSelectSlot", characterSelect);
-                Wire(slots[slot], "m_characterContent", AreaHPerCharacter(slots[slot].transform, "Character"));
-                GameObject locked = AreaHChild(slots[slot].transform, "Locked");
+                Wire(slots[slot], "m_characterContent", PerCharacter(slots[slot].transform, "Character"));
+                GameObject locked = Child(slots[slot].transform, "Locked");
                 locked.SetActive(false);
                 Wire(slots[slot], "m_characterContentLocked", locked);
             }
             return slots;
         }
 
-        // H: an in-run panel, hidden until shown, with its animator and its in and out animations;
+        // An in-run panel, hidden until shown, with its animator and its in and out animations;
         // a mission panel shows a mission of chain A or B, its description and progress.
-        private static UI.Content.IngameMission.MissionDetails AreaHMission(Transform parent, string name, bool missionBox, bool chainA)
+        private static UI.Content.IngameMission.MissionDetails InRunPanel(Transform parent, string name, bool missionBox, bool chainA)
         {
             UI.Content.IngameMission.MissionDetails panel = new UI.Content.IngameMission.MissionDetails();
-            panel.m_mission = AreaHChild(parent, name, typeof(Animator));
+            panel.m_mission = Child(parent, name, typeof(Animator));
             panel.m_mission.SetActive(false);
             if (missionBox)
             {
                 UI.Content.MissionBox box = panel.m_mission.AddComponent<UI.Content.MissionBox>();
                 Wire(box, "m_chainA", chainA);
-                AreaHBound(panel.m_mission.transform, "Description", box, "Description", typeof(UnityEngine.UI.Text), "text");
-                AreaHBound(panel.m_mission.transform, "Progress", box, "ProgressFactor", typeof(UnityEngine.UI.Image), "fillAmount");
+                Bound(panel.m_mission.transform, "Description", box, "Description", typeof(UnityEngine.UI.Text), "text");
+                Bound(panel.m_mission.transform, "Progress", box, "ProgressFactor", typeof(UnityEngine.UI.Image), "fillAmount");
             }
             panel.m_startAnim = new AnimationClip();
             panel.m_startAnim.name = name + "In";
@@ -1679,13 +1679,13 @@ namespace SonicDash.Loaders
             return panel;
         }
 
-        // H: a leaderboard list: a scroll view with pull-to-refresh and focus, the list, the
+        // A leaderboard list: a scroll view with pull-to-refresh and focus, the list, the
         // player's row and the prefabs of the other rows. A finished fetch rebuilds the list.
-        private static UI.Content.LeaderboardUIController AreaHLeaderboard(Transform parent, Transform prefabs, string name, bool friendsOnly)
+        private static UI.Content.LeaderboardUIController LeaderboardList(Transform parent, Transform prefabs, string name, bool friendsOnly)
         {
-            GameObject root = AreaHChild(parent, name);
-            UnityEngine.UI.ScrollRect scroll = AreaHChild(root.transform, "Scroll", typeof(UnityEngine.UI.ScrollRect)).GetComponent<UnityEngine.UI.ScrollRect>();
-            GameObject list = AreaHChild(scroll.transform, "List", typeof(UnityEngine.UI.VerticalLayoutGroup));
+            GameObject root = Child(parent, name);
+            UnityEngine.UI.ScrollRect scroll = Child(root.transform, "Scroll", typeof(UnityEngine.UI.ScrollRect)).GetComponent<UnityEngine.UI.ScrollRect>();
+            GameObject list = Child(scroll.transform, "List", typeof(UnityEngine.UI.VerticalLayoutGroup));
             scroll.content = (RectTransform)list.transform;
             UI.Content.UIScrollRectFocus focus = scroll.gameObject.AddComponent<UI.Content.UIScrollRectFocus>();
             Wire(focus, "m_scrollRect", scroll);
@@ -1694,14 +1694,14 @@ namespace SonicDash.Loaders
             UI.Content.LeaderboardUIController controller = root.AddComponent<UI.Content.LeaderboardUIController>();
             Wire(controller, "m_isAlwaysFriendsLeaderboard", friendsOnly);
             Wire(controller, "m_leaderboardObject", list);
-            Wire(controller, "m_playerLeaderboardEntry", AreaHChild(scroll.transform, "PlayerEntry", typeof(UI.Content.LeaderboardUIEntry)));
-            Wire(controller, "m_friendLeaderboardEntry", AreaHChild(prefabs, name + "FriendEntry", typeof(UI.Content.LeaderboardUIEntry)));
-            Wire(controller, "m_fakeFriendLeaderboardEntry", AreaHChild(prefabs, name + "FakeFriendEntry", typeof(UI.Content.LeaderboardUIEntry)));
-            Wire(controller, "m_friendRequestLeaderboardEntry", AreaHChild(prefabs, name + "RequestEntry", typeof(UI.Content.LeaderboardUIEntry)));
+            Wire(controller, "m_playerLeaderboardEntry", Child(scroll.transform, "PlayerEntry", typeof(UI.Content.LeaderboardUIEntry)));
+            Wire(controller, "m_friendLeaderboardEntry", Child(prefabs, name + "FriendEntry", typeof(UI.Content.LeaderboardUIEntry)));
+            Wire(controller, "m_fakeFriendLeaderboardEntry", Child(prefabs, name + "FakeFriendEntry", typeof(UI.Content.LeaderboardUIEntry)));
+            Wire(controller, "m_friendRequestLeaderboardEntry", Child(prefabs, name + "RequestEntry", typeof(UI.Content.LeaderboardUIEntry)));
             Wire(controller, "m_rectFocus", focus);
             Wire(controller, "m_pullDownRefresh", pull);
-            Wire(controller, "m_onFinishedReloadingLeaderboard", AreaHCall(controller.RefreshAnimationFinihed));
-            Wire(pull, "m_onRefresh", AreaHCall(controller.RefreshLeaderbaord));
+            Wire(controller, "m_onFinishedReloadingLeaderboard", Call(controller.RefreshAnimationFinihed));
+            Wire(pull, "m_onRefresh", Call(controller.RefreshLeaderbaord));
 
             // A viewport five rows high with the list hanging from its top; the rows out of view are not drawn.
             ((RectTransform)scroll.transform).sizeDelta = new Vector2(600.0f, 500.0f);
