@@ -1,5 +1,5 @@
 /*
- * Area F: timed events - the list kept in step with the server's definitions, event runs,
+ * Timed events - the list kept in step with the server's definitions, event runs,
  * leaderboards and leagues, rewards and promotions through the server's inbox, notifications.
  */
 using System;

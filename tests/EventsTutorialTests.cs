@@ -1,5 +1,5 @@
 /*
- * Area F: the tutorials - the first run's jump tutorial on the track, the chain of menu tutorial
+ * The tutorials - the first run's jump tutorial on the track, the chain of menu tutorial
  * phases with their sequences and hints, and the debug page's tutorial buttons.
  */
 using SonicDash;

@@ -1,5 +1,5 @@
 /*
- * Area B: the run flow (start, intro cutscene, end, force quit), lighting, localised and live
+ * The run flow (start, intro cutscene, end, force quit), lighting, localised and live
  * text, UI effects, the back key, event interstitials, device gating and telemetry.
  */
 using System;

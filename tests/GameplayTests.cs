@@ -1,5 +1,5 @@
 /*
- * Area E: the run as a player plays it (runner, scoring, dash, abilities, hits, team swap, enerbeam,
+ * The run as a player plays it (runner, scoring, dash, abilities, hits, team swap, enerbeam,
  * cameras, music, pause). Each test boots, starts a free run from the landing page and drives it
  * with swipes, taps and the track objects the generator would place ahead of the runner.
  */

@@ -19,7 +19,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Game;
 
-// Area A: the server session, cloud save, friends, events, live strings, A/B file, other server
+// The server session, cloud save, friends, events, live strings, A/B file, other server
 // commands, native plug-ins, tracking, asset bundles and the debug helpers.
 public class NetTests
 {

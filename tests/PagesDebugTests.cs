@@ -1,5 +1,5 @@
 /*
- * Area G: the debug menu pages (reached from the landing page through settings) and the debug
+ * The debug menu pages (reached from the landing page through settings) and the debug
  * status overlay of a development build.
  */
 using System.Reflection;

@@ -1,5 +1,5 @@
 /*
- * Area G: menus, dialogs and overlays (the page systems), the per-character and event widgets,
+ * Menus, dialogs and overlays (the page systems), the per-character and event widgets,
  * store prices and purchases, and pausing, resuming and quitting a run.
  */
 using System;

@@ -1,5 +1,5 @@
 /*
- * Issue 8, items 6-10: in a run the camera blends between its views, the music and sounds follow the
+ * In a run the camera blends between its views, the music and sounds follow the
  * run and the pages, quitting stops the runner and forgets the event, the results give the next
  * distance target in km, and the jump tutorial rewinds a runner who trips.
  */

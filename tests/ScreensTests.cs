@@ -1,5 +1,5 @@
 /*
- * Area H: the UI content screens, driven as a player would from the start (landing, menu HUD,
+ * The UI content screens, driven as a player would from the start (landing, menu HUD,
  * in-run HUD, XP and the ladder, character info, event info, friends leaderboard).
  */
 using System.Collections.Generic;

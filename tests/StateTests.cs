@@ -17,7 +17,7 @@ using UnityEngine;
 using UnityEngine.Audio;
 using Xunit;
 
-// Area C: the saved player, settings, tickets, VIP, rewards, characters, sprites, missions, XP and the store.
+// The saved player, settings, tickets, VIP, rewards, characters, sprites, missions, XP and the store.
 public class StateTests
 {
     private class Listener

@@ -1,5 +1,5 @@
 /*
- * Issue 9: the UI widgets as the engine calls them, a low-end start against a high-end one, the
+ * The UI widgets as the engine calls them, a low-end start against a high-end one, the
  * debug pages and their handlers, the strings the code formats into, the friends told of an
  * overtake, and the player's own row on a leaderboard.
  */
