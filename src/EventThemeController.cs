@@ -94,7 +94,7 @@ public class EventThemeController : MonoSingleton<EventThemeController>
         for (int i = 0; i < m_eventThemes.Count; i++)
         {
             if ((m_eventThemes[i].m_themeId == themeId)
-                && (object)m_eventThemes[i].m_themeSettings != null)
+                && m_eventThemes[i].m_themeSettings != null)
             {
                 for (int j = 0; j < m_eventThemes[i].m_themeSettings.Count; j++)
                 {

@@ -275,7 +275,7 @@ public class ServerDispatch : MonoSingleton<ServerDispatch>
 			if(status == 3)
 			{
 				SetSynchState(SynchState.Terminated);
-				DialogSystem.Instance.ShowPage(DialogPageIdentifier.update_game,(DialogPageData)null);
+				DialogSystem.Instance.ShowPage(DialogPageIdentifier.update_game, null);
 			}
 			else
 			{
@@ -600,7 +600,7 @@ public class ServerDispatch : MonoSingleton<ServerDispatch>
 				yield return null;
 			}
 			
-			DialogSystem.Instance.ShowPage(DialogPageIdentifier.account_changed, (DialogPageData)null);
+			DialogSystem.Instance.ShowPage(DialogPageIdentifier.account_changed, null);
 
 			OnSBLoggedIn(null, true);
 			
@@ -619,7 +619,7 @@ public class ServerDispatch : MonoSingleton<ServerDispatch>
                 yield return null;
             }
 
-			DialogSystem.Instance.ShowPage(DialogPageIdentifier.account_changed, (DialogPageData)null);
+			DialogSystem.Instance.ShowPage(DialogPageIdentifier.account_changed, null);
 
 			OnSBLoggedIn(null, true);
             MonoSingleton<PlayerStateManager>.Instance.ResetPlayerState();
@@ -662,7 +662,7 @@ public class ServerDispatch : MonoSingleton<ServerDispatch>
                                       CTNet.AuthenticationToken.ToString(),
 		                              DateTime.UtcNow.ToBinary().ToString());
 
-		return (long)(rawString.GetHashCode());
+		return rawString.GetHashCode();
 	}
     
     private bool DoPostPlayerState()
@@ -867,7 +867,7 @@ public class ServerDispatch : MonoSingleton<ServerDispatch>
         for (var i = 0; i < friends.Count; i++)
         {
             var friendEntry = new CTNetTypes.FriendEntry();
-            friendEntry.Type = (int)((friends[i].network == SLSocialNetworkType.Facebook) ? 0 : 1);
+            friendEntry.Type = (friends[i].network == SLSocialNetworkType.Facebook) ? 0 : 1;
             friendEntry.FriendId = friends[i].id;
 
             updateFriendsRequest.SocialFriends[i] = friendEntry;
@@ -1126,7 +1126,7 @@ public class ServerDispatch : MonoSingleton<ServerDispatch>
 		{
             if (m_promptForFoundAccount && CanShowDialog())
             {
-				DialogSystem.Instance.ShowPage(DialogPageIdentifier.account_found, (DialogPageData)null);
+				DialogSystem.Instance.ShowPage(DialogPageIdentifier.account_found, null);
                 m_promptForFoundAccount = false;
             }
 
@@ -1225,7 +1225,7 @@ public class ServerDispatch : MonoSingleton<ServerDispatch>
 		}
 		else if(CanShowDialog() && !MonoSingleton<PlayerStateManager>.Instance.AutoResolveConflict())
 		{
-			DialogSystem.Instance.ShowPage(DialogPageIdentifier.cloud_conflict, (DialogPageData)null);
+			DialogSystem.Instance.ShowPage(DialogPageIdentifier.cloud_conflict, null);
 		}
 
 		if(!MonoSingleton<PlayerStateManager>.Instance.IsInConflict)
@@ -1568,7 +1568,7 @@ public class ServerDispatch : MonoSingleton<ServerDispatch>
         else
         {
             m_localCustomName = m_previousCustomName;
-            HLEventDispatch.GenerateEvent("ChangeNameResponse", (object[])null);
+            HLEventDispatch.GenerateEvent("ChangeNameResponse", null);
         }
     }
 

@@ -28,7 +28,7 @@ namespace Lorsalio.UI
 			vh.GetUIVertexStream(stream);
 			ModifyVertices(stream);
 			vh.Clear();
-			vh.AddUIVertexTriangleStream((List<UIVertex>)stream);
+			vh.AddUIVertexTriangleStream(stream);
 		}
 		
 		public void ModifyVertices (List<UIVertex> verts)

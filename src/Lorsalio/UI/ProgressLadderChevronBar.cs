@@ -16,7 +16,7 @@ namespace Lorsalio.UI
 			vh.GetUIVertexStream(stream);
 			CalculateUVs(stream);
 			vh.Clear();
-			vh.AddUIVertexTriangleStream((List<UIVertex>)stream);
+			vh.AddUIVertexTriangleStream(stream);
 		}
 		
 		private void CalculateUVs (List<UIVertex> verts)

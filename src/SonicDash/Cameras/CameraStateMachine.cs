@@ -469,7 +469,7 @@ namespace SonicDash.Cameras
 
 			for (int i = 0; i < transitions.Length; i++)
 			{
-				if (transitions[i].IsValidForTransitionFrom((CameraStates)m_statemachine.getPreviousState()))
+				if (transitions[i].IsValidForTransitionFrom(m_statemachine.getPreviousState()))
 				{	
 					return transitions[i];
 				}

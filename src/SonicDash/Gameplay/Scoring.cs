@@ -538,7 +538,7 @@ namespace SonicDash.Gameplay {
             /// each of two criteria totals 0, not 1.
             /// </summary>
             public long GetScore(int criteria) {
-                return (long)Math.Floor((double)m_scoringEventsValues[criteria]);
+                return (long)Math.Floor(m_scoringEventsValues[criteria]);
             }
 
             public long TotalScore() {

@@ -1369,7 +1369,7 @@ namespace SonicDash.Loaders
             Wire(change, "targetVolume", 1.0f);
             Wire(change, "fadeOutTime", 0.5f);
             Wire(change, "fadeInTime", 0.5f);
-            Wire(page.AddComponent<MonoBehaviourEvents>(), "m_onEnable", Call(zone ? (UnityEngine.Events.UnityAction)change.TransitionCurrentMusicToZoneMusic : change.TransitionCurrentMusicToMenuMusic));
+            Wire(page.AddComponent<MonoBehaviourEvents>(), "m_onEnable", Call(zone ? change.TransitionCurrentMusicToZoneMusic : change.TransitionCurrentMusicToMenuMusic));
         }
 
         // A curve through (time, value) pairs.

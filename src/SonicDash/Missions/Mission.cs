@@ -416,7 +416,7 @@ namespace SonicDash.Missions
 		public float CalculateProgressFactor()
 		{
 			float progress = CalculateProgress();
-			float getFloat = (float)(m_NumericalTarget);
+			float getFloat = m_NumericalTarget;
 
 			if(getFloat > 0.0f)
 			{

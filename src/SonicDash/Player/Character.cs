@@ -86,7 +86,7 @@ namespace SonicDash.Player
                 {
                     return m_enerbeamController.GetCurrentLane();
                 }
-                return TrackRunner == null ? (TrackPiece.Lane?)null : TrackRunner.GetCurrentLane();
+                return TrackRunner == null ? null : TrackRunner.GetCurrentLane();
             }
         }
 

@@ -190,7 +190,7 @@ namespace SonicDash.Splines
 				i /= 2;
 				if (this.Knots[knot].GetLUTValue(num) <= t && this.Knots[knot].GetLUTValue(num + 1) > t)
 				{
-					return (float)num / 128f;
+					return num / 128f;
 				}
 				if (this.Knots[knot].GetLUTValue(num) < t)
 				{
@@ -373,7 +373,7 @@ namespace SonicDash.Splines
 			float num = t * 128f;
 			int num2 = (int)num;
 			float num3 = 0f;
-			float t2 = num - (float)num2;
+			float t2 = num - num2;
 			num3 = Mathf.Lerp(segmentStartKnot.GetLUTValue(num2), segmentStartKnot.GetLUTValue(num2 + 1), t2);
 			return Bezier.PointAlongBezier(num3, ref curveControls);
 		}

@@ -80,7 +80,7 @@ namespace SonicDash.UI
         /// </summary>
         protected override void OnPageClosing()
         {
-            HLEventDispatch.GenerateEvent("MenuSystemPageClosing", (System.Object)CurrentPage);
+            HLEventDispatch.GenerateEvent("MenuSystemPageClosing", CurrentPage);
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace SonicDash.UI
         /// </summary>
         protected override void OnPageOpening()
         {
-            HLEventDispatch.GenerateEvent("MenuSystemPageOpening", (System.Object)CurrentPage);
+            HLEventDispatch.GenerateEvent("MenuSystemPageOpening", CurrentPage);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace SonicDash.UI
         /// </summary>
         protected override void OnPageOpened()
         {
-            HLEventDispatch.GenerateEvent("MenuSystemPageOpened", (System.Object)CurrentPage);
+            HLEventDispatch.GenerateEvent("MenuSystemPageOpened", CurrentPage);
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace SonicDash.UI
         /// </summary>
         protected override void OnPageClosed()
         {
-            HLEventDispatch.GenerateEvent("MenuSystemPageClosed", (System.Object)CurrentPage);
+            HLEventDispatch.GenerateEvent("MenuSystemPageClosed", CurrentPage);
         }
 
         /// <summary>

@@ -115,7 +115,7 @@ namespace SonicDash.Player.Components
 					for( int i=0; i<m_prefabAnimatorsToSpawn.Length; i++ )
 					{
 						Animator animator = 
-							GameObject.Instantiate( m_prefabAnimatorsToSpawn[i] ) as Animator;
+							GameObject.Instantiate( m_prefabAnimatorsToSpawn[i] );
 						animator.transform.parent = character.transform;
 						animator.transform.localPosition = Vector3.zero;
 						animator.transform.localRotation = Quaternion.identity;

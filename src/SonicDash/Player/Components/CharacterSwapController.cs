@@ -186,7 +186,7 @@ namespace SonicDash.Player.Components
 
         void Update_Arriving()
         {
-            var character = (Character)MonoSingleton<Team>.Instance.CurrentCharacter;
+            var character = MonoSingleton<Team>.Instance.CurrentCharacter;
             LightweightTransform currentLaneTransform = character.TrackRunner.getLaneTransform(TrackPiece.Lane.Middle);
 
             m_arrivingPattern.Update();
@@ -234,7 +234,7 @@ namespace SonicDash.Player.Components
         
         void Update_Following()
         {
-            var character = (Character)MonoSingleton<Team>.Instance.CurrentCharacter;
+            var character = MonoSingleton<Team>.Instance.CurrentCharacter;
             LightweightTransform currentLaneTransform = character.TrackRunner.getLaneTransform(TrackPiece.Lane.Middle);
             Vector3 followOffset = calculateFollowOffset();
             Vector3 followPosition = currentLaneTransform.Location + followOffset;
@@ -272,7 +272,7 @@ namespace SonicDash.Player.Components
             m_timer += Time.deltaTime;
             float lerpAlpha = Mathf.Clamp01(m_timer / m_parameters.m_characterSwapTime);
 
-            var character = (Character)MonoSingleton<Team>.Instance.CurrentCharacter;
+            var character = MonoSingleton<Team>.Instance.CurrentCharacter;
 
             LightweightTransform characterSwapTransform = character.TrackRunner.getLaneTransform(TrackPiece.Lane.Middle);
             Vector3 characterSwapOffset = characterSwapTransform.Location + calculateFollowOffset();

@@ -161,7 +161,7 @@ namespace SonicDash.UI.Content
                     }
                     else
                     {
-                        float showDistance = m_currentDistance / (float)(m_kToKiometers); 
+                        float showDistance = m_currentDistance / m_kToKiometers; 
                         m_progressValue.Set( showDistance.ToString( "F1" ) );
                     }
                 }

@@ -837,7 +837,7 @@ namespace SonicDash.UI.Content
 
                 for (int p= 0; p < theEvent.GetNumProgressRewards(); p++)
                 {
-                    GameObject child = Instantiate(m_eventRewardPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                    GameObject child = Instantiate(m_eventRewardPrefab, Vector3.zero, Quaternion.identity);
                     child.transform.SetParent(m_eventRewardParent, false);
                     EventPrizebox prizeBox = child.GetComponent<EventPrizebox>();
                     if (prizeBox != null)

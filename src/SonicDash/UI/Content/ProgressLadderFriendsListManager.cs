@@ -77,7 +77,7 @@ namespace SonicDash.UI.Content
 				{
 					updatePlayer = true;
 					if (m_myself != null) Destroy(m_myself.gameObject);
-					GameObject playerItemToInstance = (GameObject)Instantiate(m_playerItemPrefab);
+					GameObject playerItemToInstance = Instantiate(m_playerItemPrefab);
 					m_myself = playerItemToInstance.GetComponent<ProgressLadderFriendItem>();
 					
 					m_myselfIndex = i;
@@ -142,7 +142,7 @@ namespace SonicDash.UI.Content
 					nextLevelItem = m_progressLadder.GetDisplayItemForLevel(levelIndex + 1);
 					if(CanPlaceFriendOnLevel(levelIndex))
 					{
-						friendItemToInstance = (GameObject)Instantiate(m_friendListItemPrefab);
+						friendItemToInstance = Instantiate(m_friendListItemPrefab);
 						
 						container = nextLevelItem.GetFriendsContainer();
 						

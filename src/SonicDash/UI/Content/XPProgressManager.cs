@@ -48,7 +48,7 @@ namespace SonicDash.UI.Content
 
             int currentLevelXp = ProgressLadderManager.Instance.GetXpForLevel(currentLevel);
 
-            float currentProgress = ((float)m_currentExperience - previousLevelXp);
+            float currentProgress = (m_currentExperience - previousLevelXp);
             float requiredProgress = (currentLevelXp - previousLevelXp);
             float normalisedProgress = currentProgress / requiredProgress;
 
@@ -57,7 +57,7 @@ namespace SonicDash.UI.Content
 
         public float ProgressBarCurrentExperience()
         {
-            return (float)m_currentExperience;
+            return m_currentExperience;
         }
 
         public int LevelMultiplierAsPercentageInt(float globalMultiplier)
@@ -168,12 +168,12 @@ namespace SonicDash.UI.Content
 
                 m_currentProgressSpeed += m_progressAcceleration * m_timeIncreasingXP;
                 
-                m_currentExperience += (float)m_currentProgressSpeed * Time.deltaTime;
+                m_currentExperience += m_currentProgressSpeed * Time.deltaTime;
                 
                 if ((int)m_currentExperience >= targetXP)
                 {
                     m_currentProgressSpeed = m_initialProgressSpeed;
-                    m_currentExperience = (float)targetXP;
+                    m_currentExperience = targetXP;
                 } 
 
             }else{
