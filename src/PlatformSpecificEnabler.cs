@@ -25,10 +25,10 @@ public class PlatformSpecificEnabler : MonoBehaviour
 
     void Awake()
     {
-        PlatformSpecificEnabler.Platform flag = PlatformSpecificEnabler.Platform.Android;
+        PlatformSpecificEnabler.Platform android = PlatformSpecificEnabler.Platform.Android;
         // With the Android bit set, the object takes m_enabled. Without it, the object takes the
         // opposite, so m_enabled false with the bit clear leaves the object active.
-        if( ((m_platform & flag) == flag) )
+        if( ((m_platform & android) == android) )
         {
             gameObject.SetActive( m_enabled );
         } else

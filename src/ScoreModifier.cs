@@ -28,8 +28,8 @@ public class ScoreModifier : MonoBehaviour
 
 	public float GetMultiplier(ScoreCriteria criteria)
 	{
-		int num = (int)criteria;
-		return (num >= this.m_multipliers.Length) ? 1f : this.m_multipliers[num];
+		int index = (int)criteria;
+		return (index >= this.m_multipliers.Length) ? 1f : this.m_multipliers[index];
 	}
 
 	public int BaseComboDelta

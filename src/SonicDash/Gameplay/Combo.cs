@@ -150,30 +150,30 @@ namespace SonicDash.Gameplay
 			}
 			// Combo score grows with level: with the defaults 20 and 5, level 2 gives 20 + 2 × 5 =
 			// 30.
-			float num = m_baseComboScore + m_currentLevel * m_additionalComboScore;
-			float num2 = 0f;
+			float comboScore = m_baseComboScore + m_currentLevel * m_additionalComboScore;
+			float extraDuration = 0f;
 			SpriteInstance spriteInstance;
 			ComboWindowBehaviour equippedBehaviour = MonoSingleton<SpriteInventory>.Instance.GetEquippedBehaviour<ComboWindowBehaviour>(out spriteInstance);
 			if (equippedBehaviour != null)
 			{
-				num2 += equippedBehaviour.GetExtraDuration(spriteInstance, false);
+				extraDuration += equippedBehaviour.GetExtraDuration(spriteInstance, false);
 			}
 			// Each step refills the countdown to the base time plus any extra duration from an
 			// equipped combo-window sprite.
-			m_currentComboTime = m_comboLostBaseTime + num2;
+			m_currentComboTime = m_comboLostBaseTime + extraDuration;
 			m_maxComboTime = m_currentComboTime;
-			num = MonoSingleton<Scoring>.Instance.AddSpecificScoreBeforeMultipliers(Scoring.ScoreCriteria.Combo, 1f, num);
+			comboScore = MonoSingleton<Scoring>.Instance.AddSpecificScoreBeforeMultipliers(Scoring.ScoreCriteria.Combo, 1f, comboScore);
 			// The first step defers OnComboStart to the next Update; later steps report the
 			// increase at once.
 			if (m_totalComboCount == 0)
 			{
 				m_pendingComboStart = true;
 				m_pendingCriteria = criteria;
-				m_pendingScore = num;
+				m_pendingScore = comboScore;
 			}
 			else
 			{
-				OnComboIncrease(criteria, (int)num);
+				OnComboIncrease(criteria, (int)comboScore);
 			}
 			m_totalComboCount++;
 			m_currentLevelComboCount++;

@@ -17,37 +17,37 @@ namespace SonicDash.Progress
 
 		public ProgressLadderManager.RewardType GetHighestPriorityReward(int level)
 		{
-			bool flag = false;
-			bool flag2 = false;
-			bool flag3 = false;
+			bool hasFeature = false;
+			bool hasCharacterAvailability = false;
+			bool hasPrizeBox = false;
 
 			for (int i = 0; i < m_levelRewardList.Count; i++)
 			{
 				if (m_levelRewardList[i].m_rewardType == ProgressLadderManager.RewardType.Feature)
 				{
-					flag = true;
+					hasFeature = true;
 				}
 
 				if (m_levelRewardList[i].m_rewardType == ProgressLadderManager.RewardType.CharacterAvailability)
 				{
-					flag2 = true;
+					hasCharacterAvailability = true;
 				}
 
 				if (m_levelRewardList[i].m_rewardType == ProgressLadderManager.RewardType.PrizeBox)
 				{
-					flag3 = true;
+					hasPrizeBox = true;
 				}
 			}
 
-			if (flag)
+			if (hasFeature)
 			{
 				return ProgressLadderManager.RewardType.Feature;
 			}
-			else if (flag2)
+			else if (hasCharacterAvailability)
 			{
 				return ProgressLadderManager.RewardType.CharacterAvailability;
 			}
-			else if (flag3)
+			else if (hasPrizeBox)
 			{
 				return ProgressLadderManager.RewardType.PrizeBox;
 			}

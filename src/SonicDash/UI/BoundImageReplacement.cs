@@ -66,12 +66,12 @@ namespace SonicDash.UI
 
 		public override void OnCharacterChange(CharacterDefines.Type character)
 		{
-			int num = (int)character;
+			int characterIndex = (int)character;
 			if (this.m_propertyBinding == null)
 			{
 				this.m_propertyBinding = base.GetComponent<PropertyBinding>();
 			}
-			if (this.m_replacementImages[num].m_sprite == null)
+			if (this.m_replacementImages[characterIndex].m_sprite == null)
 			{
 				if (!this.m_propertyBinding.enabled)
 				{
@@ -89,7 +89,7 @@ namespace SonicDash.UI
 			{
 				this.m_image = base.GetComponent<Image>();
 			}
-			this.m_image.sprite = this.m_replacementImages[num].m_sprite;
+			this.m_image.sprite = this.m_replacementImages[characterIndex].m_sprite;
 		}
 	}
 }
