@@ -183,22 +183,22 @@ namespace SonicDash.Splines
 			{
 				return 0f;
 			}
-			int num = 64;
-			int i = num;
-			while (i > 0)
+			int lutIndex = 64;
+			int step = lutIndex;
+			while (step > 0)
 			{
-				i /= 2;
-				if (this.Knots[knot].GetLUTValue(num) <= t && this.Knots[knot].GetLUTValue(num + 1) > t)
+				step /= 2;
+				if (this.Knots[knot].GetLUTValue(lutIndex) <= t && this.Knots[knot].GetLUTValue(lutIndex + 1) > t)
 				{
-					return num / 128f;
+					return lutIndex / 128f;
 				}
-				if (this.Knots[knot].GetLUTValue(num) < t)
+				if (this.Knots[knot].GetLUTValue(lutIndex) < t)
 				{
-					num += i;
+					lutIndex += step;
 				}
 				else
 				{
-					num -= i;
+					lutIndex -= step;
 				}
 			}
 			return 1f;
@@ -217,10 +217,10 @@ namespace SonicDash.Splines
 		{
 			for (int i = 0; i < this.KnotCount - 1; i++)
 			{
-				Vector3 lhs = position - this.m_knots[i].Transform.Location;
-				Vector3 vector = position - this.m_knots[i + 1].Transform.Location;
-				float num = Vector3.Dot(lhs, forward);
-				if (Mathf.Abs(num) <= 0.01f)
+				Vector3 startToPlane = position - this.m_knots[i].Transform.Location;
+				Vector3 endToPlane = position - this.m_knots[i + 1].Transform.Location;
+				float startDistance = Vector3.Dot(startToPlane, forward);
+				if (Mathf.Abs(startDistance) <= 0.01f)
 				{
 					return new BaseSpline.SplinePosition
 					{
@@ -231,8 +231,8 @@ namespace SonicDash.Splines
 						m_t = 0f
 					};
 				}
-				float num2 = Vector3.Dot(vector, forward);
-				if (Mathf.Abs(num2) <= 0.01f)
+				float endDistance = Vector3.Dot(endToPlane, forward);
+				if (Mathf.Abs(endDistance) <= 0.01f)
 				{
 					return new BaseSpline.SplinePosition
 					{
@@ -245,15 +245,15 @@ namespace SonicDash.Splines
 				}
 				// True only when exactly one of the two signed distances is negative, meaning the
 				// plane passes between the two knots.
-				if ((num < 0f || num2 < 0f) && (num >= 0f || num2 >= 0f))
+				if ((startDistance < 0f || endDistance < 0f) && (startDistance >= 0f || endDistance >= 0f))
 				{
 					Bezier.BezierControls bezierControlsForKnots = this.GetBezierControlsForKnots(i, i + 1);
 					float t = this.FindAdjacentPointOnSegment(forward, position, bezierControlsForKnots);
-					Vector3 position2 = Bezier.PointAlongBezier(t, ref bezierControlsForKnots);
+					Vector3 crossingPoint = Bezier.PointAlongBezier(t, ref bezierControlsForKnots);
 					return new BaseSpline.SplinePosition
 					{
 						m_valid = true,
-						m_position = position2,
+						m_position = crossingPoint,
 						m_spline = this,
 						m_knotIndex = i,
 						m_t = t,
@@ -272,42 +272,42 @@ namespace SonicDash.Splines
 		/// </summary>
 		private float FindAdjacentPointOnSegment(Vector3 forward, Vector3 pointOnPlane, Bezier.BezierControls curveControls)
 		{
-			float num = 0.5f;
-			float num2 = 0.5f;
-			while (num2 > 1E-07f)
+			float t = 0.5f;
+			float step = 0.5f;
+			while (step > 1E-07f)
 			{
-				Vector3 position = Bezier.PointAlongBezier(num, ref curveControls);
-				Vector3 position2 = Bezier.PointAlongBezier(num - num2, ref curveControls);
-				Vector3 position3 = Bezier.PointAlongBezier(num + num2, ref curveControls);
-				Vector3 lhs = pointOnPlane - position;
-				Vector3 lhs2 = pointOnPlane - position2;
-				Vector3 lhs3 = pointOnPlane - position3;
-				float num3 = Vector3.Dot(lhs, forward);
-				if (Mathf.Abs(num3) <= 0.01f)
+				Vector3 point = Bezier.PointAlongBezier(t, ref curveControls);
+				Vector3 pointBefore = Bezier.PointAlongBezier(t - step, ref curveControls);
+				Vector3 pointAfter = Bezier.PointAlongBezier(t + step, ref curveControls);
+				Vector3 toPlane = pointOnPlane - point;
+				Vector3 toPlaneBefore = pointOnPlane - pointBefore;
+				Vector3 toPlaneAfter = pointOnPlane - pointAfter;
+				float distance = Vector3.Dot(toPlane, forward);
+				if (Mathf.Abs(distance) <= 0.01f)
 				{
-					return num;
+					return t;
 				}
-				float num4 = Vector3.Dot(lhs2, forward);
-				if (Mathf.Abs(num4) <= 0.01f)
+				float distanceBefore = Vector3.Dot(toPlaneBefore, forward);
+				if (Mathf.Abs(distanceBefore) <= 0.01f)
 				{
-					return num - num2;
+					return t - step;
 				}
-				float num5 = Vector3.Dot(lhs3, forward);
-				if (Mathf.Abs(num5) <= 0.01f)
+				float distanceAfter = Vector3.Dot(toPlaneAfter, forward);
+				if (Mathf.Abs(distanceAfter) <= 0.01f)
 				{
-					return num + num2;
+					return t + step;
 				}
-				if (num3 > 0f)
+				if (distance > 0f)
 				{
-					num += num2 * 0.5f;
+					t += step * 0.5f;
 				}
 				else
 				{
-					num -= num2 * 0.5f;
+					t -= step * 0.5f;
 				}
-				num2 *= 0.5f;
+				step *= 0.5f;
 			}
-			return num;
+			return t;
 		}
 		/// <summary>
 		/// Takes the best parameter on each segment from Bezier.FindNearestPointOnSpline and keeps
@@ -316,27 +316,27 @@ namespace SonicDash.Splines
 		/// </summary>
 		public override BaseSpline.SplinePosition FindNearestPointOnSpline(Vector3 position)
 		{
-			float num = 3.40282347E+38f;
-			Vector3 position2 = Vector3.zero;
+			float bestSqrDistance = 3.40282347E+38f;
+			Vector3 nearestPoint = Vector3.zero;
 			int knotIndex = -1;
 			float t = 0f;
 			for (int i = 0; i < this.KnotCount - 1; i++)
 			{
 				Bezier.BezierControls bezierControlsForKnots = this.GetBezierControlsForKnots(i, i + 1);
-				float num2 = Bezier.FindNearestPointOnSpline(position, bezierControlsForKnots);
-				Vector3 vector = Bezier.PointAlongBezier(num2, ref bezierControlsForKnots);
-				if ((vector - position).sqrMagnitude < num)
+				float candidateT = Bezier.FindNearestPointOnSpline(position, bezierControlsForKnots);
+				Vector3 candidatePoint = Bezier.PointAlongBezier(candidateT, ref bezierControlsForKnots);
+				if ((candidatePoint - position).sqrMagnitude < bestSqrDistance)
 				{
-					position2 = vector;
-					num = (vector - position).sqrMagnitude;
+					nearestPoint = candidatePoint;
+					bestSqrDistance = (candidatePoint - position).sqrMagnitude;
 					knotIndex = i;
-					t = num2;
+					t = candidateT;
 				}
 			}
 			return new BaseSpline.SplinePosition
 			{
 				m_valid = true,
-				m_position = position2,
+				m_position = nearestPoint,
 				m_offset = Vector3.zero,
 				m_spline = this,
 				m_knotIndex = knotIndex,
@@ -370,12 +370,12 @@ namespace SonicDash.Splines
 		/// </summary>
 		private Vector3 PointOnSegmentUsingLinearTime(LightWeightSpline.LightWeightKnot segmentStartKnot, Bezier.BezierControls curveControls, float t)
 		{
-			float num = t * 128f;
-			int num2 = (int)num;
-			float num3 = 0f;
-			float t2 = num - num2;
-			num3 = Mathf.Lerp(segmentStartKnot.GetLUTValue(num2), segmentStartKnot.GetLUTValue(num2 + 1), t2);
-			return Bezier.PointAlongBezier(num3, ref curveControls);
+			float lutPosition = t * 128f;
+			int lutIndex = (int)lutPosition;
+			float bezierT = 0f;
+			float blend = lutPosition - lutIndex;
+			bezierT = Mathf.Lerp(segmentStartKnot.GetLUTValue(lutIndex), segmentStartKnot.GetLUTValue(lutIndex + 1), blend);
+			return Bezier.PointAlongBezier(bezierT, ref curveControls);
 		}
 		/// <summary>
 		/// The results are cached, so this must run again after this object's transform changes for

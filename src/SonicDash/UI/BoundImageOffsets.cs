@@ -41,15 +41,15 @@ namespace SonicDash.UI
 
 		public override void OnCharacterChange(CharacterDefines.Type character)
 		{
-			RectTransform component = base.GetComponent<RectTransform>();
-			int num = (int)character;
-			component.anchoredPosition = new Vector2(this.m_defaultValues.m_xPosition + this.m_offsets[num].m_xPosition, this.m_defaultValues.m_yPosition + this.m_offsets[num].m_yPosition);
-			component.localEulerAngles = new Vector3(component.localEulerAngles.x, component.localEulerAngles.y, this.m_defaultValues.m_rotation + this.m_offsets[num].m_rotation);
-			component.localScale = new Vector3(this.m_defaultValues.m_xScale + this.m_offsets[num].m_xScale, this.m_defaultValues.m_yScale + this.m_offsets[num].m_yScale, 1f);
-			component.pivot = new Vector2(this.m_defaultValues.m_xPivot + this.m_offsets[num].m_xPivot, this.m_defaultValues.m_yPivot + this.m_offsets[num].m_yPivot);
-			component.anchorMin = new Vector2(this.m_defaultValues.m_xAnchorMin + this.m_offsets[num].m_xAnchorMin, this.m_defaultValues.m_yAnchorMin + this.m_offsets[num].m_yAnchorMin);
-			component.anchorMax = new Vector2(this.m_defaultValues.m_xAnchorMax + this.m_offsets[num].m_xAnchorMax, this.m_defaultValues.m_yAnchorMax + this.m_offsets[num].m_yAnchorMax);
-			component.sizeDelta = new Vector2(this.m_defaultValues.m_width + this.m_offsets[num].m_width, this.m_defaultValues.m_height + this.m_offsets[num].m_height);
+			RectTransform rectTransform = base.GetComponent<RectTransform>();
+			int characterIndex = (int)character;
+			rectTransform.anchoredPosition = new Vector2(this.m_defaultValues.m_xPosition + this.m_offsets[characterIndex].m_xPosition, this.m_defaultValues.m_yPosition + this.m_offsets[characterIndex].m_yPosition);
+			rectTransform.localEulerAngles = new Vector3(rectTransform.localEulerAngles.x, rectTransform.localEulerAngles.y, this.m_defaultValues.m_rotation + this.m_offsets[characterIndex].m_rotation);
+			rectTransform.localScale = new Vector3(this.m_defaultValues.m_xScale + this.m_offsets[characterIndex].m_xScale, this.m_defaultValues.m_yScale + this.m_offsets[characterIndex].m_yScale, 1f);
+			rectTransform.pivot = new Vector2(this.m_defaultValues.m_xPivot + this.m_offsets[characterIndex].m_xPivot, this.m_defaultValues.m_yPivot + this.m_offsets[characterIndex].m_yPivot);
+			rectTransform.anchorMin = new Vector2(this.m_defaultValues.m_xAnchorMin + this.m_offsets[characterIndex].m_xAnchorMin, this.m_defaultValues.m_yAnchorMin + this.m_offsets[characterIndex].m_yAnchorMin);
+			rectTransform.anchorMax = new Vector2(this.m_defaultValues.m_xAnchorMax + this.m_offsets[characterIndex].m_xAnchorMax, this.m_defaultValues.m_yAnchorMax + this.m_offsets[characterIndex].m_yAnchorMax);
+			rectTransform.sizeDelta = new Vector2(this.m_defaultValues.m_width + this.m_offsets[characterIndex].m_width, this.m_defaultValues.m_height + this.m_offsets[characterIndex].m_height);
 		}
 	}
 }

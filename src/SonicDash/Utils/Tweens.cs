@@ -21,45 +21,45 @@ namespace SonicDash.Utils
 
 		public static float Sample(Method method, float ratio, bool steeperCurves)
 		{
-			float num = Mathf.Clamp01(ratio);
+			float t = Mathf.Clamp01(ratio);
 			if (method == Method.EaseIn)
 			{
-				num = 1f - Mathf.Sin(Mathf.PI / 2f * (1f - num));
+				t = 1f - Mathf.Sin(Mathf.PI / 2f * (1f - t));
 				if (steeperCurves)
 				{
-					num *= num;
+					t *= t;
 				}
 			}
 			else if (method == Method.EaseOut)
 			{
-				num = Mathf.Sin(Mathf.PI / 2f * num);
+				t = Mathf.Sin(Mathf.PI / 2f * t);
 				if (steeperCurves)
 				{
-					num = 1f - num;
-					num = 1f - num * num;
+					t = 1f - t;
+					t = 1f - t * t;
 				}
 			}
 			else if (method == Method.EaseInOut)
 			{
-				num -= Mathf.Sin(num * Mathf.PI * 2f) / (Mathf.PI * 2f);
+				t -= Mathf.Sin(t * Mathf.PI * 2f) / (Mathf.PI * 2f);
 				if (steeperCurves)
 				{
-					num = num * 2f - 1f;
-					float num2 = Mathf.Sign(num);
-					num = 1f - Mathf.Abs(num);
-					num = 1f - num * num;
-					num = num2 * num * 0.5f + 0.5f;
+					t = t * 2f - 1f;
+					float sign = Mathf.Sign(t);
+					t = 1f - Mathf.Abs(t);
+					t = 1f - t * t;
+					t = sign * t * 0.5f + 0.5f;
 				}
 			}
 			else if (method == Method.BounceIn)
 			{
-				num = BounceLogic(num);
+				t = BounceLogic(t);
 			}
 			else if (method == Method.BounceOut)
 			{
-				num = 1f - BounceLogic(1f - num);
+				t = 1f - BounceLogic(1f - t);
 			}
-			return num;
+			return t;
 		}
 
 		private static float BounceLogic(float val)
@@ -70,24 +70,24 @@ namespace SonicDash.Utils
 			}
 			else if (val < 0.727272f)
 			{
-				float num = 7.5625f;
-				float num2 = val - 0.545454f;
-				val = num2;
-				val = num * num2 * val + 0.75f;
+				float coefficient = 7.5625f;
+				float offset = val - 0.545454f;
+				val = offset;
+				val = coefficient * offset * val + 0.75f;
 			}
 			else if (val < 0.90909f)
 			{
-				float num = 7.5625f;
-				float num2 = val - 0.818181f;
-				val = num2;
-				val = num * num2 * val + 15f / 16f;
+				float coefficient = 7.5625f;
+				float offset = val - 0.818181f;
+				val = offset;
+				val = coefficient * offset * val + 15f / 16f;
 			}
 			else
 			{
-				float num = 7.5625f;
-				float num2 = val - 0.9545454f;
-				val = num2;
-				val = num * num2 * val + 63f / 64f;
+				float coefficient = 7.5625f;
+				float offset = val - 0.9545454f;
+				val = offset;
+				val = coefficient * offset * val + 63f / 64f;
 			}
 			return val;
 		}
