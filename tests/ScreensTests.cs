@@ -314,6 +314,12 @@ public class ScreensTests
         Assert.Equal("Level4", markers["Pal"].transform.parent.parent.name);
         Assert.Equal("Level2", markers["Your score"].transform.parent.parent.name);
         Assert.True(markers["Pal"].transform.position.y > markers["Your score"].transform.position.y);
+
+        // Each later answer (a pull down) places the player's marker again and leaves no copy of it behind.
+        AddServerFriend(2003, "Chum", 30000);
+        Game.Tap<LeaderboardUIController>(controller => controller.RefreshLeaderbaord());
+        Game.Until(() => ladder.GetComponentsInChildren<ProgressLadderFriendItem>(true).Any(marker => marker.UserLabel == "Chum"), 300);
+        Assert.Single(ladder.GetComponentsInChildren<ProgressLadderFriendItem>(true), marker => marker.UserLabel == "Your score");
     }
 
     [Fact]
